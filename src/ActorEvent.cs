@@ -1,0 +1,9 @@
+/// <summary>
+/// The actor's progress on one event.
+/// </summary>
+public class ActorEvent : Model
+{
+	public int progress {get; set;}
+
+	public EventVO @event {get; set;}
+}

@@ -1,0 +1,6 @@
+/*****************
+ * Armor Axe *
+ *****************/
+public class ArmorAxe : FigureScript
+{
+}

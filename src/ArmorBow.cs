@@ -1,0 +1,6 @@
+/*****************
+ * Armor Bow *
+ *****************/
+public class ArmorBow : FigureScript
+{
+}

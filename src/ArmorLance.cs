@@ -1,0 +1,6 @@
+/*****************
+ * Armor Lance *
+ *****************/
+public class ArmorLance : FigureScript
+{
+}

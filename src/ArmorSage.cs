@@ -1,0 +1,6 @@
+/*****************
+ * Armor Sage *
+ *****************/
+public class ArmorSage : FigureScript
+{
+}

@@ -1,0 +1,6 @@
+/******************
+ * Armor Staff *
+ ******************/
+public class ArmorStaff : FigureScript
+{
+}

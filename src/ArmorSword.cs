@@ -1,0 +1,6 @@
+/*****************
+ * Armor Sword *
+ *****************/
+public class ArmorSword : FigureScript
+{
+}

@@ -1,0 +1,6 @@
+namespace BestHTTP.ServerSentEvents
+{
+    /// <param name="eventSource">The EventSource instance.</param>
+    /// <param name="message">The received message.</param>
+    public delegate void OnMessageDelegate(EventSource eventSource, Message message);
+}

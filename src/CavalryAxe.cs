@@ -1,0 +1,6 @@
+/******************
+ * Cavalry Axe *
+ ******************/
+public class CavalryAxe : FigureScript
+{
+}

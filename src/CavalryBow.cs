@@ -1,0 +1,6 @@
+/*****************
+ * Cavalry Bow *
+ *****************/
+public class CavalryBow : FigureScript
+{
+}

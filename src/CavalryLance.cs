@@ -1,0 +1,6 @@
+/******************
+ * Cavalry Lance *
+ ******************/
+public class CavalryLance : FigureScript
+{
+}

@@ -1,0 +1,6 @@
+/******************
+ * Cavalry Sage *
+ ******************/
+public class CavalrySage : FigureScript
+{
+}

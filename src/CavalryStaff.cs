@@ -1,0 +1,6 @@
+/*******************
+ * Cavalry Staff *
+ *******************/
+public class CavalryStaff : FigureScript
+{
+}

@@ -1,0 +1,6 @@
+/******************
+ * Cavalry Sword *
+ ******************/
+public class CavalrySword : FigureScript
+{
+}

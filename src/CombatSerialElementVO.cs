@@ -1,0 +1,10 @@
+public class CombatSerialElementVO
+{
+	public int type;
+	public string code;
+	public int id;
+
+	public CombatSerialElementVO()
+	{
+	}
+}

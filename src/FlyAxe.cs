@@ -1,0 +1,6 @@
+/***************
+ * Fly Axe *
+ ***************/
+public class FlyAxe : FigureScript
+{
+}

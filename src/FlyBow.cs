@@ -1,0 +1,6 @@
+/***************
+ * Fly Bow *
+ ***************/
+public class FlyBow : FigureScript
+{
+}

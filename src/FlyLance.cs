@@ -1,0 +1,6 @@
+/***************
+ * Fly Lance *
+ ***************/
+public class FlyLance : FigureScript
+{
+}

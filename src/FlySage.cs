@@ -1,0 +1,6 @@
+/***************
+ * Fly Sage *
+ ***************/
+public class FlySage : FigureScript
+{
+}

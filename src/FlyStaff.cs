@@ -1,0 +1,6 @@
+/****************
+ * Fly Staff *
+ ****************/
+public class FlyStaff : FigureScript
+{
+}

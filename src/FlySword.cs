@@ -1,0 +1,6 @@
+/***************
+ * Fly Sword *
+ ***************/
+public class FlySword : FigureScript
+{
+}

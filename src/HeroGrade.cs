@@ -1,0 +1,8 @@
+/// <summary>
+/// Skill points gained per hero star.
+/// </summary>
+public class HeroGrade:CModel
+{
+    public int heroStar { get; set; }
+    public int gainSp { get; set; }
+}

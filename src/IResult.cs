@@ -1,0 +1,7 @@
+/// <summary>
+/// Apply takes no arguments; the implementing object holds what it applies.
+/// </summary>
+internal interface IResult
+{
+    void Apply();
+}

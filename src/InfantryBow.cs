@@ -1,0 +1,6 @@
+/******************
+ * Infantry Bow *
+ ******************/
+public class InfantryBow : FigureScript
+{
+}

@@ -1,0 +1,6 @@
+/******************
+ * Infantry Lance *
+ ******************/
+public class InfantryLance : FigureScript
+{
+}

@@ -1,0 +1,6 @@
+/******************
+ * Infantry Sage *
+ ******************/
+public class InfantrySage : FigureScript
+{
+}

@@ -1,0 +1,6 @@
+/*******************
+ * Infantry Staff *
+ *******************/
+public class InfantryStaff : FigureScript
+{
+}

@@ -1,0 +1,24 @@
+using Spine.Unity;
+using UnityEngine;
+
+/// <summary>
+/// Uses the shared effect panel with the rarity animation.
+/// </summary>
+public class RarityUpEffectView : LevelUpEffectView
+{
+    public const string UI_RES_NAME = "LevelUpEffectPanel";
+   
+    protected override void PlayAnimation()
+    {
+        _sg.AnimationState.SetAnimation(0, "ui_rarity_up", false);
+    }
+
+    /// <summary>
+    /// Must close its own type, as the view manager goes by type.
+    /// </summary>
+    protected override void Close()
+    {
+        Game.ViewManager.CloseView<RarityUpEffectView>();
+    }
+
+}

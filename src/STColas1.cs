@@ -1,0 +1,17 @@
+public class STColas1 : HeroScript
+{
+    //-------------
+    // constructor
+    //-------------
+    public STColas1() {}
+
+    //-------------
+    // method
+    //-------------
+    public override void Initialize(RoleVO vo)
+    {
+        base.Initialize(vo);
+		// Overrides the default _hurtFrame of 5.
+		_hurtFrame = 3;
+    }
+}

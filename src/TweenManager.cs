@@ -1,0 +1,101 @@
+using System;
+using UnityEngine;
+using DG.Tweening;
+
+public class TweenManager : SingleBase
+{
+    //移动单个坐标
+    public static void MoveTo(Transform target, Vector3 destPos, float time, Action<object> callback = null)
+    {
+        Sequence seq = DOTween.Sequence();
+        // PrependCallback makes the callback run when the sequence starts, not when the move
+        // finishes.
+        seq.Append(target.DOMove(destPos, time));
+        seq.PrependCallback(delegate()
+        {
+            if (callback != null)
+                callback(target);
+        });
+    }
+
+    //移动多个坐标
+    public static void MoveTo(Transform target, Vector3[] path, float time, Action<object> callback = null)
+    {
+        Sequence seq = DOTween.Sequence();
+        // Each point takes the full time, so total duration is path.Length * time.
+        for (int i = 0; i < path.Length; i++)
+        {
+            seq.Append(target.DOMove(path[i], time).SetEase(Ease.InOutSine));
+        }
+        seq.PrependCallback(delegate()
+        {
+            if (callback != null)
+                callback(target);
+        });
+    }
+
+    public static void MoveTo(Transform target, Vector3[] path, float[] time, Action<object> callback = null)
+    {
+        Sequence seq = DOTween.Sequence();
+        for (int i = 0; i < path.Length; i++)
+        {
+            // time must have at least path.Length entries. The callback fires after the last
+            // segment.
+            seq.Append(target.DOMove(path[i], time[i]).SetEase(Ease.Linear));
+        }
+        seq.AppendCallback(delegate()
+        {
+            if (callback != null)
+                callback(target);
+        });
+    }
+
+    public struct TweenParam
+    {
+        public Action<object> callback;
+        public string tweenType;
+
+        public TweenParam(string tweenType, Action<object> callback)
+        {
+            this.callback = callback;
+            this.tweenType = tweenType;
+        }
+    }
+
+    //创建沿曲线运动的路线
+    public static void MoveToByPath(Transform target, Vector3[] path, float duration, TweenCallback<int> waypointChange = null, Action<object> callback = null)
+    {
+        Sequence seq = DOTween.Sequence();
+        // With PathMode.Ignore the object's orientation is left unchanged along the curve.
+        seq.Append(target.DOPath(path, duration, PathType.CatmullRom, PathMode.Ignore).SetEase(Ease.Linear).OnWaypointChange(waypointChange));
+        seq.AppendCallback(delegate()
+        {
+            if (callback != null)
+                callback(target);
+        });
+    }
+
+    //技能移动路线
+    public static void MoveToBySkillPath(Transform target, Vector3[] path, float time, TweenCallback<int> waypointChange = null, Action<object> callback = null)
+    {
+        Sequence seq = DOTween.Sequence();
+        seq.Append(target.DOPath(path, time, PathType.Linear, PathMode.Full3D).SetEase(Ease.Linear).OnWaypointChange(waypointChange));
+        seq.AppendCallback(delegate()
+        {
+            if (callback != null)
+                callback(target);
+        });
+    }
+
+    public static void MoveToByPath(Transform target, Vector3[] path, float[] time, Action<object> callback = null)
+    {
+        Sequence seq = DOTween.Sequence();
+        // The duration is fixed at 2 seconds, and the time array is not used.
+        seq.Append(target.DOPath(path, 2f, PathType.CatmullRom, PathMode.Full3D).SetEase(Ease.Linear));
+        seq.AppendCallback(delegate()
+        {
+            if (callback != null)
+                callback(target);
+        });
+    }
+}
