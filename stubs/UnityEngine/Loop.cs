@@ -74,13 +74,6 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
-        /// <summary>Sends a message with one argument (OnApplicationPause, OnApplicationFocus, ...) to every active behaviour.</summary>
-        internal static void Broadcast(string message, object arg)
-        {
-            foreach (var mb in behaviours.ToList())
-                if (!mb.destroyed && mb.isActiveAndEnabled) Send(mb, message, arg);
-        }
-
         // ---- life cycle ----
         internal static void Enter(GameObject root)
         {
