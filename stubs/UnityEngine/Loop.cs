@@ -23,6 +23,17 @@ namespace UnityEngine
         /// <summary>Runs one frame that lasts deltaTime seconds.</summary>
         public static void Frame(float deltaTime) => World.Frame(deltaTime);
 
+        /// <summary>A key pressed in the coming frame (Input.GetKeyDown).</summary>
+        public static void PressKey(KeyCode key) => Input.keysDown.Add(key);
+
+        /// <summary>The finger (the mouse's left button) at a screen point, pressed or not, from the coming frame on.</summary>
+        public static void SetPointer(Vector2 position, bool pressed)
+        {
+            Input.mousePosition = position;
+            if (Input.buttons[0] != pressed) (pressed ? Input.buttonsDown : Input.buttonsUp)[0] = true;
+            Input.buttons[0] = pressed;
+        }
+
         /// <summary>Destroys every object and forgets all state, for a new start in the same process.</summary>
         public static void Reset() => World.Reset();
     }

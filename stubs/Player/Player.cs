@@ -1,0 +1,223 @@
+// Stand-in of the Unity player, the host program that starts the game (not Unity's code). It loads
+// the game's assembly, makes the launch scene's objects that the game looks up by name (scenes are
+// not written), runs the [RuntimeInitializeOnLoadMethod] methods, then runs frames in real time at
+// Application.targetFrameRate. Typed commands on standard input stand in for the touch screen:
+//   tree                  the active objects under the canvases, with what a user sees of each
+//   click PATH            a finger's down, up and click on the object at PATH (names from a root, '/' between)
+//   type PATH TEXT        types TEXT into the InputField at PATH
+//   key NAME              a key press (`key Escape` is the phone's back key)
+//   wait SECONDS          runs frames for a time
+//   until PATH [SECONDS]  runs frames until the object at PATH is active (10 s at most unless given)
+//   quit
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class Player
+{
+    // The launch scene's objects that the game looks up by name, with the components it reads.
+    static readonly (string name, Type[] components)[] LaunchScene =
+    {
+        ("FrontUICamera", new[] { typeof(Camera) }),
+        ("AttackEffectCamera", new[] { typeof(Camera) }),
+        ("LaunchCanvas", new[] { typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster) }),
+        ("FrontUICanvas", new[] { typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster) }),
+        ("NorrorixTapPanel", new[] { typeof(RectTransform), typeof(Canvas) }),
+        ("ScreenTopPanel", new[] { typeof(RectTransform), typeof(Canvas) }),
+        ("AppsFlyer", new Type[0]),
+        ("AppsFlyerTrackerCallbacks", new Type[0]),
+        ("HelpShift", new Type[0]),
+        ("EventSystem", new[] { typeof(EventSystem) }),
+    };
+
+    readonly bool _realTime;
+
+    /// <param name="realTime">false runs frames as fast as they go (the tests), true keeps the frame rate.</param>
+    public Player(bool realTime)
+    {
+        _realTime = realTime;
+    }
+
+    public bool Quit { get; private set; }
+
+    static float FrameTime => 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
+
+    public void Start()
+    {
+        EngineLoop.Reset();
+        foreach (var (name, components) in LaunchScene)
+        {
+            var go = new GameObject(name);
+            foreach (var type in components) go.AddComponent(type);
+            var canvas = go.GetComponent<Canvas>();
+            if (canvas == null) continue;
+            ((RectTransform)go.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            canvas.worldCamera = GameObject.Find("FrontUICamera").GetComponent<Camera>();
+        }
+        EngineLoop.RunInitializeOnLoadMethods(Assembly.Load("Game"));
+    }
+
+    public void RunFrame()
+    {
+        var clock = Stopwatch.StartNew();
+        EngineLoop.Frame(FrameTime);
+        var rest = FrameTime - clock.Elapsed.TotalSeconds;
+        if (_realTime && rest > 0) Thread.Sleep(TimeSpan.FromSeconds(rest));
+    }
+
+    void RunFor(float seconds)
+    {
+        var end = Time.unscaledTime + seconds - 0.0001f;
+        while (Time.unscaledTime < end) RunFrame();
+    }
+
+    /// <summary>Carries out one typed command; returns what it prints.</summary>
+    public string Run(string line)
+    {
+        var parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        var arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts.FirstOrDefault())
+        {
+            case null: return "";
+            case "tree": return Tree();
+            case "click": return Click(arg);
+            case "type":
+                var typed = arg.Split(new[] { ' ' }, 2);
+                return Type(typed[0], typed.Length > 1 ? typed[1] : "");
+            case "key":
+                if (!Enum.TryParse<KeyCode>(arg, true, out var key)) return "key: no key " + arg;
+                EngineLoop.PressKey(key);
+                RunFrame();
+                return "";
+            case "wait":
+                RunFor(float.Parse(arg, CultureInfo.InvariantCulture));
+                return "";
+            case "until":
+                var until = arg.Split(' ');
+                return Until(until[0], until.Length > 1 ? float.Parse(until[1], CultureInfo.InvariantCulture) : 10f);
+            case "quit":
+                Quit = true;
+                return "";
+            default: return "unknown command: " + line;
+        }
+    }
+
+    string Until(string path, float seconds)
+    {
+        var end = Time.unscaledTime + seconds;
+        while (GameObject.Find(path) == null)
+        {
+            if (Time.unscaledTime >= end) return "until: " + path + " is not active after " + seconds + " s";
+            RunFrame();
+        }
+        return "until: " + path + " is active";
+    }
+
+    string Click(string path)
+    {
+        var go = GameObject.Find(path);
+        if (go == null) return "click: no active object at " + path;
+        var position = (Vector2)go.transform.position;
+        var hit = new RaycastResult { gameObject = go, screenPosition = position };
+        var data = new PointerEventData(EventSystem.current)
+        {
+            position = position, pressPosition = position, pointerCurrentRaycast = hit, pointerPressRaycast = hit,
+            rawPointerPress = go, pointerEnter = go, eligibleForClick = true, clickCount = 1, clickTime = Time.unscaledTime,
+        };
+        var hovered = new List<GameObject>();
+        for (var t = go.transform; t != null; t = t.parent) hovered.Add(t.gameObject);
+        foreach (var h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerEnterHandler);
+        EngineLoop.SetPointer(position, true);
+        data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
+            ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+        RunFrame();
+        EngineLoop.SetPointer(position, false);
+        ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+        if (data.pointerPress != null && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(go))
+            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
+        foreach (var h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerExitHandler);
+        RunFrame();
+        return "";
+    }
+
+    string Type(string path, string text)
+    {
+        var input = GameObject.Find(path)?.GetComponent<InputField>();
+        if (input == null) return "type: no active input at " + path;
+        foreach (var ch in text) input.text += ch;
+        input.onEndEdit.Invoke(input.text);
+        RunFrame();
+        return "";
+    }
+
+    /// <summary>The screen: every active object under the canvases, indented by depth, with its path and state.</summary>
+    public string Tree()
+    {
+        var screen = new StringBuilder();
+        foreach (var canvas in UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null))
+            Print(canvas.transform, "", 0, screen);
+        return screen.ToString().TrimEnd();
+    }
+
+    static void Print(Transform t, string parentPath, int depth, StringBuilder screen)
+    {
+        if (!t.gameObject.activeSelf) return;
+        var path = parentPath == "" ? t.name : parentPath + "/" + t.name;
+        screen.Append(' ', depth * 2).Append(path).Append(State(t.gameObject)).AppendLine();
+        foreach (Transform child in t) Print(child, path, depth + 1, screen);
+    }
+
+    static string State(GameObject go)
+    {
+        var seen = new List<string>();
+        var text = go.GetComponent<Text>();
+        if (text != null && text.enabled) seen.Add("\"" + text.text + "\"");
+        var input = go.GetComponent<InputField>();
+        if (input != null) seen.Add("input \"" + input.text + "\"" + (input.interactable ? "" : " disabled"));
+        var toggle = go.GetComponent<Toggle>();
+        if (toggle != null) seen.Add("toggle " + (toggle.isOn ? "on" : "off") + (toggle.interactable ? "" : " disabled"));
+        var slider = go.GetComponent<Slider>();
+        if (slider != null) seen.Add("slider " + slider.value.ToString(CultureInfo.InvariantCulture));
+        var button = go.GetComponent<Button>();
+        if (button != null)
+        {
+            var label = go.GetComponentsInChildren<Text>().Select(x => x.text).FirstOrDefault(x => !string.IsNullOrEmpty(x));
+            seen.Add("button" + (label == null ? "" : " \"" + label + "\"") + (button.interactable ? "" : " disabled"));
+        }
+        else if (input == null && toggle == null && go.GetComponent<IPointerClickHandler>() != null) seen.Add("clickable");
+        return string.Concat(seen.Select(s => "  [" + s + "]"));
+    }
+
+    public static int Main(string[] args)
+    {
+        var player = new Player(true);
+        player.Start();
+        var commands = new BlockingCollection<string>();
+        new Thread(() =>
+        {
+            for (string line; (line = Console.ReadLine()) != null;) commands.Add(line);
+            commands.CompleteAdding();
+        }) { IsBackground = true }.Start();
+        while (!player.Quit && !commands.IsCompleted)
+        {
+            if (!commands.TryTake(out var line))
+            {
+                player.RunFrame();
+                continue;
+            }
+            Console.WriteLine("> " + line);
+            var output = player.Run(line);
+            if (output != "") Console.WriteLine(output);
+        }
+        return 0;
+    }
+}
