@@ -1,6 +1,6 @@
 // Stand-in of the Unity engine's API (not Unity's code): the device around the game. Application
 // and PlayerPrefs keep their files in the folder that the setting UNITY_DATA_PATH gives (default
-// ~/.local/share/unity-standin); Resources reads src/Resources (or the folder UNITY_RESOURCES
+// ~/.local/share/unity-standin); Resources reads src/Resources as Assets.cs reads files (or the folder UNITY_RESOURCES
 // gives); Screen has a phone's size in portrait, 1080 x 1920, unless UNITY_SCREEN says "WxH";
 // Debug writes to standard output; SceneManager loads a scene in the next frame (scenes are not
 // written: the objects the game looks up by name are made by the player); Input is fed by the player.
@@ -186,7 +186,7 @@ namespace UnityEngine
         }
 
         /// <summary>The file that a Resources path names: the path without its extension, as Unity names assets.</summary>
-        internal static string FindFile(string path)
+        static string FindFile(string path)
         {
             var dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
             var name = Path.GetFileName(path);
@@ -202,12 +202,7 @@ namespace UnityEngine
         {
             if (cache.TryGetValue((path, systemTypeInstance), out var cached) && cached) return cached;
             var file = FindFile(path);
-            if (file == null) return null;
-            Object asset = systemTypeInstance.IsAssignableFrom(typeof(TextAsset))
-                ? new TextAsset(File.ReadAllBytes(file))
-                : (Object)Activator.CreateInstance(systemTypeInstance, true);
-            asset.name = Path.GetFileName(path);
-            return cache[(path, systemTypeInstance)] = asset;
+            return file == null ? null : cache[(path, systemTypeInstance)] = AssetFile.Read(file, systemTypeInstance);
         }
 
         public static void UnloadAsset(Object assetToUnload)
@@ -216,12 +211,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation(null);
-    }
-
-    public class AssetBundle : Object
-    {
-        internal string[] assetNames = new string[0];
-        public string[] GetAllAssetNames() => assetNames.ToArray();
     }
 }
 
