@@ -1,0 +1,3 @@
+// Stand-in of the SimpleJson library: its namespace, imported by the game (ApplePurchase) and never
+// used.
+namespace SimpleJson { }
