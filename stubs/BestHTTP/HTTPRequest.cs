@@ -19,7 +19,9 @@ namespace BestHTTP
         static readonly HttpClient Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
         readonly CancellationTokenSource _abort = new CancellationTokenSource();
+        readonly OnRequestFinishedDelegate _callback;
         HTTPUrlEncodedForm _form;
+        HTTPResponse _response;
 
         public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
 
@@ -28,14 +30,13 @@ namespace BestHTTP
             Uri = uri;
             CurrentUri = uri;
             MethodType = methodType;
-            Callback = callback;
+            _callback = callback;
         }
 
         public Uri Uri { get; }
         /// <summary>Where the request ended up, after any redirection.</summary>
         public Uri CurrentUri { get; private set; }
         public HTTPMethods MethodType { get; set; }
-        public OnRequestFinishedDelegate Callback { get; set; }
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
         public bool DisableCache { get; set; }
         public bool UseStreaming { get; set; }
@@ -43,7 +44,6 @@ namespace BestHTTP
 
         public HTTPRequestStates State { get; private set; } = HTTPRequestStates.Initial;
         public Exception Exception { get; private set; }
-        public HTTPResponse Response { get; private set; }
         public long Uploaded { get; private set; }
         public long UploadLength { get; private set; }
         public long Downloaded { get; private set; }
@@ -93,7 +93,7 @@ namespace BestHTTP
                             var response = new HTTPResponse((int)reply.StatusCode, reply.ReasonPhrase);
                             using (var stream = await reply.Content.ReadAsStreamAsync(cancel.Token))
                                 await ReadBody(stream, response, cancel.Token);
-                            Response = response;
+                            _response = response;
                             State = HTTPRequestStates.Finished;
                         }
                     }
@@ -130,7 +130,7 @@ namespace BestHTTP
         /// <summary>Runs the callback on the main thread; an exception in it is logged, as Unity logs one from Update.</summary>
         internal void CallBack()
         {
-            try { Callback?.Invoke(this, Response); }
+            try { _callback?.Invoke(this, _response); }
             catch (Exception e) { Debug.LogException(e); }
         }
     }

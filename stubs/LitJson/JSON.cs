@@ -1,6 +1,6 @@
 // Stand-in of the SimpleJSON-style parser that the game has as LitJson.JSON (not its code): a JSON
-// tree read with Newtonsoft.Json, walked by key and index, read as text or number. A missing key
-// or index gives an empty node (Value "", numbers 0), so a chain of lookups does not throw.
+// tree read with Newtonsoft.Json, walked by key and through its children, read as text or number.
+// A missing key gives an empty node (Value "", numbers 0), so a chain of lookups does not throw.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -26,7 +26,6 @@ namespace LitJson
         internal JSONNode(JToken token) { _token = token; }
 
         public JSONNode this[string aKey] => new JSONNode((_token as JObject)?[aKey]);
-        public JSONNode this[int aIndex] => new JSONNode(_token is JArray a && aIndex >= 0 && aIndex < a.Count ? a[aIndex] : null);
 
         /// <summary>A string as it is; a number or true/false as its text; an object or array as its JSON; null or missing as "".</summary>
         public string Value
@@ -38,20 +37,17 @@ namespace LitJson
                     case null: case JTokenType.Null: case JTokenType.Undefined: return string.Empty;
                     case JTokenType.String: return (string)_token;
                     case JTokenType.Object: case JTokenType.Array: return ToString();
-                    default: return _token.ToString(Formatting.None).Trim('"');
+                    default: return _token.ToString(Formatting.None);
                 }
             }
         }
 
         public int AsInt => int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : (int)AsDouble;
         public float AsFloat => (float)AsDouble;
-        public bool AsBool => bool.TryParse(Value, out var b) ? b : AsDouble != 0;
         double AsDouble => double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : 0;
 
         /// <summary>This node when it is an object; null otherwise.</summary>
         public JSONNode AsObject => _token is JObject ? this : null;
-
-        public int Count => _token is JContainer c && (c is JObject || c is JArray) ? (c is JObject o ? o.Count : ((JArray)c).Count) : 0;
 
         /// <summary>The values of an object or the items of an array, in order.</summary>
         public IEnumerable<JSONNode> Childs =>
