@@ -7,6 +7,9 @@ using System.Collections.Generic;
 /// </summary>
 public class ActorHero : ICloneable 
 {
+	// A skill whose status is at most this is not learned yet.
+	public const int SKILL_STATUS_UNLOCK = GameConstant.ACTOR_HERO_SKILL_STATUS_UNLOCKED;
+
 	private FigureRoleVO _figureRoleVO;
 
 	public long id {get; set;}

@@ -752,7 +752,7 @@ public class ChainChallengeChangeTeamView : BaseView, ITableViewDataSource
                 {
                     HUDView.Remove();
 
-                    if (GameUtil.CheckResponse(response, isShowTip: true) && response.ok)
+                    if (GameUtil.CheckResponse(response, showErrorMessage: true) && response.ok)
                     {
                         Result<ActorChainBattleChapter> result = response.message as Result<ActorChainBattleChapter>;
                         // The local chapter state is replaced only after a successful reply, then

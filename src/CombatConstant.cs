@@ -739,4 +739,19 @@ public class CombatConstant
     #endregion
     #endregion
 
+    #region 战斗动画事件 (COMBAT_EVENT 的 data，SkillHandleProcessor 的 case 标签)
+    public const int COMBAT_ATTACKING = 3;
+    public const int COMBAT_HURT = 4;
+    public const int COMBAT_SKILL_LOOP = 5;
+    public const int COMBAT_SKILL_WALK = 6;
+    public const int COMBAT_SKILL_END = 7;
+    public const int COMBAT_SKILL_END_COMPLETED = 8;
+    public const int COMBAT_HURT_COMPLETED = 11;
+    public const int COMBAT_DIE_COMPLETED = 14;
+    public const int COMBAT_ATTACK_01 = 15;
+    public const int COMBAT_ATTACK_02 = 16;
+    public const int COMBAT_ATTACK_02_COMPLETED = 17;
+    public const int COMBAT_ATTACK_01_COMPLETED = 18;
+    public const int COMBAT_ADD_BUFF_COMPLETED = 19;
+    #endregion
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
-using Game;
+using static Game;
 using System.Linq;
 
 public static class DataHelper
@@ -873,7 +873,7 @@ public static class DataHelper
         var shopIap = GetShopIaps().Find(item => item.id == iapId);
         if (shopIap != null)
         {
-            shopIap.iapType = Game.IapType.Crystal;
+            shopIap.iapType = IapType.Crystal;
             return shopIap;
         }
 

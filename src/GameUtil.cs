@@ -110,7 +110,7 @@ public static class GameUtil
                 ActorSite actorSite = GameData.actor.GetActorSite(siteId);
                 if (actorSite != null && actorSite.status >= 0)
                 {
-                    SiteBasic siteBasic = DataHelper.GetSite(siteId);
+                    Site siteBasic = DataHelper.GetSite(siteId);
                     StoryVO storyVO = StoryVO.Initialize(siteBasic);
                     Game.ViewManager.CloseView<TaskView>();
                     Game.ViewManager.OpenStoryView(storyVO);
@@ -338,7 +338,7 @@ public static class GameUtil
         return _bralezaUdid;
     }
 
-    public static void ShowCombatAwards(List<AwardVO> vos, Action callback)
+    public static void ShowCombatAwards(List<AwardVO> vos, Action callback = null)
     {
         if (Utils.IsEmpty(vos))
         {
@@ -481,7 +481,7 @@ public static class GameUtil
         }
     }
 
-    public static List<AwardVO> InitializeCombatAcquisition(List<Acquisition> rewards, List<Acquisition> bonus)
+    public static List<AwardVO> InitializeCombatAcquisition(List<Acquisition> rewards, List<Acquisition> bonus = null)
     {
         List<Acquisition> acquisition = new List<Acquisition>();
         if (rewards != null)

@@ -189,7 +189,7 @@ public class GooglePlayerAccount : IAccountSdk
 		var checkData = _actionStatus.SafeGet(actionType);
 		_actionStatus.Remove(actionType);
 		if(checkData.First.success){
-			callback.SafeInvoke(new SDKResult(message:checkData.Second));
+			callback.SafeInvoke(new SDKResult(result:checkData.Second));
 		}else{
 			callback.SafeInvoke(new SDKResult(new SDKError(1, checkData.First.message)));
 		}

@@ -143,7 +143,7 @@ public class GooglePlayerPayment : IPaymentSdk
 		var checkData = _actionStatus.SafeGet(actionType);
 		_actionStatus.Remove(actionType);
 		if(checkData.First.success) {
-			callback(new SDKResult(message:checkData.Second));
+			callback(new SDKResult(result:checkData.Second));
 		}
         else
         {

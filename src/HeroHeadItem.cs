@@ -200,7 +200,7 @@ public class HeroHeadItem : CustomComponent
 				this._isAdvance = false;
 				UIUtils.SetSprite(this.clickImage, "icon_select_hero_01", false);
 			}
-			this.textureFactory.SpriteFactory.SetSprite(this.heroHeadImage, heroHeadVO.headIcon, false, false, true, null);
+			textureFactory.SpriteFactory.SetSprite(this.heroHeadImage, heroHeadVO.headIcon, false, false, true, null);
 			flag = string.IsNullOrEmpty(heroHeadVO.weaponIcon);
 			if (flag)
 			{

@@ -5,6 +5,14 @@ using UnityEngine;
 /// </summary>
 public class HeroHeadVO : FigureVO
 {   
+    /// <summary>
+    /// The showType a hero head slot is refreshed with: 1 for the merge view's slots.
+    /// </summary>
+    public static class HeroHeadType
+    {
+        public const int HeroMerge = 1;
+    }
+
     public HeroHeadVO()
     {
         

@@ -18,7 +18,7 @@ public class LocalArena
     /// <summary>
     /// Overwrites the saved state completely with the given values and writes it at once.
     /// </summary>
-    public static void Initialize(ActorArenaRecord actorArenaRecord, bool isMatched, bool isEndCombat)
+    public static void Initialize(ActorArenaRecord actorArenaRecord, bool isMatched, bool isEndCombat = false)
     {
         LocalArena localArena =  GetLocalArena();
 

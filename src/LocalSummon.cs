@@ -16,7 +16,7 @@ public class LocalSummon
     /// <summary>
     /// Overwrites all saved fields and writes them at once.
     /// </summary>
-    public static void Initialize(ActorSummonRecord actorSummonRecord, bool isReddem, bool isEndSummon)
+    public static void Initialize(ActorSummonRecord actorSummonRecord, bool isReddem = false, bool isEndSummon = false)
     {
         LocalSummon localSummon = GetLocalSummon();
 

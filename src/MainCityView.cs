@@ -227,7 +227,7 @@ public class MainCityView : BaseView
         }
 
         // The tower view always starts from a StoryVO built with the training tower type and 1.
-        var data = StoryVO.Initialize((int)Type.Trainingtower, 1);
+        var data = StoryVO.Initialize((int)HomeItemType.TrainingTower, 1);
 
         Game.ViewManager.OpenTrainingTowerView(data);
     }

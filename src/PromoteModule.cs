@@ -105,5 +105,9 @@ public enum ViewType : byte
     /// <summary>
     /// [notification bar dialog]
     /// </summary>
-    MODAL_DIALOG_SMALL = 7
+    MODAL_DIALOG_SMALL = 7,
+    /// <summary>
+    /// Views of this type and above go on the back stack: full-screen windows and dialogs.
+    /// </summary>
+    CONTROLLER_PAGE_VIEW = MODAL_WINDOW_FULL
 }

@@ -83,6 +83,10 @@ public class SkillVO {
 }
 
 public class SkillDetailVO : SkillVO {
+    public const int STATUS_LOCK = GameConstant.ACTOR_HERO_SKILL_STATUS_LOCKED;
+    public const int STATUS_UNLOCK = GameConstant.ACTOR_HERO_SKILL_STATUS_UNLOCKED;
+    public const int STATUS_LEARNED = GameConstant.ACTOR_HERO_SKILL_STATUS_LEARNED;
+    public const int STATUS_USED = GameConstant.ACTOR_HERO_SKILL_STATUS_EQUIPED;
 	public int skillPoint;
 	public int skillLevel;
 	public int requireStar;

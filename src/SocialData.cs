@@ -1,6 +1,5 @@
 using UnityEngine;
 using SQLite4Unity3d;
-using Utils = StringHelper;
 
 
 /// <summary>

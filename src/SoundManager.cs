@@ -230,7 +230,7 @@ public class SoundManager
     /// <summary>
     /// Handler is always called, either after the fade-out or at once if the name is not tracked.
     /// </summary>
-    public void StopBGM(string name, Action handler)
+    public void StopBGM(string name, Action handler = null)
     {
         GameObject music = null;
         if (_gameObjectsDict.TryGetValue(name, out music))
@@ -361,7 +361,7 @@ public class SoundManager
 
     #endregion
 
-    public void SetBGMVolume(float targetVolume, Action handler)
+    public void SetBGMVolume(float targetVolume, Action handler = null)
     {
         GameObject music = null;
         if (!string.IsNullOrEmpty(_currentBGM) && _gameObjectsDict.TryGetValue(_currentBGM, out music))

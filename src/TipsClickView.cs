@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Attribute;
 using Dict;
 using UnityEngine;
 using UnityEngine.UI;

@@ -54,9 +54,9 @@ public class TrainingTowerView : BaseView
 	public override void OnEnter()
 	{
 		base.OnEnter();
-		Game.ViewManager.ShowView<CombatTeamsView>(null, isDisposePrevious: false, forceUpdate: true);
-		Game.ViewManager.ShowView<MainButtonView>(null, isDisposePrevious: false, forceUpdate: true);
-		Game.ViewManager.ShowView<TrainingTowerHeadView>(null, isDisposePrevious: false, forceUpdate: true);
+		Game.ViewManager.ShowView<CombatTeamsView>(null, closeOthers: false);
+		Game.ViewManager.ShowView<MainButtonView>(null, closeOthers: false);
+		Game.ViewManager.ShowView<TrainingTowerHeadView>(null, closeOthers: false);
 		SetBackground();
 		StoryVO storyVO = (StoryVO)data;
 		// Cells must exist before positioning and before the detail view indexes them.

@@ -39,7 +39,7 @@ public static class UIUtils {
     }
     
     //设置透明的图片
-    public static void SetLucidSprite(Image _img)
+    public static void SetLucidSprite(this Image _img)
     {
         if (_empty == null)
         {
@@ -70,7 +70,7 @@ public static class UIUtils {
         });
     }
 
-    public static void SetTransforLayer(GameObject tf, string layerName, bool isApplyForChild = true) {
+    public static void SetTransforLayer(this GameObject tf, string layerName, bool isApplyForChild = true) {
         int layer = LayerMask.NameToLayer(layerName);
         // Includes inactive children. Index 0 is the root itself, so with isApplyForChild false
         // only the root changes.
@@ -117,7 +117,7 @@ public static class UIUtils {
     }
 
     //取消灰色material
-    public static void UnGreyImage(MaskableGraphic image) {
+    public static void UnGreyImage(this MaskableGraphic image) {
         if (image != null) {
             if (_uiDefaultMaterial == null) {
                 _uiDefaultMaterial = Resources.Load<Material>("material/UIDefaultMaterial");
@@ -127,7 +127,7 @@ public static class UIUtils {
     }
 
     //加黑materia
-    public static void DarkImage(MaskableGraphic image) {
+    public static void DarkImage(this MaskableGraphic image) {
         if (image != null) {
             if (_uiDefaultDarkMaterial == null) {
                 _uiDefaultDarkMaterial = Resources.Load<Material>("material/UIDefaultDark");
@@ -203,4 +203,22 @@ public static class UIUtils {
         return 1;
     }
 
+
+    // A RectTransform's own width and height: setting one changes its size delta so that the rect
+    // gets that size under its anchors.
+    public static float GetWidth(this RectTransform rt) {
+        return rt.rect.width;
+    }
+
+    public static float GetHeight(this RectTransform rt) {
+        return rt.rect.height;
+    }
+
+    public static void SetWidth(this RectTransform rt, float width) {
+        rt.sizeDelta = new Vector2(rt.sizeDelta.x + width - rt.rect.width, rt.sizeDelta.y);
+    }
+
+    public static void SetHeight(this RectTransform rt, float height) {
+        rt.sizeDelta = new Vector2(rt.sizeDelta.x, rt.sizeDelta.y + height - rt.rect.height);
+    }
 }

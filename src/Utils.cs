@@ -52,7 +52,7 @@ public static class Utils {
     /// Null yields 0. A failed or overflowing conversion is logged and also yields 0. Doubles are
     /// rounded, so 3.7 becomes 4.
     /// </summary>
-    public static int CheckInt<T>(T val) {
+    public static int CheckInt<T>(this T val) {
         int num = 0;
         try {
             num = Convert.ToInt32(val);
@@ -72,7 +72,7 @@ public static class Utils {
         return data != null && data.Any();
     }
 
-    public static bool IsEmpty<T>(IEnumerable<T> data) {
+    public static bool IsEmpty<T>(this IEnumerable<T> data) {
         return ! IsAny(data);
     }
 
@@ -80,7 +80,7 @@ public static class Utils {
     /// Without a predicate this returns element 0, or default for a null or empty list. With one it
     /// returns the first match or default, so a stored default cannot be told apart from no match.
     /// </summary>
-    public static T First<T>(IList<T> collection, Func<T, bool> predicate = null) {
+    public static T First<T>(this IList<T> collection, Func<T, bool> predicate = null) {
         if (predicate == null) {
             return IsEmpty(collection) ? default(T) : collection[0];
         }
@@ -98,7 +98,7 @@ public static class Utils {
         return IsEmpty(collection) ? default(T) : collection[collection.Count - 1];
     }
 
-    public static IDictionary<TK, TV> Merge<TK, TV>(IDictionary<TK, TV> dict1, IDictionary<TK, TV> dict2) {
+    public static IDictionary<TK, TV> Merge<TK, TV>(this IDictionary<TK, TV> dict1, IDictionary<TK, TV> dict2) {
         if (IsEmpty(dict1) || IsEmpty(dict2)) {
             return dict1;
         }
@@ -110,7 +110,7 @@ public static class Utils {
         return dict1;
     }
 
-    public static void Each<T>(IEnumerable<T> data, Action<T> handler) {
+    public static void Each<T>(this IEnumerable<T> data, Action<T> handler) {
         if (IsEmpty(data)) {
             return;
         }
@@ -136,11 +136,11 @@ public static class Utils {
     /// An out-of-range index returns default instead of throwing. The collection itself must not be
     /// null.
     /// </summary>
-    public static T SafeGet<T>(IList<T> collection, int index) {
+    public static T SafeGet<T>(this IList<T> collection, int index) {
         return (index < 0 || index >= collection.Count) ? default(T) : collection[index];
     }
 
-    public static V SafeGet<K, V>(IDictionary<K, V> dict, K key) {
+    public static V SafeGet<K, V>(this IDictionary<K, V> dict, K key) {
         V val;
         if (dict.TryGetValue(key, out val)) {
             return val;
@@ -149,19 +149,19 @@ public static class Utils {
         return default(V);
     }
 
-    public static void SafeInvoke(Action action) {
+    public static void SafeInvoke(this Action action) {
         if (action != null) {
             action();
         }
     }
 
-    public static void SafeInvoke<T>(Action<T> action, T arg) {
+    public static void SafeInvoke<T>(this Action<T> action, T arg) {
         if (action != null) {
             action(arg);
         }
     }
 
-    public static List<T> Map<V, T>(IEnumerable<V> collection, Func<V, T> transform) {
+    public static List<T> Map<V, T>(this IEnumerable<V> collection, Func<V, T> transform) {
         var list = new List<T>();
         foreach (var elem in collection) {
             list.Add(transform(elem));

@@ -8,12 +8,14 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
-using System.Threading.Tasks;
 using BestHTTP.Forms;
 using UnityEngine;
 
 namespace BestHTTP
 {
+    // Inside the namespace, so that it is not hidden by the game's own class Task.
+    using System.Threading.Tasks;
+
     public class HTTPRequest
     {
         static readonly HttpClient Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
