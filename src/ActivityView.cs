@@ -87,7 +87,7 @@ public class ActivityView : Dialog {
       UIEventTrigger.Get(_rightButton).onClick = OnClickRightButton;
       UIEventTrigger.Get(_activityGO).onBeginDrag = OnBeginDarg;
       UIEventTrigger.Get(_activityGO).onEndDrag = OnEndDrag;
-      UIEventListener.Get(_activityGO).onClick = OnClickActivityImage;
+      UIEventTrigger.Get(_activityGO).onClick = OnClickActivityImage;
    }
 
    public override void RemoveListener() {
