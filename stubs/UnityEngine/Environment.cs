@@ -54,7 +54,7 @@ namespace UnityEngine
         static void Write(LogType type, object message, string stackTrace = "")
         {
             var text = message?.ToString() ?? "Null";
-            Console.Out.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text);
+            Console.Out.WriteLine((type == LogType.Log ? text : "[" + type + "] " + text) + (type == LogType.Exception ? "\n" + stackTrace : ""));
             Console.Out.Flush();
             Application.Report(text, stackTrace, type);
         }

@@ -268,3 +268,9 @@ namespace AOT
         public MonoPInvokeCallbackAttribute(Type type) { }
     }
 }
+
+namespace UnityEngine
+{
+    // An asset object of the project's own class; read from an .asset file (Assets.cs).
+    public class ScriptableObject : Object { }
+}

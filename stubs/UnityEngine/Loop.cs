@@ -185,7 +185,7 @@ namespace UnityEngine
                 invokes.Remove(inv);
                 if (!inv.owner.destroyed) Send(inv.owner, inv.method);
             }
-            foreach (var op in operations.Where(o => o.frame < Time.frameCount).ToList()) op.Step();
+            foreach (var op in operations.Where(o => o.Ready).ToList()) op.Step();
             Resume(c => !(c.wait is WaitForEndOfFrame));
             foreach (var mb in behaviours.ToList())
                 if (!mb.destroyed && mb.isActiveAndEnabled && !pendingStart.Contains(mb)) Send(mb, "LateUpdate");
@@ -332,20 +332,25 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        internal Action onStep;
-        internal readonly int frame = Time.frameCount;
+        readonly Action _onDone;
+        readonly Func<bool> _ready;
+        readonly int _frame = Time.frameCount;
 
-        internal AsyncOperation(Action step)
+        /// <summary>Done in a later frame, once ready (when given) says so; then onDone runs.</summary>
+        internal AsyncOperation(Action onDone, Func<bool> ready = null)
         {
-            onStep = step;
+            _onDone = onDone;
+            _ready = ready;
             World.operations.Add(this);
         }
+
+        internal bool Ready => _frame < Time.frameCount && (_ready == null || _ready());
 
         internal void Step()
         {
             World.operations.Remove(this);
             isDone = true;
-            onStep?.Invoke();
+            _onDone?.Invoke();
         }
     }
 

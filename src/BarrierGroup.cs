@@ -1,0 +1,6 @@
+/// <summary>
+/// A destructible barrier on the battle map.
+/// </summary>
+public class BarrierGroup : SpriteComponent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A hero or an enemy on the battle map.
+/// </summary>
+public class RoleGroup : SpriteComponent
+{
+}
