@@ -161,7 +161,6 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        string _folder;
         Dictionary<string, string> _files;
 
         public static AssetBundle LoadFromFile(string path)
@@ -169,7 +168,7 @@ namespace UnityEngine
             if (!Directory.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
             var files = Directory.GetFiles(path, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
                 .ToDictionary(f => Path.GetRelativePath(path, f).Replace('\\', '/').ToLowerInvariant());
-            return new AssetBundle { _folder = path, _files = files, name = Path.GetFileName(path) };
+            return new AssetBundle { _files = files, name = Path.GetFileName(path) };
         }
 
         public string[] GetAllAssetNames() => _files.Keys.ToArray();

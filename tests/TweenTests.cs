@@ -1,0 +1,26 @@
+using UnityEngine;
+using UTween;
+using Xunit;
+
+// A view opens with its enter action (ViewActions.BaseViewEnterAction) and goes on when it completes.
+public class TweenTests
+{
+    [Fact]
+    public void AViewsEnterActionReachesItsEndAndCompletesOnceAfterItsDuration()
+    {
+        EngineLoop.Reset();
+        var view = new GameObject("View");
+        int completed = 0;
+        ViewActions.BaseViewEnterAction().Execute(view, null, () => completed++, null);
+
+        Assert.Equal(Vector3.zero, view.transform.localScale);
+        for (int i = 0; i < 6; i++) EngineLoop.Frame(1 / 30f);
+        Assert.Equal(0, completed);
+        Assert.NotEqual(Vector3.zero, view.transform.localScale);
+        Assert.NotEqual(Vector3.one, view.transform.localScale);
+
+        for (int i = 0; i < 30; i++) EngineLoop.Frame(1 / 30f);
+        Assert.Equal(1, completed);
+        Assert.Equal(Vector3.one, view.transform.localScale);
+    }
+}
