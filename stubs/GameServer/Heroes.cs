@@ -1,0 +1,174 @@
+// Stand-in of the game server's hero commands: level up (the level tables' experience, paid with the
+// colour's level-up article, article 45 covering a shortfall, as the client's HeroLevelUpConfirmView
+// counts it), advance (hero_advance), merge (hero_grade), evolve (hero_evolution), dismiss, and
+// learning, equipping and inheriting skills (hero_skill, role_skill_category, role_skill).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+    internal sealed partial class Cmd
+    {
+        int Color(ActorHero h) => D.Hero(h.heroId)?.I("color") ?? 0;
+
+        object LevelUp(ActorHero h, int target)
+        {
+            var cur = D.Level(h.level);
+            var next = D.Level(target);
+            if (target <= h.level || cur == null || next == null) throw new Fail(Err.NotAllowed, "cannot reach level " + target);
+            var cost = Math.Max(0, next.L("cumulative_exp_required") - (cur.L("cumulative_exp_required") + h.exp));
+            var article = D.One("hero_level_up", "color", Color(h))?.I("consume_article") ?? Jewel;
+            var own = Math.Min(Articles(article), cost);
+            if (cost - own > (article == Jewel ? 0 : Articles(Jewel))) throw new Fail(Err.NoArticle, "not enough articles to level up");
+            if (own > 0) AddArticle(article, -own);
+            if (cost > own) AddArticle(Jewel, -(cost - own));
+            for (int l = h.level + 1; l <= target; l++) h.sp += D.Level(l)?.I("gain_sp") ?? 0;
+            h.level = target;
+            h.exp = 0;
+            PutHero(h);
+            return h;
+        }
+
+        /// <summary>Experience won in a combat: levels follow hero_exp_require (each level's exp_require), with their sp.</summary>
+        void GainExp(ActorHero h, int exp, int sp)
+        {
+            h.exp += Math.Max(0, exp);
+            h.sp += Math.Max(0, sp);
+            for (var next = D.Level(h.level + 1); next != null && h.exp >= next.I("exp_require"); next = D.Level(h.level + 1))
+            {
+                h.exp -= next.I("exp_require");
+                h.level++;
+                h.sp += next.I("gain_sp");
+            }
+            PutHero(h);
+        }
+
+        object Advance(ActorHero h)
+        {
+            var row = D.T("hero_advance").FirstOrDefault(r => r.I("star") == h.star && r.I("grade") == h.grade && r.I("color") == Color(h));
+            if (row == null || D.HeroStar(h.heroId, h.star + 1) == null) throw new Fail(Err.NotAllowed, "the hero cannot advance");
+            if (h.level < row.I("min_level")) throw new Fail(Err.NotAllowed, "the hero needs level " + row.I("min_level"));
+            PayArticles(row.S("consume_Article"));
+            h.star++;
+            h.level = 1;
+            h.exp = 0;
+            UnlockSkills(h);
+            PutHero(h);
+            return h;
+        }
+
+        object Merge(ActorHero h, ActorHero other)
+        {
+            if (h.id == other.id || h.heroId != other.heroId) throw new Fail(Err.NotAllowed, "only a copy of the same hero merges");
+            if (h.grade >= MaxGrade) throw new Fail(Err.NotAllowed, "the hero is at the highest grade");
+            h.grade++;
+            h.sp += D.One("hero_grade", "hero_star", other.star)?.I("gain_sp") ?? 0;
+            DropHero(other.id);
+            PutHero(h);
+            return h;
+        }
+
+        object Evolve(ActorHero h, int targetHero)
+        {
+            var row = D.T("hero_evolution").FirstOrDefault(r => r.I("hero_id") == targetHero && r.I("consume_hero_id") == h.heroId)
+                ?? throw new Fail(Err.NotAllowed, "the hero cannot evolve into " + targetHero);
+            if (h.level < row.I("minimum_hero_min_level") || h.star < row.I("consume_hero_min_star")) throw new Fail(Err.NotAllowed, "the hero is not ready to evolve");
+            PayArticles(row.S("consume_article"));
+            h.heroId = targetHero;
+            h.skills = h.skills.Where(s => D.RequireStars(targetHero, s.Key).Length > 0).ToDictionary(s => s.Key, s => s.Value);
+            UnlockSkills(h);
+            PutHero(h);
+            return h;
+        }
+
+        /// <summary>Dismissing gives back the level-up articles its experience cost.</summary>
+        object Dismiss(ActorHero h)
+        {
+            var spent = (D.Level(h.level)?.L("cumulative_exp_required") ?? 0) + h.exp;
+            DropHero(h.id);
+            var article = D.One("hero_level_up", "color", Color(h))?.I("consume_article") ?? Jewel;
+            if (spent > 0) AddArticle(article, spent);
+            return C.articles?.modified.Values.ToList() ?? new List<ActorArticle>();
+        }
+
+        /// <summary>Learns, for free, every skill level that the hero's star opens and it has not got; the first
+        /// category of each skill type is equipped when none of that type is.</summary>
+        void UnlockSkills(ActorHero h)
+        {
+            foreach (var hs in D.T("hero_skill").Where(r => r.I("hero_id") == h.heroId))
+            {
+                var cat = hs.I("category_id");
+                var stars = hs.Ints("require_star");
+                var level = stars.TakeWhile(s => s <= h.star).Count();
+                if (level == 0 || (h.skills.TryGetValue(cat, out var had) && had.skillLevel >= level)) continue;
+                var type = D.Category(cat)?.I("skill_type") ?? 0;
+                var equipped = h.skills.Values.Any(s => s.status == 3 && (D.Category(s.skillCategoryId)?.I("skill_type") ?? 0) == type);
+                h.skills[cat] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = level, status = had?.status ?? (equipped ? 2 : 3) };
+            }
+        }
+
+        /// <summary>A skill id names a role_skill (its category and level come from role_skill_category), or a category.</summary>
+        (int cat, int level) SkillOf(int id, ActorHero h)
+        {
+            var (cat, level) = D.CategoryOfSkill(id);
+            if (cat != null) return (cat.I("id"), level);
+            if (D.Category(id) != null) return (id, (h.skills.GetValueOrDefault(id)?.skillLevel ?? 0) + 1);
+            throw new Fail(Err.BadRequest, "no skill " + id);
+        }
+
+        int SkillSp(int cat, int level) => D.Skill(D.Category(cat)?.Ints("skill_id").ElementAtOrDefault(level - 1) ?? 0)?.I("sp") ?? 0;
+
+        object Learn(ActorHero h, int skillId, bool equip)
+        {
+            var (cat, level) = SkillOf(skillId, h);
+            var stars = D.RequireStars(h.heroId, cat);
+            if (level < 1 || level > stars.Length || stars[level - 1] > h.star) throw new Fail(Err.NotAllowed, "the hero cannot learn this skill");
+            var had = h.skills.GetValueOrDefault(cat);
+            if (had != null && had.skillLevel >= level) throw new Fail(Err.Claimed, "the skill is learnt");
+            var cost = SkillSp(cat, level);
+            if (h.sp < cost) throw new Fail(Err.NotAllowed, "not enough sp");
+            h.sp -= cost;
+            h.skills[cat] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = level, status = had?.status == 3 ? 3 : 2 };
+            if (equip) Equip(h, cat);
+            PutHero(h);
+            return h;
+        }
+
+        void Equip(ActorHero h, int cat)
+        {
+            var type = D.Category(cat)?.I("skill_type") ?? 0;
+            foreach (var s in h.skills.Values.Where(s => s.status == 3 && (D.Category(s.skillCategoryId)?.I("skill_type") ?? 0) == type)) s.status = 2;
+            h.skills[cat].status = 3;
+        }
+
+        object EquipSkills(ActorHero h, IEnumerable<int> ids)
+        {
+            var cats = ids.Select(id => SkillOf(id, h).cat).ToList();
+            if (cats.Any(c => !h.skills.ContainsKey(c))) throw new Fail(Err.NotAllowed, "a skill is not learnt");
+            foreach (var s in h.skills.Values.Where(s => s.status == 3)) s.status = 2;
+            foreach (var c in cats) Equip(h, c);
+            PutHero(h);
+            return h;
+        }
+
+        /// <summary>Learns skills that another hero has learnt, for their sp, and dismisses that hero.</summary>
+        object Inherit(ActorHero h, ActorHero from, IEnumerable<int> ids)
+        {
+            if (h.id == from.id) throw new Fail(Err.BadRequest, "a hero cannot inherit from itself");
+            foreach (var id in ids)
+            {
+                var (cat, level) = SkillOf(id, from);
+                if (!from.skills.TryGetValue(cat, out var src) || src.skillLevel < level) throw new Fail(Err.NotAllowed, "the other hero has not learnt " + id);
+                var cost = SkillSp(cat, level);
+                if (h.sp < cost) throw new Fail(Err.NotAllowed, "not enough sp");
+                h.sp -= cost;
+                var had = h.skills.GetValueOrDefault(cat);
+                if (had == null || had.skillLevel < level) h.skills[cat] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = level, status = had?.status == 3 ? 3 : 2 };
+            }
+            DropHero(from.id);
+            PutHero(h);
+            return h;
+        }
+    }
+}
