@@ -279,7 +279,7 @@ namespace GameServer
         {
             if (D.Hero(heroId) == null) throw new Fail(Err.BadRequest, "no hero " + heroId);
             var chars = D.T("role_character").Select(r => r.I("id")).ToList();
-            var h = new ActorHero { id = P.NewId(), actorId = A.id, heroId = heroId, star = star, characterId = chars.Count > 0 ? chars[_s.Rng.Next(chars.Count)] : 1 };
+            var h = new ActorHero { id = P.NewHeroId(), actorId = A.id, heroId = heroId, star = star, characterId = chars.Count > 0 ? chars[_s.Rng.Next(chars.Count)] : 1 };
             UnlockSkills(h);
             return h;
         }

@@ -86,7 +86,7 @@ namespace GameServer
     /// <summary>Everything the game server keeps of one player.</summary>
     internal class Player
     {
-        public Actor actor; public string token; public long nextId = 1;
+        public Actor actor; public string token; public long nextId = 1, nextHeroId = 1;
         public List<ActorMail> mails = new List<ActorMail>();
         public Dictionary<int, SummonRecord> summons = new Dictionary<int, SummonRecord>();
         public Dictionary<int, SummonSession> sessions = new Dictionary<int, SummonSession>();
@@ -95,7 +95,9 @@ namespace GameServer
         public List<string> redeemed = new List<string>();
         /// <summary>Changes made outside a request of this player (a paid order), sent with its next reply as messages.changes.</summary>
         public List<Changes> pending = new List<Changes>();
-        public long NewId() => actor.id * 100000L + nextId++;
+        public long NewId() => actor.id * 100000000L + nextId++;
+        /// <summary>Hero ids stay within an int: the client reads them back from "actorId_heroId" with int.TryParse.</summary>
+        public long NewHeroId() => actor.id * 10000L + nextHeroId++;
     }
 
     internal class Account

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 
 namespace GameServer
 {
@@ -46,18 +47,42 @@ namespace GameServer
         string[] PaymentMethods(string gateway)
         {
             var csv = Path.Combine(Path.GetDirectoryName(_data.File) ?? ".", "channel.csv");
-            if (File.Exists(csv))
+            var rows = File.Exists(csv) ? Csv(File.ReadAllText(csv)) : new List<string[]>();
+            if (rows.Count > 1)
             {
-                var lines = File.ReadAllLines(csv).Where(l => l.Trim() != "").Select(l => l.Split(',')).ToList();
-                if (lines.Count > 1)
-                {
-                    int gi = Array.IndexOf(lines[0], "paymentGateway"), mi = Array.IndexOf(lines[0], "paymentMethods");
-                    var found = lines.Skip(1).Where(l => mi >= 0 && mi < l.Length && (gi < 0 || gi >= l.Length || l[gi] == gateway || string.IsNullOrEmpty(gateway)))
-                        .SelectMany(l => l[mi].Split(';', StringSplitOptions.RemoveEmptyEntries)).Distinct().ToArray();
-                    if (found.Length > 0) return found;
-                }
+                int gi = Array.IndexOf(rows[0], "paymentGateway"), mi = Array.IndexOf(rows[0], "paymentMethods");
+                var found = rows.Skip(1).Where(l => mi >= 0 && mi < l.Length && (string.IsNullOrEmpty(gateway) || gi < 0 || gi >= l.Length || l[gi] == gateway))
+                    .SelectMany(l => l[mi].Split(';', StringSplitOptions.RemoveEmptyEntries)).Distinct().ToArray();
+                if (found.Length > 0) return found;
             }
             return new[] { "testMobile" };
+        }
+
+        /// <summary>CSV rows: fields split by commas, quoted fields may hold commas, line breaks and doubled quotes.</summary>
+        static List<string[]> Csv(string text)
+        {
+            var rows = new List<string[]>();
+            var row = new List<string>();
+            var field = new StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i < text.Length; i++)
+            {
+                char ch = text[i];
+                if (quoted) { if (ch != '"') field.Append(ch); else if (i + 1 < text.Length && text[i + 1] == '"') field.Append(text[++i]); else quoted = false; }
+                else if (ch == '"') quoted = true;
+                else if (ch == ',') { row.Add(field.ToString()); field.Clear(); }
+                else if (ch == '\n' || ch == '\r')
+                {
+                    if (ch == '\r' && i + 1 < text.Length && text[i + 1] == '\n') i++;
+                    row.Add(field.ToString()); field.Clear();
+                    if (row.Any(f => f != "")) rows.Add(row.ToArray());
+                    row.Clear();
+                }
+                else field.Append(ch);
+            }
+            row.Add(field.ToString());
+            if (row.Any(f => f != "")) rows.Add(row.ToArray());
+            return rows;
         }
 
         object AddOrder(Dictionary<string, string> p)
