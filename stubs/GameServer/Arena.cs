@@ -14,14 +14,16 @@ namespace GameServer
     {
         const int Chances = 3, RunLength = 7, MadeUpActor = 900000;
 
-        static long WeekStartDay => Now / Day - (Now / Day + 3) % 7; // Mondays (1970-01-05 was one)
-        static int SeasonId => (int)((WeekStartDay + 3) / 7);
-
-        object Season()
+        /// <summary>The season running now: the arena_season row whose start_time..end_time (ms) holds now, else
+        /// the week (from Monday 00:00 UTC), numbered from 1970, with three bonus heroes drawn by that number.</summary>
+        (int id, long begin, long end, int[] bonus) Season()
         {
-            var row = D.One("arena_season", "id", SeasonId);
-            var bonus = row?.Ints("bonus_hero") ?? D.T("hero").Select(h => h.I("id")).OrderBy(id => (id * 7919 + SeasonId * 104729) % 1000003).Take(3).ToArray();
-            return new { id = SeasonId, beginTime = WeekStartDay * Day, endTime = (WeekStartDay + 7) * Day, bonusHeroes = bonus };
+            var row = D.T("arena_season").FirstOrDefault(r => r.L("start_time") <= Now && Now < r.L("end_time"));
+            if (row != null) return (row.I("id"), row.L("start_time"), row.L("end_time"), row.Ints("bonus_hero"));
+            var monday = Now / Day - (Now / Day + 3) % 7; // 1970-01-05 was a Monday
+            var id = (int)((monday + 3) / 7);
+            var bonus = D.T("hero").Select(h => h.I("id")).OrderBy(h => (h * 7919L + id * 104729L) % 1000003).Take(3).ToArray();
+            return (id, monday * Day, (monday + 7) * Day, bonus);
         }
 
         List<ArenaRecord> Group(int season) => _s.S.All().Select(p => p.arena).Where(r => r != null && r.seasonId == season && r.status == 1).ToList();
@@ -29,6 +31,8 @@ namespace GameServer
         ArenaRecord Arena(out Changes reward)
         {
             reward = null;
+            var season = Season();
+            var SeasonId = season.id;
             var r = P.arena ??= new ArenaRecord { actorId = A.id, seasonId = SeasonId, duelingChance = new TimeValue { id = 1, value = Chances, time = Now + RecoverRate } };
             if (r.seasonId != SeasonId)
             {
@@ -52,7 +56,7 @@ namespace GameServer
             var all = Group(SeasonId);
             r.groupSize = Math.Max(1, all.Count);
             r.ranking = 1 + all.Count(o => o.attackScore > r.attackScore && o.actorId != A.id);
-            r.settleLeftTime = (WeekStartDay + 7) * Day - Now;
+            r.settleLeftTime = Math.Max(0, season.end - Now);
             return r;
         }
 
@@ -61,7 +65,8 @@ namespace GameServer
         object Dashboard()
         {
             var r = Arena(out var reward);
-            return new { currentSeason = Season(), record = r, reward };
+            var (id, begin, end, bonus) = Season();
+            return new { currentSeason = new { id, beginTime = begin, endTime = end, bonusHeroes = bonus }, record = r, reward };
         }
 
         int Power(ActorHero h)
@@ -121,10 +126,10 @@ namespace GameServer
         {
             var r = Arena(out _);
             var team = MyTeam(teamSn);
-            if (team.members.Count == 0) throw new Fail(Err.NotAllowed, "the team is empty");
+            if (team.members.Count == 0) throw new Fail(Err.BadTeam, "the team is empty");
             if (r.matchInfo == null)
             {
-                if (r.duelingChance.value <= 0) throw new Fail(Err.NotAllowed, "no dueling chance left");
+                if (r.duelingChance.value <= 0) throw new Fail(Err.NoDuels, "no dueling chance left");
                 if (r.duelingChance.value-- >= Chances) r.duelingChance.time = Now + RecoverRate;
                 (r.status, r.currentWinCount, r.currentAttackScore) = (1, 0, 0);
                 if (r.joinGrouptime == 0) r.joinGrouptime = Now;
@@ -143,7 +148,7 @@ namespace GameServer
         object Duel(int opponentId, JToken report)
         {
             var r = Arena(out _);
-            var opponent = r.matchInfo?.opponents.FirstOrDefault(o => o.actor.id == opponentId) ?? throw new Fail(Err.BadRequest, "no such opponent " + opponentId);
+            var opponent = r.matchInfo?.opponents.FirstOrDefault(o => o.actor.id == opponentId) ?? throw new Fail(Err.Request, "no such opponent " + opponentId);
             var status = (int?)report["combatStatus"]?["status"] ?? 2;
             var score = 0;
             var rewards = new List<Acq>();
@@ -170,7 +175,7 @@ namespace GameServer
         object BuyChance(string type)
         {
             var r = Arena(out _);
-            if (type != "article" && type != "money") throw new Fail(Err.BadRequest, "bad type " + type);
+            if (type != "article" && type != "money") throw new Fail(Err.Request, "bad type " + type);
             Pay(D.ConfigPair(type == "article" ? "EXCHANGE_ARENA_COST" : "BUY_ARENA_COST"), type == "article");
             r.duelingChance.value = Chances;
             return r.duelingChance;

@@ -54,12 +54,12 @@ namespace GameServer
 
         object StartCombat(int chapterId, int siteSn, JToken form, JToken enemyForm)
         {
-            var ch = D.Chapter(chapterId) ?? throw new Fail(Err.BadRequest, "no chapter " + chapterId);
-            var site = D.SiteOf(chapterId, siteSn) ?? throw new Fail(Err.BadRequest, "no site " + siteSn + " in chapter " + chapterId);
+            var ch = D.Chapter(chapterId) ?? throw new Fail(Err.Request, "no chapter " + chapterId);
+            var site = D.SiteOf(chapterId, siteSn) ?? throw new Fail(Err.Request, "no site " + siteSn + " in chapter " + chapterId);
             var asite = ActorChapter(ch)?.sites.GetValueOrDefault(siteSn);
-            if (asite == null || asite.status < 0) throw new Fail(Err.NotAllowed, "the site is locked");
+            if (asite == null || asite.status < 0) throw new Fail(Err.Locked, "the site is locked");
             var units = (form?["form"] as JArray)?.ToList() ?? new List<JToken>();
-            if (units.Count == 0) throw new Fail(Err.BadRequest, "the form is empty");
+            if (units.Count == 0) throw new Fail(Err.BadTeam, "the form is empty");
             var chain = ch.I("chapter_type") == ChainType;
             var combat = new Combat { id = P.NewId(), siteId = site.I("id"), chapterId = chapterId, chain = chain };
             if (chain)
@@ -67,7 +67,7 @@ namespace GameServer
                 var cb = A.chainBattleChapter;
                 if (cb == null || cb.chapterId != chapterId || cb.status == 1)
                 {
-                    if (siteSn != D.SitesOf(chapterId).First().I("sn")) throw new Fail(Err.NotAllowed, "a chain starts at its first site");
+                    if (siteSn != D.SitesOf(chapterId).First().I("sn")) throw new Fail(Err.Locked, "a chain starts at its first site");
                     UseStamina(site.I("consume_stamina"));
                     cb = A.chainBattleChapter = new ChainChapter { actorId = A.id, chapterId = chapterId, battleStartTime = Now };
                 }
@@ -99,7 +99,7 @@ namespace GameServer
                 }).ToList()
                 : D.Where("combat_team_member", "team_id", site.I("defender_team_id")).OrderBy(m => m.S("instance_id")).Select((m, i) =>
                     EnemyRole(m.I("enemy_id"), m.S("instance_id"), m.I("star", 1), m.I("level", 1), m.I("grade"), m.Ints("skill_id"), m.I("x"), m.I("y"), i)).ToList();
-            var map = D.One("site_map", "id", site.I("map_id")) ?? throw new Fail(Err.BadRequest, "no map " + site.I("map_id"));
+            var map = D.One("site_map", "id", site.I("map_id")) ?? throw new Fail(Err.Request, "no map " + site.I("map_id"));
             P.combats[combat.id] = combat;
             return new
             {
@@ -165,7 +165,7 @@ namespace GameServer
         /// EXCHANGE_BATTLE_REVIVE_COST, cost2 currency of BUY_REVIVE_COST) are paid as far as they can be.</summary>
         object FinishCombat(long combatId, JToken report, bool chain)
         {
-            if (!P.combats.TryGetValue(combatId, out var combat) || combat.chain != chain) throw new Fail(Err.BadRequest, "no such combat " + combatId);
+            if (!P.combats.TryGetValue(combatId, out var combat) || combat.chain != chain) throw new Fail(Err.Request, "no such combat " + combatId);
             P.combats.Remove(combatId);
             var status = (int?)report["combatStatus"]?["status"] ?? 2;
             foreach (var (key, cost, article) in new[] { ("EXCHANGE_BATTLE_REVIVE_COST", "cost1", true), ("BUY_REVIVE_COST", "cost2", false) })
@@ -201,7 +201,7 @@ namespace GameServer
             if (!chain) return new { status, rewards, bonus = new List<Acq>(), dailyValue = A.dailyValue };
 
             var cb = A.chainBattleChapter;
-            if (cb == null || cb.chapterId != combat.chapterId) throw new Fail(Err.BadRequest, "no chain battle in chapter " + combat.chapterId);
+            if (cb == null || cb.chapterId != combat.chapterId) throw new Fail(Err.Request, "no chain battle in chapter " + combat.chapterId);
             var sn = site.I("sn");
             var cs = cb.sites[sn] = new ChainSite { actorId = A.id, chapterId = cb.chapterId, siteSn = sn, status = status == 1 ? 1 : 2 };
             var defense = (report["combatStatus"]?["defenseTeam"] as JArray)?.ToList() ?? new List<JToken>();

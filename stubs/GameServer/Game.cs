@@ -44,7 +44,7 @@ namespace GameServer
                 _store.Get(actorId, reload: true); // drop what the failed command changed
                 if (e is Fail) throw;
                 Log("command " + cmd + " failed: " + e);
-                throw new Fail(Err.BadRequest, e.Message);
+                throw new Fail(Err.Request, e.Message);
             }
             var message = new Dictionary<string, object> { ["result"] = result };
             if (!c.Empty) message["changes"] = c.C;
@@ -93,10 +93,10 @@ namespace GameServer
 
         public bool Empty => C.acquisitions == null && C.timeAttributes == null && C.chapters == null && C.articles == null && C.heroes == null && C.heroTeams == null && C.money == null;
 
-        string Str(string key) => _p.TryGetValue(key, out var v) && !string.IsNullOrEmpty(v) ? v : throw new Fail(Err.BadRequest, "missing " + key);
-        long Long(string key) => long.TryParse(Str(key), out var v) ? v : throw new Fail(Err.BadRequest, "bad " + key);
+        string Str(string key) => _p.TryGetValue(key, out var v) && !string.IsNullOrEmpty(v) ? v : throw new Fail(Err.Request, "missing " + key);
+        long Long(string key) => long.TryParse(Str(key), out var v) ? v : throw new Fail(Err.Request, "bad " + key);
         int Int(string key) => (int)Long(key);
-        JToken Json(string key) { try { return JToken.Parse(Str(key)); } catch (JsonException) { throw new Fail(Err.BadRequest, "bad " + key); } }
+        JToken Json(string key) { try { return JToken.Parse(Str(key)); } catch (JsonException) { throw new Fail(Err.Request, "bad " + key); } }
 
         public object Run(string cmd, int authStatus)
         {
@@ -163,7 +163,7 @@ namespace GameServer
                 case "abortDuelMatch": EndRun(); return Dashboard();
                 case "arenaDuel": return Duel(Int("opponentId"), Json("report"));
                 case "buyDuelChance": return BuyChance(Str("type"));
-                default: throw new Fail(Err.UnknownCommand, "unknown command " + cmd);
+                default: throw new Fail(Err.Request, "unknown command " + cmd);
             }
         }
 
@@ -194,23 +194,25 @@ namespace GameServer
             foreach (var type in new[] { 1, 21 }) { var first = D.ChaptersOf(type).FirstOrDefault(); if (first != null) OpenChapter(first, false); }
             foreach (var type in new[] { 4, 8, 9, 10, 101 }) foreach (var ch in D.ChaptersOf(type)) OpenChapter(ch, true);
             foreach (var t in D.T("task")) TaskList(t.I("task_type"))[t.I("id")] = new ActorTask { id = P.NewId(), actorId = A.id, taskId = t.I("id"), status = 1, acceptTime = Now, progress = "0" };
-            var codes = D.T("award").Select(r => r.S("code")).Distinct().ToList();
-            var mailCodes = codes.Where(c => c.StartsWith("MAIL", StringComparison.OrdinalIgnoreCase)).ToList();
-            foreach (var code in (mailCodes.Count > 0 ? mailCodes : codes.Take(3))) NewMail(code);
+            var mailCodes = D.T("award").Select(r => r.S("code")).Distinct().Where(c => c.StartsWith("MAIL", StringComparison.OrdinalIgnoreCase)).ToList();
+            if (mailCodes.Count == 0) mailCodes = D.T("check_in").OrderBy(r => r.I("day")).Select(r => r.S("award_code")).Distinct().Take(3).ToList();
+            foreach (var code in mailCodes) NewMail(code);
         }
 
         string Text(string key) => D.One("local", "key", key)?.S("text");
 
         void NewMail(string code)
         {
-            var m = new Mail { id = P.NewId(), type = 1, code = code, subject = Text(code + "_TITLE") ?? code, content = Text(code + "_CONTENT") ?? "", sender = new Sender { id = 0, name = "GM" }, createTime = Now };
+            var m = new Mail { id = P.NewId(), type = 1, code = code, content = Text(code + "_CONTENT") ?? "", sender = new Sender { id = 0, name = "GM" }, createTime = Now };
             foreach (var (type, id, amount) in D.Award(code)) m.attachments.Add(new Acq { id = P.NewId(), targetType = type, targetId = id, amount = amount, mailId = m.id });
+            var table = new[] { "", "article", "actor_attribute", "hero", "currency" };
+            m.subject = Text(code + "_TITLE") ?? string.Join(", ", m.attachments.Select(a => D.One(table[Math.Clamp(a.targetType, 0, 4)], "id", a.targetId)?.S("name") + " x" + a.amount));
             if (m.attachments.Count > 0) m.iconUnreadType = m.iconReadType = m.attachments[0].targetType;
             if (m.attachments.Count > 0) m.iconUnreadId = m.iconReadId = m.attachments[0].targetId;
             P.mails.Add(new ActorMail { id = m.id, actorId = A.id, receiveTime = Now, mail = m, status = 0, attachmentStatus = m.attachments.Count > 0 ? 1 : 0 });
         }
 
-        ActorMail MyMail(long id) => P.mails.FirstOrDefault(m => m.id == id && m.status != 2) ?? throw new Fail(Err.BadRequest, "no mail " + id);
+        ActorMail MyMail(long id) => P.mails.FirstOrDefault(m => m.id == id && m.status != 2) ?? throw new Fail(Err.Request, "no mail " + id);
 
         void PickMail(ActorMail m)
         {
@@ -225,7 +227,7 @@ namespace GameServer
         public void AddMoney(int cur, long delta)
         {
             var v = Money(cur) + delta;
-            if (v < 0) throw new Fail(Err.NoMoney, "not enough currency " + cur);
+            if (v < 0) throw new Fail(Err.Money, "not enough currency " + cur);
             A.money[cur] = v;
             (C.money ??= new Dictionary<int, long>())[cur] = v;
         }
@@ -235,7 +237,7 @@ namespace GameServer
         public void AddArticle(int id, long delta)
         {
             var v = Articles(id) + delta;
-            if (v < 0) throw new Fail(Err.NoArticle, "not enough of article " + id);
+            if (v < 0) throw new Fail(Err.Articles, "not enough of article " + id);
             C.articles ??= new ArticleChanges();
             if (v == 0) { A.articles.Remove(id); C.articles.modified.Remove(id); C.articles.removed.Add(id); return; }
             var a = A.articles[id] = new ActorArticle { actorId = A.id, articleId = id, amount = (int)v };
@@ -273,11 +275,18 @@ namespace GameServer
             return acq;
         }
 
-        int LowestStar(int heroId) => D.T("hero_star").Where(s => s.I("hero_id") == heroId).Select(s => s.I("star")).DefaultIfEmpty(1).Min();
+        /// <summary>The star a hero comes with (awards, mails, a new actor): its lowest star that summons give
+        /// (the lowest star of the summon focuses' rates), else its lowest star.</summary>
+        int LowestStar(int heroId)
+        {
+            var summoned = D.T("summon_focus").SelectMany(f => f.Pairs("focus_rate").Concat(f.Pairs("common_rate"))).Select(p => p.a).DefaultIfEmpty(0).Min();
+            var stars = D.T("hero_star").Where(s => s.I("hero_id") == heroId).Select(s => s.I("star")).ToList();
+            return stars.Where(s => s >= summoned).DefaultIfEmpty(stars.DefaultIfEmpty(1).Min()).Min();
+        }
 
         public ActorHero NewHero(int heroId, int star)
         {
-            if (D.Hero(heroId) == null) throw new Fail(Err.BadRequest, "no hero " + heroId);
+            if (D.Hero(heroId) == null) throw new Fail(Err.Request, "no hero " + heroId);
             var chars = D.T("role_character").Select(r => r.I("id")).ToList();
             var h = new ActorHero { id = P.NewHeroId(), actorId = A.id, heroId = heroId, star = star, characterId = chars.Count > 0 ? chars[_s.Rng.Next(chars.Count)] : 1 };
             UnlockSkills(h);
@@ -301,17 +310,17 @@ namespace GameServer
                 foreach (var slot in t.members.Where(m => m.Value.actorHeroId == id).Select(m => m.Key).ToList()) { t.members.Remove(slot); TeamChanged(t); }
         }
 
-        ActorHero MyHero(long id) => A.heroes.TryGetValue(id, out var h) ? h : throw new Fail(Err.BadRequest, "no hero " + id);
+        ActorHero MyHero(long id) => A.heroes.TryGetValue(id, out var h) ? h : throw new Fail(Err.NoHero, "no hero " + id);
 
         // ---- teams ----
-        Team MyTeam(int sn) => A.heroTeams.TryGetValue(sn, out var t) ? t : throw new Fail(Err.BadRequest, "no team " + sn);
+        Team MyTeam(int sn) => A.heroTeams.TryGetValue(sn, out var t) ? t : throw new Fail(Err.BadTeam, "no team " + sn);
         void TeamChanged(Team t) => (C.heroTeams ??= new Dictionary<int, Team>())[t.teamSn] = t;
 
         object UpdateTeams(JToken teams)
         {
             foreach (var t in teams.ToObject<List<Team>>())
             {
-                if (t.teamSn <= 0) throw new Fail(Err.BadRequest, "bad team");
+                if (t.teamSn <= 0) throw new Fail(Err.BadTeam, "bad team");
                 t.actorId = A.id;
                 t.members ??= new Dictionary<int, TeamMember>();
                 foreach (var (slot, m) in t.members) { MyHero(m.actorHeroId); m.actorId = A.id; m.teamSn = t.teamSn; m.slot = slot; }
@@ -343,7 +352,7 @@ namespace GameServer
         void UseStamina(int n)
         {
             Regen();
-            if (A.stamina.value < n) throw new Fail(Err.NoStamina, "not enough stamina");
+            if (A.stamina.value < n) throw new Fail(Err.Stamina, "not enough stamina");
             if (A.stamina.value >= MaxStamina) A.stamina.absoluteTime = Now + D.ConfigInt("STAMINA_RECOVER_RATE", 300000);
             A.stamina.value -= n;
             StaminaChanged();
@@ -371,7 +380,7 @@ namespace GameServer
         // ---- tasks: progress follows the task's path (openSite;id: wins there; openTrainingtower: tower wins;
         // openShop: purchases; any other: every win) up to progress_requirement; then the award can be picked ----
         Dictionary<int, ActorTask> TaskList(int type) => A.tasks.TryGetValue(type, out var l) ? l : A.tasks[type] = new Dictionary<int, ActorTask>();
-        ActorTask MyTask(int taskId) => A.tasks.Values.Select(l => l.GetValueOrDefault(taskId)).FirstOrDefault(t => t != null) ?? throw new Fail(Err.BadRequest, "no task " + taskId);
+        ActorTask MyTask(int taskId) => A.tasks.Values.Select(l => l.GetValueOrDefault(taskId)).FirstOrDefault(t => t != null) ?? throw new Fail(Err.Request, "no task " + taskId);
         object TaskBoard() => new { tasks = A.tasks, allTaskStatus = new Dictionary<int, TimeValue>() };
 
         public void Progress(string kind, int siteId, int n)
@@ -399,7 +408,7 @@ namespace GameServer
 
         void PickTask(ActorTask t)
         {
-            if (t.status != 2) throw new Fail(t.status == 3 ? Err.Claimed : Err.NotAllowed, "the task is not complete");
+            if (t.status != 2) throw new Fail(t.status == 3 ? Err.Claimed : Err.NotComplete, "the task is not complete");
             t.status = 3;
             Grant(D.One("task", "id", t.taskId)?.S("reward_code"));
             C.acquisitions ??= new List<Acq>();
@@ -410,9 +419,9 @@ namespace GameServer
         object CheckIn(int day)
         {
             var r = A.checkInRecord;
-            if (r.time > Now) throw new Fail(Err.Claimed, "already checked in today");
-            if (day != r.value + 1) throw new Fail(Err.BadRequest, "the next check-in day is " + (r.value + 1));
-            var row = D.One("check_in", "day", day) ?? throw new Fail(Err.NotAllowed, "no check-in day " + day);
+            if (r.time > Now) throw new Fail(Err.CheckedIn, "already checked in today");
+            if (day != r.value + 1) throw new Fail(Err.Request, "the next check-in day is " + (r.value + 1));
+            var row = D.One("check_in", "day", day) ?? throw new Fail(Err.Locked, "no check-in day " + day);
             Grant(row.S("award_code"));
             C.acquisitions ??= new List<Acq>();
             r.value = day;
@@ -430,7 +439,7 @@ namespace GameServer
             {
                 id = r.I("id"), sn = r.I("sn"), name = r.S("name"), description = r.S("description"), resourceCode = r.S("resource_code"),
                 endTime = r.Has("end_time") ? r.L("end_time") : WeekEnd, rewardCode = r.S("reward_code"), priceType = "money",
-                price = r.Has("price") ? r.S("price") : "",
+                price = _s.PriceText("iap_promotion", r.I("id")),
                 awards = D.Award(r.S("reward_code")).ToDictionary(_ => (++sn).ToString(), a => new Acq { id = sn, targetType = a.type, targetId = a.id, amount = a.amount }),
             };
         }

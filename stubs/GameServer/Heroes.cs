@@ -16,11 +16,11 @@ namespace GameServer
         {
             var cur = D.Level(h.level);
             var next = D.Level(target);
-            if (target <= h.level || cur == null || next == null) throw new Fail(Err.NotAllowed, "cannot reach level " + target);
+            if (target <= h.level || cur == null || next == null) throw new Fail(Err.MaxLevel, "cannot reach level " + target);
             var cost = Math.Max(0, next.L("cumulative_exp_required") - (cur.L("cumulative_exp_required") + h.exp));
             var article = D.One("hero_level_up", "color", Color(h))?.I("consume_article") ?? Jewel;
             var own = Math.Min(Articles(article), cost);
-            if (cost - own > (article == Jewel ? 0 : Articles(Jewel))) throw new Fail(Err.NoArticle, "not enough articles to level up");
+            if (cost - own > (article == Jewel ? 0 : Articles(Jewel))) throw new Fail(Err.Articles, "not enough articles to level up");
             if (own > 0) AddArticle(article, -own);
             if (cost > own) AddArticle(Jewel, -(cost - own));
             for (int l = h.level + 1; l <= target; l++) h.sp += D.Level(l)?.I("gain_sp") ?? 0;
@@ -30,14 +30,17 @@ namespace GameServer
             return h;
         }
 
-        /// <summary>Experience won in a combat: levels follow hero_exp_require (each level's exp_require), with their sp.</summary>
+        /// <summary>Experience won in a combat: a level takes the difference of hero_exp_require's cumulative
+        /// experience (as a level-up counts it), and gives its gain_sp.</summary>
         void GainExp(ActorHero h, int exp, int sp)
         {
             h.exp += Math.Max(0, exp);
             h.sp += Math.Max(0, sp);
-            for (var next = D.Level(h.level + 1); next != null && h.exp >= next.I("exp_require"); next = D.Level(h.level + 1))
+            for (Row cur = D.Level(h.level), next = D.Level(h.level + 1); cur != null && next != null; cur = next, next = D.Level(h.level + 1))
             {
-                h.exp -= next.I("exp_require");
+                var need = next.L("cumulative_exp_required") - cur.L("cumulative_exp_required");
+                if (h.exp < need) break;
+                h.exp -= (int)need;
                 h.level++;
                 h.sp += next.I("gain_sp");
             }
@@ -47,21 +50,20 @@ namespace GameServer
         object Advance(ActorHero h)
         {
             var row = D.T("hero_advance").FirstOrDefault(r => r.I("star") == h.star && r.I("grade") == h.grade && r.I("color") == Color(h));
-            if (row == null || D.HeroStar(h.heroId, h.star + 1) == null) throw new Fail(Err.NotAllowed, "the hero cannot advance");
-            if (h.level < row.I("min_level")) throw new Fail(Err.NotAllowed, "the hero needs level " + row.I("min_level"));
+            if (row == null || D.HeroStar(h.heroId, h.star + 1) == null) throw new Fail(Err.MaxRarity, "the hero cannot advance");
+            if (h.level < row.I("min_level")) throw new Fail(Err.MaxRarity, "the hero needs level " + row.I("min_level"));
             PayArticles(row.S("consume_Article"));
             h.star++;
             h.level = 1;
             h.exp = 0;
-            UnlockSkills(h);
             PutHero(h);
             return h;
         }
 
         object Merge(ActorHero h, ActorHero other)
         {
-            if (h.id == other.id || h.heroId != other.heroId) throw new Fail(Err.NotAllowed, "only a copy of the same hero merges");
-            if (h.grade >= MaxGrade) throw new Fail(Err.NotAllowed, "the hero is at the highest grade");
+            if (h.id == other.id || h.heroId != other.heroId) throw new Fail(Err.MaxRarity, "only a copy of the same hero merges");
+            if (h.grade >= MaxGrade) throw new Fail(Err.MaxRarity, "the hero is at the highest grade");
             h.grade++;
             h.sp += D.One("hero_grade", "hero_star", other.star)?.I("gain_sp") ?? 0;
             DropHero(other.id);
@@ -72,8 +74,8 @@ namespace GameServer
         object Evolve(ActorHero h, int targetHero)
         {
             var row = D.T("hero_evolution").FirstOrDefault(r => r.I("hero_id") == targetHero && r.I("consume_hero_id") == h.heroId)
-                ?? throw new Fail(Err.NotAllowed, "the hero cannot evolve into " + targetHero);
-            if (h.level < row.I("minimum_hero_min_level") || h.star < row.I("consume_hero_min_star")) throw new Fail(Err.NotAllowed, "the hero is not ready to evolve");
+                ?? throw new Fail(Err.MaxRarity, "the hero cannot evolve into " + targetHero);
+            if (h.level < row.I("minimum_hero_min_level") || h.star < row.I("consume_hero_min_star")) throw new Fail(Err.MaxRarity, "the hero is not ready to evolve");
             PayArticles(row.S("consume_article"));
             h.heroId = targetHero;
             h.skills = h.skills.Where(s => D.RequireStars(targetHero, s.Key).Length > 0).ToDictionary(s => s.Key, s => s.Value);
@@ -92,8 +94,8 @@ namespace GameServer
             return C.articles?.modified.Values.ToList() ?? new List<ActorArticle>();
         }
 
-        /// <summary>Learns, for free, every skill level that the hero's star opens and it has not got; the first
-        /// category of each skill type is equipped when none of that type is.</summary>
+        /// <summary>A new (or evolved) hero's own skills: each category at the highest level its star opens, the
+        /// first category of each skill type equipped. Levels that a higher star opens later are learnt for sp.</summary>
         void UnlockSkills(ActorHero h)
         {
             foreach (var hs in D.T("hero_skill").Where(r => r.I("hero_id") == h.heroId))
@@ -114,7 +116,7 @@ namespace GameServer
             var (cat, level) = D.CategoryOfSkill(id);
             if (cat != null) return (cat.I("id"), level);
             if (D.Category(id) != null) return (id, (h.skills.GetValueOrDefault(id)?.skillLevel ?? 0) + 1);
-            throw new Fail(Err.BadRequest, "no skill " + id);
+            throw new Fail(Err.Request, "no skill " + id);
         }
 
         int SkillSp(int cat, int level) => D.Skill(D.Category(cat)?.Ints("skill_id").ElementAtOrDefault(level - 1) ?? 0)?.I("sp") ?? 0;
@@ -123,11 +125,11 @@ namespace GameServer
         {
             var (cat, level) = SkillOf(skillId, h);
             var stars = D.RequireStars(h.heroId, cat);
-            if (level < 1 || level > stars.Length || stars[level - 1] > h.star) throw new Fail(Err.NotAllowed, "the hero cannot learn this skill");
+            if (level < 1 || level > stars.Length || stars[level - 1] > h.star) throw new Fail(Err.Request, "the hero cannot learn this skill");
             var had = h.skills.GetValueOrDefault(cat);
             if (had != null && had.skillLevel >= level) throw new Fail(Err.Claimed, "the skill is learnt");
             var cost = SkillSp(cat, level);
-            if (h.sp < cost) throw new Fail(Err.NotAllowed, "not enough sp");
+            if (h.sp < cost) throw new Fail(Err.NoSp, "not enough sp");
             h.sp -= cost;
             h.skills[cat] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = level, status = had?.status == 3 ? 3 : 2 };
             if (equip) Equip(h, cat);
@@ -145,7 +147,7 @@ namespace GameServer
         object EquipSkills(ActorHero h, IEnumerable<int> ids)
         {
             var cats = ids.Select(id => SkillOf(id, h).cat).ToList();
-            if (cats.Any(c => !h.skills.ContainsKey(c))) throw new Fail(Err.NotAllowed, "a skill is not learnt");
+            if (cats.Any(c => !h.skills.ContainsKey(c))) throw new Fail(Err.Request, "a skill is not learnt");
             foreach (var s in h.skills.Values.Where(s => s.status == 3)) s.status = 2;
             foreach (var c in cats) Equip(h, c);
             PutHero(h);
@@ -155,13 +157,13 @@ namespace GameServer
         /// <summary>Learns skills that another hero has learnt, for their sp, and dismisses that hero.</summary>
         object Inherit(ActorHero h, ActorHero from, IEnumerable<int> ids)
         {
-            if (h.id == from.id) throw new Fail(Err.BadRequest, "a hero cannot inherit from itself");
+            if (h.id == from.id) throw new Fail(Err.Request, "a hero cannot inherit from itself");
             foreach (var id in ids)
             {
                 var (cat, level) = SkillOf(id, from);
-                if (!from.skills.TryGetValue(cat, out var src) || src.skillLevel < level) throw new Fail(Err.NotAllowed, "the other hero has not learnt " + id);
+                if (!from.skills.TryGetValue(cat, out var src) || src.skillLevel < level) throw new Fail(Err.Request, "the other hero has not learnt " + id);
                 var cost = SkillSp(cat, level);
-                if (h.sp < cost) throw new Fail(Err.NotAllowed, "not enough sp");
+                if (h.sp < cost) throw new Fail(Err.NoSp, "not enough sp");
                 h.sp -= cost;
                 var had = h.skills.GetValueOrDefault(cat);
                 if (had == null || had.skillLevel < level) h.skills[cat] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = level, status = had?.status == 3 ? 3 : 2 };

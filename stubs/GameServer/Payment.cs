@@ -41,6 +41,9 @@ namespace GameServer
             return list;
         }
 
+        /// <summary>The price text of a shop table's row, as its top-up option shows it.</summary>
+        internal string PriceText(string table, int id) => Options(null).FirstOrDefault(o => o.table == table && o.gameOptionId == id)?.displayText ?? "";
+
         object TopupOptions(string gateway) => Options(gateway).Select(o => new { o.id, o.gameOptionId, o.productId, o.amount, o.displayText, o.paymentGateway, o.paymentMethod }).ToList();
 
         /// <summary>The payment methods of the channel rows of channel.csv (beside the database) that use this gateway.</summary>
@@ -91,7 +94,7 @@ namespace GameServer
             var a = _store.Accounts.FirstOrDefault(x => x.id == userId);
             if (a == null || a.masterSession != Need(p, "msid") || a.actorId != NeedInt(p, "playerId")) throw new Fail(Err.Session, "the session is not valid");
             var optionId = NeedInt(p, "serviceId");
-            var option = Options(null).FirstOrDefault(o => o.id == optionId) ?? throw new Fail(Err.BadRequest, "no top-up option " + optionId);
+            var option = Options(null).FirstOrDefault(o => o.id == optionId) ?? throw new Fail(Err.Request, "no top-up option " + optionId);
             var order = new Order { id = 1000000 + _store.Orders.Count + 1, userId = userId, playerId = a.actorId, optionId = optionId, amount = option.amount, createTime = Now };
             _store.Orders.Add(order);
             _store.SaveOrders();
@@ -104,7 +107,7 @@ namespace GameServer
         string PayNotify(string path, Dictionary<string, string> p)
         {
             var id = NeedLong(p, "orderId");
-            var order = _store.Orders.FirstOrDefault(o => o.id == id) ?? throw new Fail(Err.BadRequest, "no order " + id);
+            var order = _store.Orders.FirstOrDefault(o => o.id == id) ?? throw new Fail(Err.Request, "no order " + id);
             if (!order.paid) throw new Fail(Err.Unpaid, "order " + id + " is not paid");
             if (order.delivered) return "ok";
             var pl = _store.Get(order.playerId);

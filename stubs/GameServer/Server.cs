@@ -31,22 +31,27 @@ namespace GameServer
         public Fail(int code, string message) : base(message) { Code = code; }
     }
 
-    /// <summary>The error codes this server answers (each has a row in the data's error_message table).</summary>
+    /// <summary>The error codes this server answers, each with its row in the data's error_message table
+    /// (2015 is the one row this server adds to what the data gives).</summary>
     public static class Err
     {
-        public const int Login = 1000;          // user or master server: wrong name or password (the client logs out)
-        public const int BindUnavailable = 1010; // master: binding a guest to a platform account (no sign-in service here)
-        public const int BadRequest = 9001;     // a parameter is missing or names nothing the player has
-        public const int UnknownCommand = 9002; // a command or endpoint this server does not know
-        public const int NoMoney = 9003;        // not enough currency
-        public const int NoArticle = 9004;      // not enough articles
-        public const int NoStamina = 9005;      // not enough stamina
-        public const int NotAllowed = 9006;     // a condition is not met (level, star, locked site, full barrack, no chances)
-        public const int BadCode = 9007;        // an unknown redeem code
-        public const int Claimed = 9008;        // already claimed (code, check-in, task award, attachment)
-        public const int Session = 9009;        // the game session is not valid (the client logs out)
-        public const int Unpaid = 9010;         // the order is not paid: billing never confirms a purchase here
-        public const int Relogin = 9988;        // initialCall with a stale session: the client logs in again from the master server
+        public const int Request = 1;        // a bad or unknown request (the server could not handle it)
+        public const int Login = 1000;       // user or master server: wrong name, password or session (the client logs out)
+        public const int Stamina = 2001, Money = 2002, Articles = 2003; // not enough of them
+        public const int NoHero = 2004;      // the player has no such hero
+        public const int Locked = 2005;      // the site, chapter, summon focus or check-in day is not open
+        public const int MaxLevel = 2006;    // the hero cannot reach that level
+        public const int MaxRarity = 2007;   // the hero cannot advance, merge or evolve (any more)
+        public const int NoSp = 2008;        // not enough SP to learn a skill
+        public const int NotComplete = 2009; // the task is not complete
+        public const int Claimed = 2010;     // already claimed (a mail's attachments, a task award, a redeem code, a skill)
+        public const int BadCode = 2011;     // an unknown redeem code
+        public const int CheckedIn = 2012;   // already checked in today
+        public const int NoDuels = 2013;     // no dueling chance left
+        public const int BadTeam = 2014;     // the team or form is empty or unknown
+        public const int Unpaid = 2015;      // the payment is not confirmed: billing never confirms one here
+        public const int Session = 9009;     // the game session is not valid (the client logs out)
+        public const int Relogin = 9988;     // initialCall with a stale session: the client logs in again from the master server
     }
 
     public sealed partial class Server
@@ -202,10 +207,10 @@ namespace GameServer
                     case "/announce": return Announce(p);
                     case "/siteuser/user": return Ok(UserLogin(cmd, p));
                     case "/asession/main": return Ok(Master(cmd, p));
-                    case "/session/main": throw new Fail(cmd == "authBindUser" ? Err.BindUnavailable : Err.UnknownCommand, "binding to a platform account is not available");
+                    case "/session/main": throw new Fail(cmd == "authBindUser" ? Err.Request : Err.Request, "binding to a platform account is not available");
                     case "/session/jsoncontr": return GameCommand(cmd, p);
                     case "/session/auth": return Ok(Auth(p));
-                    case "/payment/payment": return Ok(cmd == "topupOptionsEx" ? (object)new { options = TopupOptions(p.GetValueOrDefault("gateway")) } : throw new Fail(Err.UnknownCommand, "unknown command " + cmd));
+                    case "/payment/payment": return Ok(cmd == "topupOptionsEx" ? (object)new { options = TopupOptions(p.GetValueOrDefault("gateway")) } : throw new Fail(Err.Request, "unknown command " + cmd));
                     case "/addorder": return Ok(AddOrder(p));
                     case "/paynotify/testMobile": case "/paynotify/googleplayMobile": case "/paynotify/apple": return Ok(PayNotify(path, p));
                     case "/stringupload": case "/tracking":
@@ -213,7 +218,7 @@ namespace GameServer
                         return Ok("ok");
                     default:
                         status = 404;
-                        return Error(Err.UnknownCommand, "no such address " + path);
+                        return Error(Err.Request, "no such address " + path);
                 }
             }
             catch (Fail f)
@@ -226,9 +231,9 @@ namespace GameServer
         static string Trim(string s) => s == null || s.Length <= 200 ? s : s.Substring(0, 200) + "...";
 
         static string Need(Dictionary<string, string> p, string key) =>
-            p.TryGetValue(key, out var v) && !string.IsNullOrEmpty(v) ? v : throw new Fail(Err.BadRequest, "missing " + key);
+            p.TryGetValue(key, out var v) && !string.IsNullOrEmpty(v) ? v : throw new Fail(Err.Request, "missing " + key);
         static long NeedLong(Dictionary<string, string> p, string key) =>
-            long.TryParse(Need(p, key), out var v) ? v : throw new Fail(Err.BadRequest, "bad " + key);
+            long.TryParse(Need(p, key), out var v) ? v : throw new Fail(Err.Request, "bad " + key);
         static int NeedInt(Dictionary<string, string> p, string key) => (int)NeedLong(p, key);
         string NewToken() => Guid.NewGuid().ToString("N");
 
@@ -252,7 +257,7 @@ namespace GameServer
         // ---- user server: a guest account per device (username = the device id) ----
         object UserLogin(string cmd, Dictionary<string, string> p)
         {
-            if (cmd != "login" && cmd != "guest" && cmd != "register") throw new Fail(Err.UnknownCommand, "unknown command " + cmd);
+            if (cmd != "login" && cmd != "guest" && cmd != "register") throw new Fail(Err.Request, "unknown command " + cmd);
             var a = Account(Need(p, "username"), Need(p, "password"), true);
             a.userSession = NewToken();
             _store.SaveAccounts();
@@ -291,7 +296,7 @@ namespace GameServer
                     break;
                 case "checkSubscriptions":
                     throw new Fail(Err.Unpaid, "no subscription is paid");
-                default: throw new Fail(Err.UnknownCommand, "unknown command " + cmd);
+                default: throw new Fail(Err.Request, "unknown command " + cmd);
             }
             var newPlayer = a.lastLoginTime == 0;
             a.masterSession = NewToken();

@@ -24,7 +24,7 @@ namespace GameServer
     {
         const int Orbs = 5;
 
-        Row Focus(int id) => D.T("summon_focus").FirstOrDefault(f => f.I("focus_id") == id && _s.Active(f)) ?? throw new Fail(Err.NotAllowed, "no summon focus " + id + " now");
+        Row Focus(int id) => D.T("summon_focus").FirstOrDefault(f => f.I("focus_id") == id && _s.Active(f)) ?? throw new Fail(Err.Locked, "no summon focus " + id + " now");
 
         SummonRecord Record(int focusId) => P.summons.TryGetValue(focusId, out var r) ? r : P.summons[focusId] = new SummonRecord { summonFocusId = focusId };
 
@@ -48,7 +48,7 @@ namespace GameServer
             List<(int, int)> pool = focus ? focusHeroes.Where(p => star == 0 || D.HeroStar(p.a, star) != null).ToList() : new List<(int, int)>();
             if (pool.Count == 0) pool = D.T("hero_star").Where(s => s.I("star") == star).Select(s => (s.I("hero_id"), 1)).Where(p => D.Hero(p.Item1) != null).Distinct().ToList();
             if (pool.Count == 0) pool = focusHeroes;
-            if (pool.Count == 0) throw new Fail(Err.NotAllowed, "the focus has no heroes");
+            if (pool.Count == 0) throw new Fail(Err.Request, "the focus has no heroes");
             var hero = Weighted(pool);
             return new[] { hero, star > 0 && D.HeroStar(hero, star) != null ? star : LowestStar(hero) };
         }
@@ -68,12 +68,12 @@ namespace GameServer
             return rec;
         }
 
-        SummonSession Session(Row f) => P.sessions.TryGetValue(f.I("focus_id"), out var s) ? s : throw new Fail(Err.NotAllowed, "no summon has started");
+        SummonSession Session(Row f) => P.sessions.TryGetValue(f.I("focus_id"), out var s) ? s : throw new Fail(Err.Request, "no summon has started");
 
         object RedeemSummon(Row f, int count)
         {
             var s = Session(f);
-            if (count != s.drawn + 1 || s.paid > s.drawn || count > Orbs) throw new Fail(Err.BadRequest, "orb " + count + " is not the next one");
+            if (count != s.drawn + 1 || s.paid > s.drawn || count > Orbs) throw new Fail(Err.Request, "orb " + count + " is not the next one");
             var costs = Data.Pairs(D.Config("SUMMON_COST"));
             var (cur, amount) = costs.Count == 0 ? (0, 0) : costs[Math.Min(count, costs.Count) - 1];
             if (amount > 0) AddMoney(cur, -amount);
@@ -85,9 +85,9 @@ namespace GameServer
         {
             var s = Session(f);
             var rec = Record(f.I("focus_id"));
-            if (s.paid <= s.drawn) throw new Fail(Err.NoMoney, "the orb is not paid for");
-            if (!s.picks.TryGetValue(slot, out var pick) || rec.summonSet[slot].heroId != 0) throw new Fail(Err.BadRequest, "orb " + slot + " cannot be opened");
-            if (A.heroes.Count >= A.barrackSize) throw new Fail(Err.NotAllowed, "the barrack is full");
+            if (s.paid <= s.drawn) throw new Fail(Err.Request, "the orb is not paid for");
+            if (!s.picks.TryGetValue(slot, out var pick) || rec.summonSet[slot].heroId != 0) throw new Fail(Err.Request, "orb " + slot + " cannot be opened");
+            if (A.heroes.Count >= A.barrackSize) throw new Fail(Err.Request, "the barrack is full");
             var h = NewHero(pick[0], pick[1]);
             PutHero(h);
             s.drawn++;
