@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The combat module (src/Resources/js/combat*.js) driven through the game's CombatBridge and
+// CombatManager, as the battle map calls them, on the first tutorial battle of Guide.cs.
+public class CombatTests
+{
+    // Runs a bridge call and frames until its callback comes back on the main thread.
+    static T Wait<T>(Action<Action<T>> call)
+    {
+        T result = default(T);
+        bool done = false;
+        call(value => { result = value; done = true; });
+        for (int i = 0; i < 3000 && !done; i++)
+        {
+            EngineLoop.Frame(1 / 30f);
+            Thread.Sleep(1);
+        }
+        Assert.True(done, "the combat call did not answer");
+        return result;
+    }
+
+    static void Wait(Action<Action> call) => Wait<bool>(done => call(() => done(true)));
+
+    static CombatStepVO Step(string json)
+    {
+        Assert.False(string.IsNullOrEmpty(json));
+        return JSON.Decode<CombatStepVO>(json);
+    }
+
+    static CombatInitData Tutorial()
+    {
+        var field = typeof(Guide).GetField("combatJSON01", BindingFlags.NonPublic | BindingFlags.Static);
+        return JSON.Decode<CombatStartResult>((string)field.GetValue(null)).initData;
+    }
+
+    // A new battle of the tutorial's init data, as CombatManager.Start begins one.
+    static CombatStepVO Begin(CombatInitData data)
+    {
+        EngineLoop.Reset();
+        var bridge = CombatBridge.Instance();
+        Wait(done => bridge.NewCombatManager(done));
+        return Step(Wait<string>(done => bridge.InitCombat(JSON.Encode(data.initTeamAttack), JSON.Encode(data.initTeamDefense),
+            JSON.Encode(data.initMap), JSON.Encode(data.randomNumberList), data.roundLimit, data.model, done)));
+    }
+
+    static CombatReport Report() => JSON.Decode<CombatReport>(Wait<string>(done => CombatBridge.Instance().GetCombatReport(done)));
+
+    static List<int> Types(CombatStepVO step) => step.actions.Select(a => a.type).ToList();
+
+    static CombatActionNextExecutorVO Executor(CombatStepVO step) =>
+        (CombatActionNextExecutorVO)step.GetAction(CombatConstant.COMBAT_ACTION_NEXT_EXECUTOR);
+
+    [Fact]
+    public void TheFirstTutorialBattleIsFoughtToAWin()
+    {
+        var start = Begin(Tutorial());
+        Assert.Equal(new List<int> { 0, 2, 5, 4 }, Types(start));
+        var executor = Executor(start);
+        Assert.Equal(101, executor.teamId);
+        var range = executor.roleReachable.Single(r => r.id == "101_2");
+        Assert.Contains(range.reachable, p => p.x == 2 && p.y == 4);
+        Assert.DoesNotContain(range.reachable, p => p.x == 3 && p.y == 4);
+        Assert.NotEmpty(range.attackArea);
+
+        var path = Wait<List<Vector5>>(done => CombatManager.GetInstance().GetMovingPath("101_2", new Vector5(2, 4), done));
+        Assert.Equal(new[] { (1, 4), (2, 4) }, path.Select(p => (p.x, p.y)));
+
+        // Round 1: the tutorial's move from (0,4) to (2,4); the enemy's phase follows.
+        var bridge = CombatBridge.Instance();
+        var moved = Step(Wait<string>(done => bridge.GetMoveOperationJson("101_2", new Vector5(2, 4), done)));
+        Assert.Equal(CombatConstant.COMBAT_ACTION_MOVE, moved.actions[0].type);
+        Assert.Contains(CombatConstant.COMBAT_ACTION_NEW_DEFENSE_ROUND, Types(moved));
+        Assert.Equal(102, Executor(moved).teamId);
+
+        // The enemy comes to (4,3), where the tutorial's second round expects it.
+        var enemy = Step(Wait<string>(done => bridge.NextStep(true, done)));
+        var enemyMove = (CombatActionMoveVO)enemy.actions[0];
+        Assert.Equal("102_1", enemyMove.actorId);
+        Assert.Equal((4, 3), (enemyMove.path.Last().x, enemyMove.path.Last().y));
+        Assert.Equal(101, Executor(enemy).teamId);
+        Assert.Equal(2, ((CombatActionNewRoundVO)enemy.GetAction(CombatConstant.COMBAT_ACTION_NEW_ROUND)).round);
+
+        // Round 2: the forecast of the attack from (3,3), then the attack: 13 damage, the counter of 4,
+        // and the follow-up of the faster hero kills the enemy.
+        var forecast = Wait<AttackResultVO>(done => CombatManager.GetInstance().TestAttackJson("101_2", new Vector5(3, 3), new Vector5(4, 3), true, done));
+        Assert.True(forecast.isAttack);
+        Assert.Equal((3, 3), (forecast.endTile.x, forecast.endTile.y));
+        Assert.Equal(14, forecast.executor.hp);
+        Assert.Equal(0, forecast.target.hp);
+        Assert.Equal("13x2", forecast.executor.showDmg);
+
+        var attack = Step(Wait<string>(done => bridge.GetAttackOperationJson("101_2", new Vector5(3, 3), new Vector5(4, 3), done)));
+        var skills = attack.actions.OfType<CombatActionSkillVO>().ToList();
+        Assert.Equal(new[] { "101_2", "102_1", "101_2" }, skills.Select(s => s.actorId));
+        Assert.True(skills[1].beatback);
+        Assert.True(skills[2].followAttack);
+        Assert.Equal(-13, (int)skills[0].effects[0].data[0].value);
+        Assert.Contains(skills[2].effects[0].data, d => d.type == CombatConstant.COMBAT_ACTION_EFFECT_DIE);
+        var over = (CombatActionCombatOverVO)attack.actions.Last();
+        Assert.Equal(CombatConstant.COMBAT_ACTION_COMBAT_OVER, over.type);
+        Assert.Equal(1, over.status);
+        Assert.True(string.IsNullOrEmpty(Wait<string>(done => bridge.NextStep(true, done))));
+
+        var report = Report();
+        Assert.True(report.combatStatus.over);
+        Assert.Equal(1, report.combatStatus.status);
+        Assert.Equal(2, report.combatStatus.roundUsed);
+        Assert.Equal(14, report.combatStatus.attackTeam.Single().hp);
+        Assert.Equal(0, report.combatStatus.defenseTeam.Single().hp);
+        Assert.Equal("101_2", report.combatStatus.defenseTeam.Single().killBy);
+        Assert.Equal(26, report.damageReport["101_2"]);
+        Assert.Equal(2, report.GetOperationses().Count);
+        Assert.Equal(900101, report.initData.initMap.siteId);
+
+        // The stored report replays to the same end (CombatManager.BridgeRestart, as on a resume).
+        var reinit = Step(Wait<string>(done => CombatManager.GetInstance().BridgeRestart(report.combatInitData, JSON.Encode(report.GetOperationses()), done)));
+        Assert.Equal(CombatConstant.COMBAT_ACTION_COMBAT_START, reinit.actions[0].type);
+        Assert.Equal(1, ((CombatActionCombatOverVO)reinit.actions.Last()).status);
+        var replayed = Report();
+        Assert.Equal(14, replayed.combatStatus.attackTeam.Single().hp);
+        Assert.Equal(report.userOperations, replayed.userOperations);
+    }
+
+    [Fact]
+    public void AMoveBeyondTheArmsRangeAndAnAttackOutOfRangeAreRefused()
+    {
+        Begin(Tutorial());
+        var bridge = CombatBridge.Instance();
+
+        // (3,4) is three tiles from (0,4); the hero's arm moves two.
+        Assert.Null(Wait<List<Vector5>>(done => CombatManager.GetInstance().GetMovingPath("101_2", new Vector5(3, 4), done)));
+        var refused = Step(Wait<string>(done => bridge.GetMoveOperationJson("101_2", new Vector5(3, 4), done)));
+        Assert.Equal(new List<int> { CombatConstant.COMBAT_ACTION_NEXT_EXECUTOR }, Types(refused));
+
+        // The enemy at (5,2) is out of the sword's reach, from where the hero stands or from a tile
+        // two moves away.
+        var forecast = JSON.Decode<AttackResultVO>(Wait<string>(done => bridge.TestAttackJson("101_2", new Vector5(-1, -1), new Vector5(5, 2), true, done)));
+        Assert.False(forecast.isAttack);
+        refused = Step(Wait<string>(done => bridge.GetAttackOperationJson("101_2", new Vector5(-1, -1), new Vector5(5, 2), done)));
+        Assert.Equal(new List<int> { CombatConstant.COMBAT_ACTION_NEXT_EXECUTOR }, Types(refused));
+        refused = Step(Wait<string>(done => bridge.GetAttackOperationJson("101_2", new Vector5(2, 4), new Vector5(5, 2), done)));
+        Assert.DoesNotContain(CombatConstant.COMBAT_ACTION_SKILL, Types(refused));
+
+        var report = Report();
+        Assert.False(report.combatStatus.over);
+        Assert.Empty(report.userOperations);
+        Assert.Equal(18, report.combatStatus.attackTeam.Single().hp);
+        Assert.Equal(17, report.combatStatus.defenseTeam.Single().hp);
+
+        // The hero has not acted: the move within range is still taken.
+        var moved = Step(Wait<string>(done => bridge.GetMoveOperationJson("101_2", new Vector5(2, 4), done)));
+        Assert.Equal(CombatConstant.COMBAT_ACTION_MOVE, moved.actions[0].type);
+    }
+
+    [Fact]
+    public void ASurrenderEndsTheBattleLost()
+    {
+        Begin(Tutorial());
+        var bridge = CombatBridge.Instance();
+        var ended = Step(Wait<string>(done => bridge.EndRoundJson(done)));
+        Assert.Equal(102, Executor(ended).teamId);
+        Step(Wait<string>(done => bridge.NextStep(true, done)));
+        var over = Step(Wait<string>(done => bridge.CreateSurrenderOperationJson(done)));
+        Assert.Equal(2, ((CombatActionCombatOverVO)over.actions.Last()).status);
+        var report = Report();
+        Assert.Equal(2, report.combatStatus.status);
+        Assert.Equal(2, report.userOperations.Length);
+    }
+}
