@@ -163,6 +163,14 @@ public class CombatTests
     {
         Begin(Tutorial());
         var bridge = CombatBridge.Instance();
+        // Before any move the formation may change: not onto the enemy, onto a free tile.
+        var places = new List<RolePositionVO> { RolePositionVO.Initialize("101_2", 5, 2) };
+        var kept = (CombatActionSyncVO)Step(Wait<string>(done => bridge.DoSwapSpacesJson(places, done))).actions[0];
+        Assert.Equal(0, kept.roleStatus.Single(r => r.id == "101_2").x);
+        places = new List<RolePositionVO> { RolePositionVO.Initialize("101_2", 1, 4) };
+        var swapped = (CombatActionSyncVO)Step(Wait<string>(done => bridge.DoSwapSpacesJson(places, done))).actions[0];
+        Assert.Equal(1, swapped.roleStatus.Single(r => r.id == "101_2").x);
+
         var ended = Step(Wait<string>(done => bridge.EndRoundJson(done)));
         Assert.Equal(102, Executor(ended).teamId);
         Step(Wait<string>(done => bridge.NextStep(true, done)));
@@ -170,6 +178,39 @@ public class CombatTests
         Assert.Equal(2, ((CombatActionCombatOverVO)over.actions.Last()).status);
         var report = Report();
         Assert.Equal(2, report.combatStatus.status);
-        Assert.Equal(2, report.userOperations.Length);
+        Assert.Equal(3, report.userOperations.Length);
+    }
+
+    // The tables that CombatBridge.InitJsCsvData sends at login (here made in the test, as the data
+    // tables are not shipped yet): a kill gives experience and sp, a level brings stat points.
+    [Fact]
+    public void AWinGivesTheHeroesExperienceByTheTables()
+    {
+        Begin(Tutorial());
+        var engine = JsEngine.GetInstance();
+        try
+        {
+            engine.CallGlobalFunction("combatSetCsv", new List<object> {
+                "{\"1\":{\"level\":1,\"expRequire\":50,\"gainSp\":1},\"2\":{\"level\":2,\"expRequire\":100,\"gainSp\":3}}",
+                "{\"1-6-4\":[2]}", "{\"1\":{\"id\":1,\"gainExp\":60,\"gainSp\":2}}", "{}" });
+            var bridge = CombatBridge.Instance();
+            Step(Wait<string>(done => bridge.GetMoveOperationJson("101_2", new Vector5(2, 4), done)));
+            Step(Wait<string>(done => bridge.NextStep(true, done)));
+            var won = Step(Wait<string>(done => bridge.GetAttackOperationJson("101_2", new Vector5(-1, -1), new Vector5(4, 3), done)));
+            var exp = (CombatActionSyncExpVo)won.GetAction(CombatConstant.COMBAT_ACTION_SYNC_EXP);
+            Assert.Equal(("101_2", 2, 10, 100, true), (exp.actorId, exp.level, exp.exp, exp.nextExp, exp.isUpLevel));
+            Assert.Equal((1, 1, 2, 3), (exp.hp, exp.dmg, exp.sp, exp.upSp));
+            Assert.Equal(CombatConstant.COMBAT_ACTION_COMBAT_OVER, won.actions.Last().type);
+            var hero = Report().combatStatus.attackTeam.Single();
+            Assert.Equal((60, 2), (hero.exp, hero.sp));
+
+            var figure = "{\"character\":1,\"star\":4,\"level\":2,\"hp\":18,\"dmg\":7,\"hpGrow\":6,\"atkGrow\":5,\"skills\":[{\"skillType\":4,\"hp\":2}]}";
+            var grown = JSON.Decode((string)engine.CallGlobalFunction("combatGetRoleAttributeGrow", new List<object> { figure })[1]).AsDictionary;
+            Assert.Equal((21L, 7L), (grown["hp"].AsInt64, grown["atk"].AsInt64));
+        }
+        finally
+        {
+            engine.CallGlobalFunction("combatSetCsv", new List<object> { "{}", "{}", "{}", "{}" });
+        }
     }
 }

@@ -546,10 +546,10 @@ CombatManager.prototype.getMovingPathJson = function (id, x, y) {
         return '';
     }
     var reached = this.reachOf(unit);
-    var stop = reached.stops.some(function (s) {
+    var canStop = reached.stops.some(function (s) {
         return s.x === x && s.y === y;
     });
-    return stop ? JSON.stringify(map.pathTo(reached, x, y)) : '';
+    return canStop ? JSON.stringify(map.pathTo(reached, x, y)) : '';
 };
 
 CombatManager.prototype.createMoveOperationJson = function (id, x, y) {
@@ -662,7 +662,8 @@ function finals(roles, team) {
     });
 }
 
-// The CombatReport the server receives; the step list only when withSteps.
+// The CombatReport the server receives (CombatBridge passes true, false, false): the init data is
+// always in, the step list only when withSteps.
 CombatManager.prototype.getCombatReportJson = function (withInitData, withSteps) {
     if (!this.init) {
         return '';
