@@ -7,17 +7,17 @@ using UnityEngine;
 /// "1_36_C001_4_C005" names font 1, size 36, colour C001 and a stroke of 4 in colour C005; the row
 /// holds the values themselves.
 /// </summary>
-public class TextStyle
+public class TextStyle : CModel
 {
-    public string code;
-    public int fontId;
-    public int fontSize;
+    public string code { get; set; }
+    public int fontId { get; set; }
+    public int fontSize { get; set; }
     // Colours are hex texts, "#RRGGBB" or "#RRGGBBAA" (the '#' may be left out).
-    public string color;
-    public string strokeColor;
+    public string color { get; set; }
+    public string strokeColor { get; set; }
     // A distance is "x,y", or one number n for (n, -n); empty or 0 means no effect.
-    public string strokeEffectDistance;
-    public string shadowEffectDistance;
+    public string strokeEffectDistance { get; set; }
+    public string shadowEffectDistance { get; set; }
 
     public TextStyle()
     {

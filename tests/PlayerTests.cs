@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The player starts the game from Main.InitializeOnLoad and stands in for the touch screen.
+public class PlayerTests
+{
+    [Fact]
+    public void AClickCommandReachesTheClickHandlerOfTheObjectAtItsPath()
+    {
+        var player = new Player(false);
+        player.Start();
+        player.Run("wait 0.5");
+        var button = new GameObject("TestButton").AddComponent<Image>().gameObject;
+        button.transform.SetParent(GameObject.Find("FrontUICanvas").transform, false);
+        var clicked = new List<GameObject>();
+        UIEventTrigger.Get(button).onClick = go => clicked.Add(go);
+
+        Assert.Contains("FrontUICanvas/TestButton  [clickable]", player.Tree());
+        Assert.Equal("", player.Run("click FrontUICanvas/TestButton"));
+        Assert.Equal(new[] { button }, clicked);
+
+        button.SetActive(false);
+        Assert.Equal("click: no active object at FrontUICanvas/TestButton", player.Run("click FrontUICanvas/TestButton"));
+        Assert.Single(clicked);
+    }
+}
