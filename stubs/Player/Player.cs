@@ -194,7 +194,7 @@ public class Player
             seen.Add("button" + (label == null ? "" : " \"" + label + "\"") + (button.interactable ? "" : " disabled"));
         }
         else if (input == null && toggle == null && go.GetComponent<IPointerClickHandler>() != null) seen.Add("clickable");
-        return string.Concat(seen.Select(s => "  [" + s + "]"));
+        return string.Concat(seen.Select(s => "  [" + s.Replace("\n", "\\n") + "]"));
     }
 
     public static int Main(string[] args)
