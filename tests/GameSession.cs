@@ -4,9 +4,11 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The game as a user has it: the server stand-in running in the test's process at the channel's
-// address, and the game started by the player from Main.InitializeOnLoad. One session serves the
-// tests that need a player on the server.
+// The game as a user has it: the server stand-in running in the test's process, and the game
+// started by the player from Main.InitializeOnLoad. The channel's row points at the server through
+// the game's own data override (a channel.csv in its downloaded data folder, kept because the saved
+// version is the bundled one), on a port of the test's own. One session serves the tests that need
+// a player on the server.
 sealed class GameSession
 {
     static GameSession _current;
@@ -27,7 +29,12 @@ sealed class GameSession
 
     GameSession()
     {
-        Server.Start(GameServer.Server.DefaultUrl, GameServer.Server.DefaultDataFile(), Path.Combine(TestSetup.DataPath, "server"));
+        var url = "http://127.0.0.1:" + (18500 + Environment.ProcessId % 400);
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "v"), Resources.Load<TextAsset>("v").text.Trim());
+        Directory.CreateDirectory(Hotfix.downloadedDataPath);
+        File.WriteAllText(Hotfix.GetDownloadedDataFilePath("channel.csv"),
+            Resources.Load<TextAsset>("data/channel").text.Replace("http://127.0.0.1:18080", url));
+        Server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(TestSetup.DataPath, "server"));
         AppDomain.CurrentDomain.ProcessExit += (s, e) => Server.Stop();
         StartGame();
     }
@@ -49,14 +56,14 @@ sealed class GameSession
         Assert.True(done());
     }
 
-    /// <summary>Logs in as TapToStartView does and waits for the game server's answer.</summary>
-    public InitialBean Login()
+    /// <summary>Logs in as a user does, with a tap on the start screen, once for the session.</summary>
+    public void Login()
     {
-        InitialBean bean = null;
-        LoginAsync.loginOverCallBack = b => bean = b;
-        LoginAsync.Login();
-        Until(() => bean != null);
-        return bean;
+        if (GameData.actor != null) return;
+        const string start = "FrontUICanvas/TapToStartPanel(Clone)/TapToStart/Start";
+        Assert.Equal("until: " + start + " is active", Player.Run("until " + start + " 30"));
+        Player.Run("click " + start);
+        Until(() => GameData.actor != null);
     }
 
     public ServiceResponse Call(Action<ServiceResponseHandler> call)
