@@ -42,7 +42,6 @@ public class CombatTests
     // A new battle of the tutorial's init data, as CombatManager.Start begins one.
     static CombatStepVO Begin(CombatInitData data)
     {
-        EngineLoop.Reset();
         var bridge = CombatBridge.Instance();
         Wait(done => bridge.NewCombatManager(done));
         return Step(Wait<string>(done => bridge.InitCombat(JSON.Encode(data.initTeamAttack), JSON.Encode(data.initTeamDefense),

@@ -37,7 +37,6 @@ public class DataLibraryTests
     [Fact]
     public void APostReachesTheServerAsAFormAndItsReplyComesBackOnTheMainThread()
     {
-        EngineLoop.Reset();
         var listener = new HttpListener();
         int port = 18000 + System.Environment.ProcessId % 1000;
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -78,7 +77,6 @@ public class DataLibraryTests
     [Fact]
     public void ARefusedConnectionComesBackAsAFailedReplyWithoutABody()
     {
-        EngineLoop.Reset();
         ResponseResult reply = null;
         new HttpManager().GET("http://127.0.0.1:9/none", result => reply = result);
         for (int i = 0; i < 300 && reply == null; i++)

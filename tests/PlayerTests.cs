@@ -9,9 +9,7 @@ public class PlayerTests
     [Fact]
     public void AClickCommandReachesTheClickHandlerOfTheObjectAtItsPath()
     {
-        var player = new Player(false);
-        player.Start();
-        player.Run("wait 0.5");
+        var player = GameSession.Current.Player;
         var button = new GameObject("TestButton").AddComponent<Image>().gameObject;
         button.transform.SetParent(GameObject.Find("FrontUICanvas").transform, false);
         var clicked = new List<GameObject>();

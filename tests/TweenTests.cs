@@ -8,7 +8,6 @@ public class TweenTests
     [Fact]
     public void AViewsEnterActionReachesItsEndAndCompletesOnceAfterItsDuration()
     {
-        EngineLoop.Reset();
         var view = new GameObject("View");
         int completed = 0;
         ViewActions.BaseViewEnterAction().Execute(view, null, () => completed++, null);

@@ -24,8 +24,7 @@ public class UiFrameworkTests
 
     static Container FrontContainer()
     {
-        EngineLoop.Reset();
-        var canvas = new GameObject("FrontUICanvas");
+        var canvas = new GameObject("TestCanvas");
         canvas.AddComponent<Canvas>();
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(1080, 1920);
         return Container.InstantiateWithGameObject<Container>(canvas);
@@ -120,8 +119,7 @@ public class UiFrameworkTests
     [Fact]
     public void ATouchOnTheClickMaskReachesOnlyTheListenersOfTheMask()
     {
-        EngineLoop.Reset();
-        var canvas = new GameObject("FrontUICanvas");
+        var canvas = new GameObject("TestCanvas");
         canvas.AddComponent<Canvas>();
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(1080, 1920);
         canvas.AddComponent<SuperGraphicRaycast>();
@@ -165,7 +163,6 @@ public class UiFrameworkTests
     [Fact]
     public void ADispatchCallsTheListenersOfThatObjectAndEventWithTheirArguments()
     {
-        EngineLoop.Reset();
         var bus = SuperFunction.Instance;
         GameObject guide = new GameObject("Guide"), map = new GameObject("Map");
         var heard = new List<string>();

@@ -36,7 +36,7 @@ namespace GameServer
     internal class GameUser { public long id; public string userId, deviceToken; }
     internal class DailyValue { public long lastUpdateTime; public int trainingPassCount; }
     internal class Subscription { public int iapId; public string subscriptionId; public long activeTime, expireTime; public bool freeTrial, expireOverride; }
-    internal class Membership { public Subscription subscription; public long nextDailyClaimTime; }
+    internal class Membership { public Subscription subscription = new Subscription(); public long nextDailyClaimTime; }
 
     internal class Actor
     {

@@ -33,6 +33,8 @@ public class Player
         ("FrontUICanvas", new[] { typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster) }),
         ("NorrorixTapPanel", new[] { typeof(RectTransform), typeof(Canvas) }),
         ("ScreenTopPanel", new[] { typeof(RectTransform), typeof(Canvas) }),
+        ("ScreenTopPanel/Top", new[] { typeof(Image) }),
+        ("ScreenTopPanel/Bottom", new[] { typeof(Image) }),
         ("AppsFlyer", new Type[0]),
         ("AppsFlyerTrackerCallbacks", new Type[0]),
         ("HelpShift", new Type[0]),
@@ -56,7 +58,8 @@ public class Player
         EngineLoop.Reset();
         foreach (var (name, components) in LaunchScene)
         {
-            var go = new GameObject(name);
+            var go = new GameObject(name.Substring(name.LastIndexOf('/') + 1));
+            if (name.Contains('/')) go.transform.SetParent(GameObject.Find(name.Substring(0, name.LastIndexOf('/'))).transform, false);
             foreach (var type in components) go.AddComponent(type);
             var canvas = go.GetComponent<Canvas>();
             if (canvas == null) continue;

@@ -16,9 +16,11 @@ namespace UnityEngine
         internal AndroidJavaObject() { }
         public AndroidJavaObject(string className, params object[] args) { this.className = className; this.args = args; }
         public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => default;
-        public FieldType GetStatic<FieldType>(string fieldName) => default;
+        // No Java here: a Java object asked for is an inert one (so a chain of calls goes on), any other value its default.
+        static T Inert<T>(string name) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default;
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) => Inert<ReturnType>(methodName);
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => Inert<ReturnType>(methodName);
+        public FieldType GetStatic<FieldType>(string fieldName) => Inert<FieldType>(fieldName);
         public void Dispose() { }
     }
 
