@@ -542,9 +542,9 @@ INSERT INTO resource (code, icon_1, icon_2, icon_3, image, effect, animation, sc
 ('skill_60101', 'icon_skill_60101', 'icon_skill_60101_big', '', '', '', '', ''),
 ('skill_60201', 'icon_skill_60201', 'icon_skill_60201_big', '', '', '', '', ''),
 ('skill_70101', 'icon_skill_70101', 'icon_skill_70101_big', '', '', '', '', ''),
-('map_plains', '', '', '', 'map_plains', '', 'scene_plains', ''),
-('map_forest', '', '', '', 'map_forest', '', 'scene_forest', ''),
-('map_fort', '', '', '', 'map_fort', '', 'scene_forest', ''),
+('map_plains', '', '', '', ';map_plains', '', 'scene_plains', ''),
+('map_forest', '', '', '', ';map_forest', '', 'scene_forest', ''),
+('map_fort', '', '', '', ';map_fort', '', 'scene_forest', ''),
 ('chapter_story', '', '', '', 'chapter_story', '', '', ''),
 ('chapter_8001', '', '', '', 'chapter_8001', '', '', ''),
 ('chapter_8002', '', '', '', 'chapter_8002', '', '', ''),
@@ -1354,8 +1354,8 @@ INSERT INTO site_map (id, width, height, data, attacker_base, defender_base, blo
 (41, 6, 8, '1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;1;1;1', '[{"x":1,"y":7},{"x":2,"y":7},{"x":3,"y":7},{"x":4,"y":7}]', '[{"x":1,"y":1,"arms":0,"type":1,"star":3,"minlv":10,"maxlv":10},{"x":2,"y":0,"arms":0,"type":1,"star":3,"minlv":10,"maxlv":10},{"x":3,"y":0,"arms":0,"type":2,"star":3,"minlv":10,"maxlv":10},{"x":4,"y":1,"arms":0,"type":1,"star":3,"minlv":10,"maxlv":10}]', '', 'map_plains'),
 (42, 6, 8, '1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;1;1;1', '[{"x":1,"y":7},{"x":2,"y":7},{"x":3,"y":7},{"x":4,"y":7}]', '[{"x":1,"y":1,"arms":0,"type":1,"star":4,"minlv":20,"maxlv":20},{"x":2,"y":0,"arms":0,"type":1,"star":4,"minlv":20,"maxlv":20},{"x":3,"y":0,"arms":0,"type":2,"star":4,"minlv":20,"maxlv":20},{"x":4,"y":1,"arms":0,"type":1,"star":4,"minlv":20,"maxlv":20}]', '', 'map_plains'),
 (43, 6, 8, '1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;3;1;1;1;1;1;1;1;1;1;1', '[{"x":1,"y":7},{"x":2,"y":7},{"x":3,"y":7},{"x":4,"y":7}]', '[{"x":1,"y":1,"arms":0,"type":1,"star":5,"minlv":30,"maxlv":30},{"x":2,"y":0,"arms":0,"type":1,"star":5,"minlv":30,"maxlv":30},{"x":3,"y":0,"arms":0,"type":2,"star":5,"minlv":30,"maxlv":30},{"x":4,"y":1,"arms":0,"type":1,"star":5,"minlv":30,"maxlv":30}]', '', 'map_plains'),
-(900101, 6, 8, '3;4;4;4;4;3;3;1;1;1;1;4;3;1;1;1;3;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;3;1;1;1;1;1;1;3;1;3;1', '[{"x":0,"y":4}]', '[{"x":5,"y":2}]', '', 'map_plains'),
-(900201, 6, 8, '4;1;1;1;1;4;1;1;1;1;1;1;4;1;1;1;1;4;1;1;1;1;1;1;4;1;4;4;1;4;1;1;1;4;4;1;4;1;1;1;1;4;1;1;1;1;1;1', '[{"x":1,"y":3},{"x":1,"y":4}]', '[{"x":4,"y":3},{"x":5,"y":4}]', '[{"x":2,"y":4,"type":5,"hp":0,"resourceCode":"BlockBarrierIndestructibility"},{"x":3,"y":4,"type":5,"hp":0,"resourceCode":"BlockBarrierIndestructibility"},{"x":3,"y":5,"type":5,"hp":0,"resourceCode":"BlockBarrierIndestructibility"},{"x":4,"y":5,"type":5,"hp":0,"resourceCode":"BlockBarrierIndestructibility"}]', 'map_forest');
+(900101, 6, 8, '3;4;4;4;4;3;3;1;1;1;1;4;3;1;1;1;3;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;1;3;1;1;1;1;1;1;3;1;3;1', '[{"x":0,"y":4},{"x":0,"y":5},{"x":1,"y":5},{"x":0,"y":3}]', '[{"x":5,"y":2}]', '', 'map_plains'),
+(900201, 6, 8, '4;1;1;1;1;4;1;1;1;1;1;1;4;1;1;1;1;4;1;1;1;1;1;1;4;1;4;4;1;4;1;1;1;4;4;1;4;1;1;1;1;4;1;1;1;1;1;1', '[{"x":1,"y":3},{"x":1,"y":4},{"x":0,"y":3},{"x":1,"y":5}]', '[{"x":4,"y":3},{"x":5,"y":4}]', '[{"x":2,"y":4,"type":5,"hp":0,"resourceCode":"BlockBarrierIndestructibility"},{"x":3,"y":4,"type":5,"hp":0,"resourceCode":"BlockBarrierIndestructibility"},{"x":3,"y":5,"type":5,"hp":0,"resourceCode":"BlockBarrierIndestructibility"},{"x":4,"y":5,"type":5,"hp":0,"resourceCode":"BlockBarrierIndestructibility"}]', 'map_forest');
 
 -- Enemy teams of the sites (site.defender_team_id): each enemy with its star, level, place. skill_id: extra skills besides enemy_star.skill_id; summon -1 marks a boss that comes after the battle.
 CREATE TABLE combat_team_member (
