@@ -3,7 +3,10 @@
 // not written), runs the [RuntimeInitializeOnLoadMethod] methods, then runs frames in real time at
 // Application.targetFrameRate. Typed commands on standard input stand in for the touch screen:
 //   tree                  the active objects under the canvases, with what a user sees of each
-//   click PATH            a finger's down, up and click on the object at PATH (names from a root, '/' between)
+//   click PATH            a finger's down, up and click on the object at PATH (names from a root, '/' between;
+//                         Name[i] is the i-th of the siblings called Name, as `tree` shows them); an object
+//                         that takes no click itself is touched where it stands: the topmost object there
+//                         that takes one gets the click (a tile of the battle map, under the map's touch area)
 //   type PATH TEXT        types TEXT into the InputField at PATH
 //   key NAME              a key press (`key Escape` is the phone's back key)
 //   wait SECONDS          runs frames for a time
@@ -117,7 +120,7 @@ public class Player
     string Until(string path, float seconds)
     {
         var end = Time.unscaledTime + seconds;
-        while (GameObject.Find(path) == null)
+        while (Find(path) == null)
         {
             if (Time.unscaledTime >= end) return "until: " + path + " is not active after " + seconds + " s";
             RunFrame();
@@ -127,8 +130,10 @@ public class Player
 
     string Click(string path)
     {
-        var go = GameObject.Find(path);
+        var go = Find(path);
         if (go == null) return "click: no active object at " + path;
+        if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(go) == null && ExecuteEvents.GetEventHandler<IPointerDownHandler>(go) == null)
+            go = TopmostHandlerAt(go.transform.position) ?? go;
         var position = (Vector2)go.transform.position;
         var hit = new RaycastResult { gameObject = go, screenPosition = position };
         var data = new PointerEventData(EventSystem.current)
@@ -154,12 +159,48 @@ public class Player
 
     string Type(string path, string text)
     {
-        var input = GameObject.Find(path)?.GetComponent<InputField>();
+        var input = Find(path)?.GetComponent<InputField>();
         if (input == null) return "type: no active input at " + path;
         foreach (var ch in text) input.text += ch;
         input.onEndEdit.Invoke(input.text);
         RunFrame();
         return "";
+    }
+
+    /// <summary>The active object at a path from a root; Name[i] is the i-th sibling called Name.</summary>
+    static GameObject Find(string path)
+    {
+        var parts = path.Split('/');
+        var roots = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList();
+        foreach (var root in Named(roots, parts[0]))
+        {
+            var t = root;
+            for (int i = 1; t != null && i < parts.Length; i++) t = Named(t.Cast<Transform>().ToList(), parts[i]).FirstOrDefault();
+            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+        }
+        return null;
+    }
+
+    static IEnumerable<Transform> Named(List<Transform> siblings, string part)
+    {
+        var open = part.LastIndexOf('[');
+        if (open < 0 || !part.EndsWith("]")) return siblings.Where(t => t.name == part);
+        var name = part.Substring(0, open);
+        var index = int.Parse(part.Substring(open + 1, part.Length - open - 2));
+        return siblings.Where(t => t.name == name).Skip(index).Take(1);
+    }
+
+    /// <summary>The last drawn (topmost) active object under the canvases that takes a click at a point.</summary>
+    static GameObject TopmostHandlerAt(Vector3 point)
+    {
+        GameObject top = null;
+        foreach (var canvas in UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null))
+            foreach (var rt in canvas.GetComponentsInChildren<RectTransform>())
+            {
+                var local = rt.InverseTransformPoint(point);
+                if (rt.rect.Contains(new Vector2(local.x, local.y)) && rt.GetComponent<IPointerClickHandler>() != null) top = rt.gameObject;
+            }
+        return top;
     }
 
     /// <summary>The screen: every active object under the canvases, indented by depth, with its path and state.</summary>
@@ -171,12 +212,17 @@ public class Player
         return screen.ToString().TrimEnd();
     }
 
-    static void Print(Transform t, string parentPath, int depth, StringBuilder screen)
+    static void Print(Transform t, string parentPath, int depth, StringBuilder screen, string index = "")
     {
         if (!t.gameObject.activeSelf) return;
-        var path = parentPath == "" ? t.name : parentPath + "/" + t.name;
+        var path = (parentPath == "" ? "" : parentPath + "/") + t.name + index;
         screen.Append(' ', depth * 2).Append(path).Append(State(t.gameObject)).AppendLine();
-        foreach (Transform child in t) Print(child, path, depth + 1, screen);
+        var children = t.Cast<Transform>().ToList();
+        foreach (var child in children)
+        {
+            var twins = children.Where(c => c.name == child.name).ToList();
+            Print(child, path, depth + 1, screen, twins.Count > 1 ? "[" + twins.IndexOf(child) + "]" : "");
+        }
     }
 
     static string State(GameObject go)
