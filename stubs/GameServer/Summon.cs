@@ -1,7 +1,7 @@
 // Stand-in of the game server's summon: the focuses of summon_focus running now, a session of five
 // orbs drawn in advance (a star by focus_rate/common_rate, then a hero: the focus's heroes by their
 // weights, or any hero with that star), each orb paid for by SUMMON_COST (the n-th of the session)
-// before it is opened.
+// before it is opened: the first by starting the session, the others by redeeming them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -65,6 +65,7 @@ namespace GameServer
                 s.picks[slot] = Draw(f);
                 rec.summonSet[slot] = new SummonSet { slot = slot, color = D.Hero(s.picks[slot][0])?.I("color") ?? 0 };
             }
+            Pay(s, 1);
             return rec;
         }
 
@@ -74,11 +75,18 @@ namespace GameServer
         {
             var s = Session(f);
             if (count != s.drawn + 1 || s.paid > s.drawn || count > Orbs) throw new Fail(Err.Request, "orb " + count + " is not the next one");
+            var cur = Pay(s, count);
+            return new { currencyId = cur, amount = Money(cur) };
+        }
+
+        // Pays the count-th orb of the session; returns the currency paid in.
+        int Pay(SummonSession s, int count)
+        {
             var costs = Data.Pairs(D.Config("SUMMON_COST"));
             var (cur, amount) = costs.Count == 0 ? (0, 0) : costs[Math.Min(count, costs.Count) - 1];
             if (amount > 0) AddMoney(cur, -amount);
             s.paid++;
-            return new { currencyId = cur, amount = Money(cur) };
+            return cur;
         }
 
         object SummonHero(Row f, int slot)
