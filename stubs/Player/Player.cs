@@ -7,6 +7,7 @@
 //                         Name[i] is the i-th of the siblings called Name, as `tree` shows them); an object
 //                         that takes no click itself is touched where it stands: the topmost object there
 //                         that takes one gets the click (a tile of the battle map, under the map's touch area)
+//   drag FROM TO          a finger pressed on the object at FROM, moved to the one at TO and lifted there
 //   type PATH TEXT        types TEXT into the InputField at PATH
 //   key NAME              a key press (`key Escape` is the phone's back key)
 //   wait SECONDS          runs frames for a time
@@ -96,6 +97,9 @@ public class Player
             case null: return "";
             case "tree": return Tree();
             case "click": return Click(arg);
+            case "drag":
+                var ends = arg.Split(' ');
+                return ends.Length == 2 ? Drag(ends[0], ends[1]) : "drag: FROM TO";
             case "type":
                 var typed = arg.Split(new[] { ' ' }, 2);
                 return Type(typed[0], typed.Length > 1 ? typed[1] : "");
@@ -130,11 +134,7 @@ public class Player
 
     string Click(string path)
     {
-        var go = Find(path);
-        if (go == null) return "click: no active object at " + path;
-        if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(go) == null && ExecuteEvents.GetEventHandler<IPointerDownHandler>(go) == null)
-            go = TopmostHandlerAt(go.transform.position) ?? go;
-        var position = (Vector2)go.transform.position;
+        if (!Touch(path, out var go, out var position)) return "click: no active object at " + path;
         var hit = new RaycastResult { gameObject = go, screenPosition = position };
         var data = new PointerEventData(EventSystem.current)
         {
@@ -153,6 +153,46 @@ public class Player
         if (data.pointerPress != null && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(go))
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
         foreach (var h in hovered) ExecuteEvents.Execute(h, data, ExecuteEvents.pointerExitHandler);
+        RunFrame();
+        return "";
+    }
+
+    /// <summary>Where a finger on the object at PATH lands, and the object there that takes it.</summary>
+    static bool Touch(string path, out GameObject target, out Vector2 position)
+    {
+        target = Find(path);
+        position = target == null ? Vector2.zero : (Vector2)target.transform.position;
+        if (target != null && ExecuteEvents.GetEventHandler<IPointerClickHandler>(target) == null && ExecuteEvents.GetEventHandler<IPointerDownHandler>(target) == null)
+            target = TopmostHandlerAt(position) ?? target;
+        return target != null;
+    }
+
+    /// <summary>A finger pressed on FROM, moved to TO over a few frames and lifted there.</summary>
+    string Drag(string fromPath, string toPath)
+    {
+        if (!Touch(fromPath, out var go, out var from)) return "drag: no active object at " + fromPath;
+        if (!Touch(toPath, out _, out var to)) return "drag: no active object at " + toPath;
+        var data = new PointerEventData(EventSystem.current) { position = from, pressPosition = from, rawPointerPress = go, pointerEnter = go };
+        EngineLoop.SetPointer(from, true);
+        data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+        RunFrame();
+        data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+        data.dragging = true;
+        ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+        const int steps = 5;
+        for (int i = 1; i <= steps; i++)
+        {
+            var at = Vector2.Lerp(from, to, (float)i / steps);
+            data.delta = at - data.position;
+            data.position = at;
+            EngineLoop.SetPointer(at, true);
+            ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+            RunFrame();
+        }
+        EngineLoop.SetPointer(to, false);
+        ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+        data.dragging = false;
         RunFrame();
         return "";
     }
