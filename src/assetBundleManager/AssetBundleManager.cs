@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using superTween;
 using wwwManager;
 
 namespace assetBundleManager
@@ -22,7 +23,9 @@ namespace assetBundleManager
         private readonly Dictionary<string, AssetBundleManagerUnit> dic = new Dictionary<string, AssetBundleManagerUnit>();
 
         /// <summary>
-        /// Loads the bundles, then calls callBack once; bundles that fail are logged and skipped.
+        /// Loads the bundles, then calls callBack once; bundles that fail are logged and skipped. A
+        /// bundle is read from its file over frames, as on the device: callBack runs on a later
+        /// frame, never inside this call.
         /// </summary>
         public void Load(string[] _names, Action _callBack)
         {
@@ -32,19 +35,19 @@ namespace assetBundleManager
             }
             if (_callBack != null)
             {
-                _callBack();
+                SuperTween.Instance.NextFrameCall(_callBack);
             }
         }
 
         /// <summary>
-        /// callBack gets the bundle, or null when it cannot be read.
+        /// callBack gets the bundle, or null when it cannot be read, on a later frame.
         /// </summary>
         public void Load(string _name, Action<AssetBundle> _callBack)
         {
             AssetBundleManagerUnit unit = LoadUnit(_name);
             if (_callBack != null)
             {
-                _callBack(unit == null ? null : unit.assetBundle);
+                SuperTween.Instance.NextFrameCall(() => _callBack(unit == null ? null : unit.assetBundle));
             }
         }
 
