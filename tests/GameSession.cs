@@ -61,7 +61,7 @@ sealed class GameSession
     {
         if (GameData.actor != null) return;
         const string start = "FrontUICanvas/TapToStartPanel(Clone)/TapToStart/Start";
-        Assert.Equal("until: " + start + " is active", Player.Run("until " + start + " 30"));
+        Until(() => GameObject.Find(start) != null);
         Player.Run("click " + start);
         Until(() => GameData.actor != null);
     }

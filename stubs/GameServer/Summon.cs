@@ -1,7 +1,7 @@
 // Stand-in of the game server's summon: the focuses of summon_focus running now, a session of five
 // orbs drawn in advance (a star by focus_rate/common_rate, then a hero: the focus's heroes by their
 // weights, or any hero with that star), each orb paid for by SUMMON_COST (the n-th of the session)
-// before it is opened.
+// before it is opened, the first with the start.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -58,7 +58,11 @@ namespace GameServer
             var id = f.I("focus_id");
             var rec = Record(id);
             if (P.sessions.ContainsKey(id)) return rec;
-            var s = P.sessions[id] = new SummonSession();
+            // The first orb comes with the start (the client opens it without a redeem): free on the
+            // focus's first summon, else SUMMON_COST's first entry.
+            var s = P.sessions[id] = new SummonSession { paid = 1 };
+            var first = Data.Pairs(D.Config("SUMMON_COST")).FirstOrDefault();
+            if (rec.summonCount > 0 && first.b > 0) AddMoney(first.a, -first.b);
             rec.summonSet.Clear();
             for (int slot = 1; slot <= Orbs; slot++)
             {

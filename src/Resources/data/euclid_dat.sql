@@ -10,7 +10,7 @@
 --   role types 1 soldier (enemy), 2 hero; award target types 1 article, 2 actor attribute,
 --   3 hero, 4 currency; currencies 21 crystal, 91 gold ingot;
 --   chapter and site types 1/2/3 story normal/hard/lunatic (world 1), 21/22/23 (world 2),
---   4 training tower, 5 arena, 8 hero stories, 11 tutorial, 101 chain challenge.
+--   4 training tower, 5 arena, 8 hero stories, 10 hero trials, 11 tutorial, 101 chain challenge.
 PRAGMA user_version = 1;
 
 -- Texts by key (Game.LOC / LOC_TEXT). "\n" is a line break for LOC_TEXT_N.
@@ -1437,6 +1437,7 @@ INSERT INTO chapter (id, chapter_type, sn, title, name, world_id, resource_code,
 (7005, 101, 5, 'Stage 1', 'Northern Gate', 2, 'chapter_chain', 4, 'Northern Gate', 2, '1'),
 (8001, 8, 1, 'Hero Story', 'Yuni: The Cleric', 0, 'chapter_8001', 0, '', 0, '1'),
 (8002, 8, 2, 'Hero Story', 'Sophia: The Hunt', 0, 'chapter_8002', 0, '', 0, '2'),
+(8101, 10, 1, 'Hero Trial', 'Roland: The Trial', 0, 'chapter_story', 0, '', 0, '1'),
 (9001, 11, 1, 'Prologue', 'The Tutorial', 0, 'chapter_story', 0, '', 0, '1');
 
 -- Sites (maps to fight). site_type as the chapter type; model: the rules, the first token the start rule, the others victory conditions (local texts AllKill, AllSurvive, KillLimit, Survivelimit, Nonitem); reward_code in award; unlock_function: the game_function that clearing the site opens. Tower and arena sites draw their enemies elsewhere (team 0).
@@ -1500,6 +1501,7 @@ INSERT INTO site (id, chapter_id, sn, site_type, site_difficult, name, descripti
 (800102, 8001, 2, 8, 2, 'Burning Chapel', 'Save the cleric to recruit her.', 8, 0, 4, 6, 4, 'AllIn;AllKill', 3, 99, 'site_special_hero', '', '', ''),
 (800201, 8002, 1, 8, 1, 'Hunting Ground', 'Sophia tracks the bandits.', 6, 0, 4, 5, 4, 'AllIn;AllKill', 2, 99, 'site_special', '', '', ''),
 (800202, 8002, 2, 8, 2, 'Bandit Lair', 'Corner the bandits in their lair.', 8, 0, 4, 7, 4, 'AllIn;AllKill', 3, 99, 'site_special', '', '', ''),
+(810101, 8101, 1, 10, 1, 'Trial Field', 'Roland proves his lance.', 6, 0, 4, 5, 4, 'AllIn;AllKill', 2, 99, 'site_special', '', '', ''),
 (900101, 9001, 1, 11, 1, 'First Battle', 'The bandits attack the village.', 0, 0, 4, 9, 4, 'AllIn;AllKill', 900101, 99, 'site_guide', '', '', ''),
 (900201, 9001, 2, 11, 1, 'Second Battle', 'Sophia joins the fight.', 0, 0, 4, 10, 4, 'AllIn;AllKill', 900201, 99, 'site_guide', '', '', '');
 
@@ -1803,11 +1805,12 @@ CREATE TABLE iap_promotion (
     id INTEGER PRIMARY KEY,
     sn INTEGER NOT NULL DEFAULT 0,
     name TEXT NOT NULL DEFAULT '',
-    description TEXT NOT NULL DEFAULT ''
+    description TEXT NOT NULL DEFAULT '',
+    resource_code TEXT NOT NULL DEFAULT ''
 );
-INSERT INTO iap_promotion (id, sn, name, description) VALUES
-(201, 1, 'Starter Pack', 'Crystals and jewels for new lords.'),
-(202, 2, 'Weekly Pack', 'Jewels and stamina potions every week.');
+INSERT INTO iap_promotion (id, sn, name, description, resource_code) VALUES
+(201, 1, 'Starter Pack', 'Crystals and jewels for new lords.', 'promotion_201'),
+(202, 2, 'Weekly Pack', 'Jewels and stamina potions every week.', 'promotion_202');
 
 -- The monthly card; id = gameOptionId; reward_code is the daily reward.
 CREATE TABLE iap_membership (
