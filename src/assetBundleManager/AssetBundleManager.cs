@@ -24,8 +24,8 @@ namespace assetBundleManager
 
         /// <summary>
         /// Loads the bundles, then calls callBack once; bundles that fail are logged and skipped. A
-        /// bundle is read from its file over frames, as on the device: callBack runs on a later
-        /// frame, never inside this call.
+        /// group of bundles takes frames to read, as on the device: callBack runs on a later frame,
+        /// never inside this call (the battle's clean-up runs before a next battle's start).
         /// </summary>
         public void Load(string[] _names, Action _callBack)
         {
@@ -40,14 +40,14 @@ namespace assetBundleManager
         }
 
         /// <summary>
-        /// callBack gets the bundle, or null when it cannot be read, on a later frame.
+        /// callBack gets the bundle, or null when it cannot be read.
         /// </summary>
         public void Load(string _name, Action<AssetBundle> _callBack)
         {
             AssetBundleManagerUnit unit = LoadUnit(_name);
             if (_callBack != null)
             {
-                SuperTween.Instance.NextFrameCall(() => _callBack(unit == null ? null : unit.assetBundle));
+                _callBack(unit == null ? null : unit.assetBundle);
             }
         }
 
