@@ -29,14 +29,24 @@ sealed class GameSession
 
     GameSession()
     {
-        var url = "http://127.0.0.1:" + (18500 + Environment.ProcessId % 400);
-        File.WriteAllText(Path.Combine(Application.persistentDataPath, "v"), Resources.Load<TextAsset>("v").text.Trim());
-        Directory.CreateDirectory(Hotfix.downloadedDataPath);
-        File.WriteAllText(Hotfix.GetDownloadedDataFilePath("channel.csv"),
-            Resources.Load<TextAsset>("data/channel").text.Replace("http://127.0.0.1:18080", url));
+        var url = ChannelOverride(Application.persistentDataPath, 18500 + Environment.ProcessId % 400);
         Server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(TestSetup.DataPath, "server"));
         AppDomain.CurrentDomain.ProcessExit += (s, e) => Server.Stop();
         StartGame();
+    }
+
+    /// <summary>
+    /// Points the channel's servers at a loopback port for the game whose persistent data is in
+    /// that folder: its saved version is the bundled one, so the override in its downloaded data is kept.
+    /// </summary>
+    public static string ChannelOverride(string persistentDataPath, int port)
+    {
+        var url = "http://127.0.0.1:" + port;
+        var data = Path.Combine(persistentDataPath, Hotfix.resourcesDirName, "data");
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(persistentDataPath, "v"), Resources.Load<TextAsset>("v").text.Trim());
+        File.WriteAllText(Path.Combine(data, "channel.csv"), Resources.Load<TextAsset>("data/channel").text.Replace("http://127.0.0.1:18080", url));
+        return url;
     }
 
     void StartGame()

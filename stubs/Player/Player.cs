@@ -288,7 +288,8 @@ public class Player
 
     public static int Main(string[] args)
     {
-        var player = new Player(true);
+        // PLAYER_REALTIME=0 runs frames as fast as they go (a script's waits then pass in game time).
+        var player = new Player(System.Environment.GetEnvironmentVariable("PLAYER_REALTIME") != "0");
         player.Start();
         var commands = new BlockingCollection<string>();
         new Thread(() =>
