@@ -126,6 +126,45 @@ public class CombatTests
         Assert.Equal(report.userOperations, replayed.userOperations);
     }
 
+    // A story site on the shipped database: the server stand-in starts it from the player's team as
+    // SiteViewModel does, the battle is fought in auto mode to its end, and the report goes back.
+    [Fact]
+    public void AStorySiteOnTheShippedDataIsFoughtToItsEndAndReported()
+    {
+        var session = GameSession.Current;
+        session.Login();
+        var site = SiteDetailVO.Initialize(100001);
+        var form = LocalTeams.GetLocalTeams().GetCombatActorHeroFormBySiteId(site.siteId);
+        var started = session.Call(h => GameService.StartSiteCombat(site.chapterId, site.sn, form, null, h));
+        Assert.True(GameUtil.CheckResponse(started));
+        var start = ((Result<CombatStartResult>)started.message).result;
+        Assert.Equal(form.form.Count, start.initData.initTeamAttack.members.Count);
+        Assert.Equal(2, start.initData.initTeamDefense.members.Count);
+
+        // The HP each unit starts with (its passive skills' HP included), less the damage the steps show.
+        var sync = (CombatActionSyncVO)Begin(start.initData).GetAction(CombatConstant.COMBAT_ACTION_SYNC);
+        var hp = sync.roleStatus.ToDictionary(r => r.id, r => r.hp);
+        for (int i = 0; i < 500; i++)
+        {
+            var json = Wait<string>(done => CombatBridge.Instance().NextStep(true, done));
+            if (string.IsNullOrEmpty(json)) break;
+            foreach (var effect in Step(json).actions.OfType<CombatActionSkillVO>().SelectMany(s => s.effects))
+                foreach (var d in effect.data.Where(d => d.type == CombatConstant.COMBAT_ACTION_EFFECT_HP_DAMAGE || d.type == CombatConstant.COMBAT_ACTION_EFFECT_HP_HEAL))
+                    hp[effect.takerId] = Math.Max(0, hp[effect.takerId] + Convert.ToInt32(d.value));
+        }
+
+        var report = Report();
+        Assert.True(report.combatStatus.over);
+        Assert.Equal(1, report.combatStatus.status);
+        Assert.All(report.combatStatus.defenseTeam, r => Assert.Equal(0, r.hp));
+        Assert.Contains(report.combatStatus.attackTeam, r => r.hp > 0);
+        Assert.All(report.combatStatus.attackTeam.Concat(report.combatStatus.defenseTeam), r => Assert.Equal(hp[r.id], r.hp));
+        Assert.Equal(site.siteId, report.initData.initMap.siteId);
+
+        var finished = session.Call(h => GameService.FinishSiteCombat(start.combatId, Wait<string>(done => CombatBridge.Instance().GetCombatReport(done)), 0, 0, h));
+        Assert.True(GameUtil.CheckResponse(finished));
+    }
+
     [Fact]
     public void AMoveBeyondTheArmsRangeAndAnAttackOutOfRangeAreRefused()
     {
