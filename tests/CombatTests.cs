@@ -7,7 +7,8 @@ using UnityEngine;
 using Xunit;
 
 // The combat module (src/Resources/js/combat*.js) driven through the game's CombatBridge and
-// CombatManager, as the battle map calls them, on the first tutorial battle of Guide.cs.
+// CombatManager, as the battle map calls them, on the first tutorial battle of Guide.cs and on a
+// story site of the shipped database.
 public class CombatTests
 {
     // Runs a bridge call and frames until its callback comes back on the main thread.
@@ -126,20 +127,28 @@ public class CombatTests
         Assert.Equal(report.userOperations, replayed.userOperations);
     }
 
-    // A story site on the shipped database: the server stand-in starts it from the player's team as
-    // SiteViewModel does, the battle is fought in auto mode to its end, and the report goes back.
-    [Fact]
-    public void AStorySiteOnTheShippedDataIsFoughtToItsEndAndReported()
+    // The first story site of the shipped database, started by the server stand-in from the player's
+    // team as SiteViewModel does (the heroes that keep is true of).
+    static CombatStartResult StartStorySite(Func<CombatFormUnit, bool> keep)
     {
         var session = GameSession.Current;
         session.Login();
         var site = SiteDetailVO.Initialize(100001);
         var form = LocalTeams.GetLocalTeams().GetCombatActorHeroFormBySiteId(site.siteId);
+        form.form.RemoveAll(unit => !keep(unit));
         var started = session.Call(h => GameService.StartSiteCombat(site.chapterId, site.sn, form, null, h));
         Assert.True(GameUtil.CheckResponse(started));
         var start = ((Result<CombatStartResult>)started.message).result;
         Assert.Equal(form.form.Count, start.initData.initTeamAttack.members.Count);
         Assert.Equal(2, start.initData.initTeamDefense.members.Count);
+        return start;
+    }
+
+    // The whole team in auto mode wins the site; the report goes back to the server.
+    [Fact]
+    public void AStorySiteOnTheShippedDataIsFoughtToItsEndAndReported()
+    {
+        var start = StartStorySite(unit => true);
 
         // The HP each unit starts with (its passive skills' HP included), less the damage the steps show.
         var sync = (CombatActionSyncVO)Begin(start.initData).GetAction(CombatConstant.COMBAT_ACTION_SYNC);
@@ -159,10 +168,35 @@ public class CombatTests
         Assert.All(report.combatStatus.defenseTeam, r => Assert.Equal(0, r.hp));
         Assert.Contains(report.combatStatus.attackTeam, r => r.hp > 0);
         Assert.All(report.combatStatus.attackTeam.Concat(report.combatStatus.defenseTeam), r => Assert.Equal(hp[r.id], r.hp));
-        Assert.Equal(site.siteId, report.initData.initMap.siteId);
+        Assert.Equal(100001, report.initData.initMap.siteId);
 
-        var finished = session.Call(h => GameService.FinishSiteCombat(start.combatId, Wait<string>(done => CombatBridge.Instance().GetCombatReport(done)), 0, 0, h));
+        var finished = GameSession.Current.Call(h => GameService.FinishSiteCombat(start.combatId, Wait<string>(done => CombatBridge.Instance().GetCombatReport(done)), 0, 0, h));
         Assert.True(GameUtil.CheckResponse(finished));
+    }
+
+    // A mage alone who only ends her turns: the bandits come, strike her (out of her reach) until she
+    // dies, and the site is lost.
+    [Fact]
+    public void AHeroWhoOnlyEndsHerTurnsIsKilledAndTheSiteLost()
+    {
+        var start = StartStorySite(unit => GameData.actor.GetActorHero(unit.actorHeroId).heroId == 1401);
+        var bridge = CombatBridge.Instance();
+        var step = Begin(start.initData);
+        for (int i = 0; i < 100 && step != null; i++)
+        {
+            var json = Executor(step)?.teamId == start.initData.initTeamAttack.id
+                ? Wait<string>(done => bridge.EndRoundJson(done))
+                : Wait<string>(done => bridge.NextStep(false, done));
+            step = string.IsNullOrEmpty(json) ? null : Step(json);
+        }
+
+        var report = Report();
+        Assert.Equal(2, report.combatStatus.status);
+        var hero = report.combatStatus.attackTeam.Single();
+        Assert.Equal(0, hero.hp);
+        Assert.Contains(report.combatStatus.defenseTeam, r => r.id == hero.killBy);
+        Assert.All(report.combatStatus.defenseTeam, r => Assert.True(r.hp > 0));
+        Assert.True(report.combatStatus.roundUsed > 1);
     }
 
     [Fact]
