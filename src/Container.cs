@@ -172,9 +172,19 @@ public class Container : MonoBehaviour
             }
             return;
         }
+        _disposeOnExit |= dispose;
+        if (_exiting)
+        {
+            // Removed again while its exit plays (a whole screen cleared at once): it is taken off now.
+            FinishExit(true);
+            if (callback != null)
+            {
+                callback();
+            }
+            return;
+        }
         int version = ++_exitVersion;
         _exiting = true;
-        _disposeOnExit |= dispose;
         BeginExit(() =>
         {
             // A later exit or a new add has taken over, or the object is gone: only the caller's

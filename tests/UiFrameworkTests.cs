@@ -22,6 +22,13 @@ public class UiFrameworkTests
         public override void Unload() => calls.Add("Unload");
     }
 
+    // A dialog whose close effect plays until the test ends it.
+    class ClosingDialog : TestView
+    {
+        public System.Action effectDone;
+        public override void BeginExit(System.Action callBack) => effectDone = callBack;
+    }
+
     static Container FrontContainer()
     {
         var canvas = new GameObject("TestCanvas");
@@ -112,6 +119,18 @@ public class UiFrameworkTests
         Assert.Equal("C,B", Order(front));
         Assert.Null(front.GetChildAt(5));
         Assert.Equal(-1, front.GetChildIndex(a));
+
+        // A dialog closing with its effect, removed again as the screen is cleared (the effect's
+        // tween killed): it is taken off at once, and the late end of the effect changes nothing.
+        var dialog = Container.InstantiateWithGameObject<ClosingDialog>(new GameObject("Dialog"));
+        front.AddChild(dialog);
+        dialog.RemoveFromParent();
+        Assert.Equal("C,B,Dialog", Order(front));
+        dialog.RemoveFromParent();
+        Assert.Equal("C,B", Order(front));
+        Assert.False(dialog.gameObject.activeSelf);
+        dialog.effectDone();
+        Assert.Equal(new[] { "Init", "OnEnter", "OnExit" }, dialog.calls);
     }
 
     const string DOWN = ClickMask.GET_MOUSE_BUTTON_DOWN_EVENT, HELD = ClickMask.GET_MOUSE_BUTTON_EVENT, UP = ClickMask.GET_MOUSE_BUTTON_UP_EVENT;
