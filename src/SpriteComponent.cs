@@ -38,8 +38,8 @@ public class SpriteComponent : CustomComponent
     };
 
     // The strikes of these animations land at their attack point (no skeleton events here: at the
-    // end of the animation, before its completed code).
-    private static readonly HashSet<string> ATTACK_POINTS = new HashSet<string> { GameConstant.ANIMATION_ATTACK_1, GameConstant.ANIMATION_ATTACK_2, "skill_end" };
+    // end of the animation, before its completed code); attack_2, the double strike, lands twice.
+    private static readonly Dictionary<string, int> ATTACK_POINTS = new Dictionary<string, int> { { GameConstant.ANIMATION_ATTACK_1, 1 }, { GameConstant.ANIMATION_ATTACK_2, 2 }, { "skill_end", 1 } };
 
     public string id { get; private set; }
     public FigureScript script { get; private set; }
@@ -189,7 +189,9 @@ public class SpriteComponent : CustomComponent
     private void OnAnimationComplete(TrackEntry entry)
     {
         var name = entry.Animation.Name;
-        if (ATTACK_POINTS.Contains(name))
+        int strikes;
+        ATTACK_POINTS.TryGetValue(name, out strikes);
+        for (int i = 0; i < strikes; i++)
         {
             DispatchCombatEvent(GameConstant.COMBAT_EVENT_TYPE_ATTACKING);
         }

@@ -258,4 +258,27 @@ public class ScreensTests
         }
         Assert.True(failures.Count == 0, "Screens that throw:\n" + string.Join("\n", failures));
     }
+
+    // The battle scene plays a unit's two strikes in a row (no counter between) as one attack_2,
+    // which must land twice before it completes, else the exchange waits for its second hurt.
+    [Fact]
+    public void TheDoubleStrikeAnimationLandsTwice()
+    {
+        S.Login();
+        var hero = ((Dictionary<string, SpriteComponent>)Field(Map(), "_roles"))["101_2"];
+        var codes = new List<int>();
+        MelneMex.CEventHandler heard = e => codes.Add((int)e.data);
+        hero.AddEvent(GameConstant.COMBAT_EVENT, heard);
+        try
+        {
+            hero.SetAnimation(GameConstant.ANIMATION_ATTACK_2);
+            S.Until(() => codes.Contains(GameConstant.COMBAT_EVENT_ATTACK_2_COMPLETED));
+            Assert.Equal(new[] { GameConstant.COMBAT_EVENT_TYPE_ATTACKING, GameConstant.COMBAT_EVENT_TYPE_ATTACKING, GameConstant.COMBAT_EVENT_ATTACK_2_COMPLETED }, codes);
+        }
+        finally
+        {
+            hero.RemoveEvent(GameConstant.COMBAT_EVENT, heard);
+            VM.RemoveAllView();
+        }
+    }
 }
