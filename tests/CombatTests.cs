@@ -49,7 +49,9 @@ public class CombatTests
             JSON.Encode(data.initMap), JSON.Encode(data.randomNumberList), data.roundLimit, data.model, done)));
     }
 
-    static CombatReport Report() => JSON.Decode<CombatReport>(Wait<string>(done => CombatBridge.Instance().GetCombatReport(done)));
+    static string ReportJson() => Wait<string>(done => CombatBridge.Instance().GetCombatReport(done));
+
+    static CombatReport Report() => JSON.Decode<CombatReport>(ReportJson());
 
     static List<int> Types(CombatStepVO step) => step.actions.Select(a => a.type).ToList();
 
@@ -162,7 +164,8 @@ public class CombatTests
                     hp[effect.takerId] = Math.Max(0, hp[effect.takerId] + Convert.ToInt32(d.value));
         }
 
-        var report = Report();
+        var reportJson = ReportJson();
+        var report = JSON.Decode<CombatReport>(reportJson);
         Assert.True(report.combatStatus.over);
         Assert.Equal(1, report.combatStatus.status);
         Assert.All(report.combatStatus.defenseTeam, r => Assert.Equal(0, r.hp));
@@ -170,7 +173,7 @@ public class CombatTests
         Assert.All(report.combatStatus.attackTeam.Concat(report.combatStatus.defenseTeam), r => Assert.Equal(hp[r.id], r.hp));
         Assert.Equal(100001, report.initData.initMap.siteId);
 
-        var finished = GameSession.Current.Call(h => GameService.FinishSiteCombat(start.combatId, Wait<string>(done => CombatBridge.Instance().GetCombatReport(done)), 0, 0, h));
+        var finished = GameSession.Current.Call(h => GameService.FinishSiteCombat(start.combatId, reportJson, 0, 0, h));
         Assert.True(GameUtil.CheckResponse(finished));
     }
 
