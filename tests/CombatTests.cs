@@ -266,7 +266,7 @@ public class CombatTests
         try
         {
             engine.CallGlobalFunction("combatSetCsv", new List<object> {
-                "{\"1\":{\"level\":1,\"expRequire\":50,\"gainSp\":1},\"2\":{\"level\":2,\"expRequire\":100,\"gainSp\":3}}",
+                "{\"2\":{\"level\":2,\"expRequire\":50,\"gainSp\":3},\"3\":{\"level\":3,\"expRequire\":100,\"gainSp\":1}}",
                 "{\"1-6-4\":[2]}", "{\"1\":{\"id\":1,\"gainExp\":60,\"gainSp\":2}}", "{}" });
             var bridge = CombatBridge.Instance();
             Step(Wait<string>(done => bridge.GetMoveOperationJson("101_2", new Vector5(2, 4), done)));

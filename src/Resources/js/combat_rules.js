@@ -210,20 +210,20 @@ function gainKill(killer, victim, factors) {
 }
 
 // The experience step of a hero after a win (CombatActionSyncExpVo): gains, new level and exp,
-// levels by table hero_exp_require (expRequire of the level; gainSp of a level reached).
+// levels by table hero_exp_require (expRequire and gainSp of the next level, as ActorHero.nextExp reads it).
 function expSync(role) {
     var needs = (tables && tables.heroExpRequires) || {};
     var level = role.level, exp = role.exp + role.gainExp, upSp = 0;
-    while (needs[level] && needs[level].expRequire > 0 && exp >= needs[level].expRequire) {
-        exp -= needs[level].expRequire;
+    while (needs[level + 1] && needs[level + 1].expRequire > 0 && exp >= needs[level + 1].expRequire) {
         level++;
-        upSp += needs[level] ? needs[level].gainSp || 0 : 0;
+        exp -= needs[level].expRequire;
+        upSp += needs[level].gainSp || 0;
     }
     var before = growth(role, role.level), after = growth(role, level);
     return {type: 13, actorId: role.id, dmg: after.dmg - before.dmg, defPhy: after.defPhy - before.defPhy,
         defMag: after.defMag - before.defMag, speed: after.speed - before.speed, hp: after.hp - before.hp,
         sp: Math.floor(role.gainSp), upSp: upSp, level: level, exp: exp,
-        nextExp: needs[level] ? needs[level].expRequire : 0, isUpLevel: level > role.level};
+        nextExp: needs[level + 1] ? needs[level + 1].expRequire : 0, isUpLevel: level > role.level};
 }
 
 // The AI's choice for a unit: {stand, target} to attack the nearest foe it can reach this turn
