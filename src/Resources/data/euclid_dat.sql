@@ -1702,7 +1702,7 @@ INSERT INTO summon_focus (focus_id, group_id, title, name, description, start_ti
 (1, 1, 'Heroes of Dawn', 'Yuni', 'Yuni, Cleric of Dawn, appears more often.', '2026-01-01 00:00:00', '2027-12-31 23:59:59', '1601|10;1101|5;1201|20;1301|20;1401|10;1901|20', '5|300', '5|300;4|5800;3|3600', '5;4;4;4;3', 'summon_focus_1'),
 (2, 1, 'Iron Guardians', 'Sarah', 'Sarah, Iron Wall, appears more often.', '2026-01-01 00:00:00', '2027-12-31 23:59:59', '1301|10;1101|5;1201|20;1401|20;1601|10;1901|20', '5|300', '5|300;4|5800;3|3600', '5;4;4;4;3', 'summon_focus_2');
 
--- Quests: task_type (and the same in type) 1 daily, 2 main; tasks of a series show in sn order; path is where "Go" leads (openSite;<site>, openTrainingtower;<floor>, openShop, ...); progress_template fills $<1> with the progress; end_time: for daily quests the ms a quest lasts after it is accepted.
+-- Quests: task_type (and the same in type) 1 daily, 2 main; tasks of a series show in sn order; path is where "Go" leads (openSite;<site>, openTrainingtower;<floor>, openShop, ...); progress_template fills $<1> with the progress; end_time: the ms a quest lasts after it is accepted, for quests that are not daily (daily ones end at the 5:00 reset; main ones last 100 years: they do not end).
 CREATE TABLE task (
     id INTEGER PRIMARY KEY,
     task_type INTEGER NOT NULL DEFAULT 0,
@@ -1720,11 +1720,11 @@ CREATE TABLE task (
 );
 INSERT INTO task (id, task_type, type, series, name, sn, title, description, path, reward_code, progress_template, progress_requirement, end_time) VALUES
 (1001, 1, 1, 1, 'Daily Battles', 1, 'Win 3 battles', 'Win three battles on any map.', 'openSite;100001', 'task_daily_1', '$<1>/3', 3, 86400000),
-(1002, 1, 1, 1, 'Daily Training', 2, 'Clear a tower floor', 'Clear one floor of the training tower.', 'openTrainingtower;1', 'task_daily_2', '$<1>/1', 1, 86400000),
+(1002, 1, 1, 1, 'Daily Battles', 2, 'Clear a tower floor', 'Clear one floor of the training tower.', 'openTrainingtower;1', 'task_daily_2', '$<1>/1', 1, 86400000),
 (1003, 1, 1, 2, 'Daily Shopping', 1, 'Visit the shop', 'Open the shop once.', 'openShop', 'task_daily_3', '$<1>/1', 1, 86400000),
-(2001, 2, 2, 11, 'Main Story', 1, 'Clear Chapter 1', 'Clear the map Bandit Camp.', 'openSite;100003', 'task_main_1', '$<1>/1', 1, 0),
-(2002, 2, 2, 11, 'Main Story', 2, 'Clear Chapter 2', 'Clear the map Ruined Fort.', 'openSite;100006', 'task_main_2', '$<1>/1', 1, 0),
-(2101, 2, 2, 12, 'Tower Climber', 1, 'Clear tower floor 3', 'Clear the third floor of the training tower.', 'openTrainingtower;3', 'task_main_3', '$<1>/1', 1, 0);
+(2001, 2, 2, 11, 'Main Story', 1, 'Clear Chapter 1', 'Clear the map Bandit Camp.', 'openSite;100003', 'task_main_1', '$<1>/1', 1, 3153600000000),
+(2002, 2, 2, 11, 'Main Story', 2, 'Clear Chapter 2', 'Clear the map Ruined Fort.', 'openSite;100006', 'task_main_2', '$<1>/1', 1, 3153600000000),
+(2101, 2, 2, 12, 'Tower Climber', 1, 'Clear tower floor 3', 'Clear the third floor of the training tower.', 'openTrainingtower;3', 'task_main_3', '$<1>/1', 1, 3153600000000);
 
 -- Daily login rewards by day (blocks of 30 days).
 CREATE TABLE check_in (
