@@ -31,8 +31,7 @@ namespace GameServer
         public Fail(int code, string message) : base(message) { Code = code; }
     }
 
-    /// <summary>The error codes this server answers, each with its row in the data's error_message table
-    /// (2015 is the one row this server adds to what the data gives).</summary>
+    /// <summary>The error codes this server answers, each with its row in the data's error_message table.</summary>
     public static class Err
     {
         public const int Request = 1;        // a bad or unknown request (the server could not handle it)

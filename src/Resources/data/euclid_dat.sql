@@ -440,6 +440,7 @@ INSERT INTO error_message (code, message) VALUES
 (2012, 'You already logged in today.'),
 (2013, 'No duels left.'),
 (2014, 'The team is not valid.'),
+(2015, 'The payment is not confirmed yet.'),
 (9009, 'Your session timed out. Please sign in again.'),
 (9013, 'This account is suspended.'),
 (9014, 'You signed in on another device.'),
