@@ -332,7 +332,13 @@ public class ViewManager
     public void CloseView(BaseView view, bool dispose = false, Action callback = null)
     {
         // The view's runtime type is the key, so a view registered under a base type is not found
-        // through this overload.
+        // through this overload. A view no longer registered (closed with dispose, its exit effect
+        // still playing, as RemoveAllView finds it) is removed again, which takes it off at once.
+        if (!_viewDict.ContainsValue(view))
+        {
+            view.RemoveFromParent(dispose, callback);
+            return;
+        }
         CloseView(view.GetType(), dispose, callback);
     }
 

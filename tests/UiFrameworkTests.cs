@@ -1,15 +1,15 @@
 using System.Collections.Generic;
+using System.Linq;
 using superFunction;
 using superGraphicRaycast;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The UI framework's rules that the screens rest on. ViewManager, BaseView, HUDView and the views
-// that call Container and SuperFunction do not compile yet (DOTween, Log, Game); the tests go
-// through the game code that does: ModalLayer (the backdrop, a Container) and ClickMask (told of
-// hits by SuperGraphicRaycast, it dispatches through SuperFunction), and call Container and the
-// SuperFunction overloads that the views use directly, in the order ViewManager and Guide do.
+// The UI framework's rules that the screens rest on: ModalLayer (the backdrop, a Container) and
+// ClickMask (told of hits by SuperGraphicRaycast, it dispatches through SuperFunction), Container and
+// the SuperFunction overloads that the views use, called in the order ViewManager and Guide do, and
+// the game's own ViewManager as the screens use it.
 public class UiFrameworkTests
 {
     // A view as ViewManager handles it: it records its life cycle.
@@ -131,6 +131,30 @@ public class UiFrameworkTests
         Assert.False(dialog.gameObject.activeSelf);
         dialog.effectDone();
         Assert.Equal(new[] { "Init", "OnEnter", "OnExit" }, dialog.calls);
+    }
+
+    // The site detail dialog cancelled while the reply that opens the next screen comes in the same
+    // frames: its close effect still plays, it is out of the ViewManager's maps (it disposes), and the
+    // story screen's CombatTeamsView kills every tween as it exits. The next screen takes it off.
+    [Fact]
+    public void ADialogClosedAsTheNextScreenOpensIsGoneAfterIt()
+    {
+        var session = GameSession.Current;
+        session.Login();
+        var views = Game.ViewManager;
+        views.OpenMainCityView();
+        session.Player.Run("until FrontUICanvas/MainCityPanel(Clone) 60");
+        views.OpenStoryView(StoryVO.Initialize(1, (int)ChapterType.NORMAL, 1));
+        session.Player.Run("until FrontUICanvas/CombatTeamsPanel(Clone) 60");
+        var dialog = views.ShowView<SiteDetailView>(DataHelper.GetChapterSites(1001).Values.First().id);
+        session.Player.Run("wait 0.5");
+
+        session.Player.Run("click FrontUICanvas/SiteDetailPanel(Clone)/Back");
+        views.OpenMainCityView();
+        session.Player.Run("wait 0.5");
+        Assert.NotNull(GameObject.Find("FrontUICanvas/MainCityPanel(Clone)"));
+        Assert.Null(GameObject.Find("FrontUICanvas/SiteDetailPanel(Clone)"));
+        Assert.True(dialog == null);
     }
 
     const string DOWN = ClickMask.GET_MOUSE_BUTTON_DOWN_EVENT, HELD = ClickMask.GET_MOUSE_BUTTON_EVENT, UP = ClickMask.GET_MOUSE_BUTTON_UP_EVENT;
