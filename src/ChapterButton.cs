@@ -66,15 +66,15 @@ public class ChapterButton : CustomComponent
     string _bgImageName;
 
     /// <summary>
-    /// The animator is enabled and the object activated right after the coroutine starts; the
-    /// coroutine only waits at first, so it sees them.
+    /// The object is activated first, so its animator is found (a hidden object's is not); the
+    /// animator is enabled right after the coroutine starts, which only waits at first, so it sees it.
     /// </summary>
     public void PlayOpenedAnimation()
     {
+        gameObject.SetActive(true);
         var animator = GetComponentInChildren<Animator>();
         Game.Mono.StartCoroutine(Wait(animator));
         animator.enabled = true;
-        gameObject.SetActive(true);
     }
 
     /// <summary>
