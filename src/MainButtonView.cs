@@ -125,6 +125,7 @@ public class MainButtonView : BaseView
 		// The highlight is delayed slightly rather than applied in the same frame as OnEnter.
 		Utils.SetTimeout( () => { RefreshCurrentButton(_currentType);}, 0.02f);
 		CheckGameFunction();
+		CheckSummonRedPoint();
 		HelpShiftUtil.Login();
 	}
 
