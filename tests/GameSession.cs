@@ -13,13 +13,17 @@ sealed class GameSession
 {
     static GameSession _current;
 
-    /// <summary>The session, with the game started again if a test has reset the engine since.</summary>
+    /// <summary>
+    /// The session, with the game started again if a test has reset the engine or the game has asked for a
+    /// restart since (in this process, whose statics stay: a test of what a restart brings plays the player's
+    /// own process, StartTests.Play, which restarts as the phone does).
+    /// </summary>
     public static GameSession Current
     {
         get
         {
             if (_current == null) _current = new GameSession();
-            else if (GameObject.Find("APIGame") == null) _current.StartGame();
+            else if (GameObject.Find("APIGame") == null || EngineLoop.RestartRequested) _current.StartGame();
             return _current;
         }
     }

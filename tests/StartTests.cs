@@ -12,7 +12,8 @@ public class StartTests
     const string Tile = "FrontUICanvas/BattleMapPanel(Clone)/Map/TileMap/Tile(Clone)";
     const string Dialogue = "click FrontUICanvas/DialoguePanel(Clone)\nwait 1\n";
 
-    static string Play(string dataPath, string commands)
+    /// <summary>The player's output for the commands, in a process of its own (and the new ones its game's restarts make).</summary>
+    internal static string Play(string dataPath, string commands)
     {
         var info = new ProcessStartInfo("dotnet", "\"" + typeof(Player).Assembly.Location + "\"")
         {

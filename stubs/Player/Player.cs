@@ -13,6 +13,9 @@
 //   wait SECONDS          runs frames for a time
 //   until PATH [SECONDS]  runs frames until the object at PATH is active (10 s at most unless given)
 //   quit
+// When the game restarts the application (its Android activity's Restart), the player does as the phone: this
+// process ends its game and a new process of the player starts it again from Main.InitializeOnLoad, with the saved
+// PlayerPrefs and data folder; the commands that follow (and a wait or until that the restart cut short) go to it.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -55,6 +58,9 @@ public class Player
 
     public bool Quit { get; private set; }
 
+    /// <summary>A wait or until that the game's restart (EngineLoop.RestartRequested) cut short, to run again in the restarted game.</summary>
+    public string CutShort { get; private set; }
+
     static float FrameTime => 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
 
     public void Start()
@@ -81,10 +87,16 @@ public class Player
         if (_realTime && rest > 0) Thread.Sleep(TimeSpan.FromSeconds(rest));
     }
 
-    void RunFor(float seconds)
+    /// <summary>Runs frames for a time; false when the game's restart cuts it short.</summary>
+    bool RunFor(float seconds)
     {
         var end = Time.unscaledTime + seconds - 0.0001f;
-        while (Time.unscaledTime < end) RunFrame();
+        while (Time.unscaledTime < end)
+        {
+            if (EngineLoop.RestartRequested) return false;
+            RunFrame();
+        }
+        return true;
     }
 
     /// <summary>Carries out one typed command; returns what it prints.</summary>
@@ -109,11 +121,13 @@ public class Player
                 RunFrame();
                 return "";
             case "wait":
-                RunFor(float.Parse(arg, CultureInfo.InvariantCulture));
+                if (!RunFor(float.Parse(arg, CultureInfo.InvariantCulture))) CutShort = line;
                 return "";
             case "until":
                 var until = arg.Split(' ');
-                return Until(until[0], until.Length > 1 ? float.Parse(until[1], CultureInfo.InvariantCulture) : 10f);
+                var seen = Until(until[0], until.Length > 1 ? float.Parse(until[1], CultureInfo.InvariantCulture) : 10f);
+                if (seen == null) CutShort = line;
+                return seen ?? "";
             case "quit":
                 Quit = true;
                 return "";
@@ -121,11 +135,13 @@ public class Player
         }
     }
 
+    /// <summary>Runs frames until PATH is active; null when the game's restart cuts it short.</summary>
     string Until(string path, float seconds)
     {
         var end = Time.unscaledTime + seconds;
         while (Find(path) == null)
         {
+            if (EngineLoop.RestartRequested) return null;
             if (Time.unscaledTime >= end) return "until: " + path + " is not active after " + seconds + " s";
             RunFrame();
         }
@@ -299,6 +315,7 @@ public class Player
         }) { IsBackground = true }.Start();
         while (!player.Quit && !commands.IsCompleted)
         {
+            if (EngineLoop.RestartRequested) return Restart(commands, player.CutShort);
             if (!commands.TryTake(out var line))
             {
                 player.RunFrame();
@@ -309,5 +326,29 @@ public class Player
             if (output != "") Console.WriteLine(output);
         }
         return 0;
+    }
+
+    /// <summary>
+    /// The game restarts the application: its game stops here, a new process of the player starts it again, and the
+    /// typed commands go on to that process (first the one the restart cut short); its exit ends this one.
+    /// </summary>
+    static int Restart(BlockingCollection<string> commands, string cutShort)
+    {
+        Console.WriteLine("restart: the game starts again in a new process of the player");
+        var info = new ProcessStartInfo("dotnet", "\"" + typeof(Player).Assembly.Location + "\"") { RedirectStandardInput = true, UseShellExecute = false };
+        using (var game = Process.Start(info))
+        {
+            if (cutShort != null) game.StandardInput.WriteLine(cutShort);
+            while (!game.HasExited)
+            {
+                if (commands.TryTake(out var line, 100)) game.StandardInput.WriteLine(line);
+                else if (commands.IsCompleted)
+                {
+                    game.StandardInput.Close();
+                    game.WaitForExit();
+                }
+            }
+            return game.ExitCode;
+        }
     }
 }

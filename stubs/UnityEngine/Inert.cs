@@ -15,7 +15,8 @@ namespace UnityEngine
         internal object[] args;
         internal AndroidJavaObject() { }
         public AndroidJavaObject(string className, params object[] args) { this.className = className; this.args = args; }
-        public void Call(string methodName, params object[] args) { }
+        // The game's own activity (`currentActivity`) restarts the application on its Restart call: the host is told.
+        public void Call(string methodName, params object[] args) { if (className == "currentActivity" && methodName == "Restart") EngineLoop.RestartRequested = true; }
         // No Java here: a Java object asked for is an inert one (so a chain of calls goes on), any other value its default.
         static T Inert<T>(string name) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default;
         public ReturnType Call<ReturnType>(string methodName, params object[] args) => Inert<ReturnType>(methodName);

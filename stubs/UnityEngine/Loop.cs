@@ -34,8 +34,15 @@ namespace UnityEngine
             Input.buttons[0] = pressed;
         }
 
+        /// <summary>Set when the game asks its Android activity to restart the application: the host starts it again.</summary>
+        public static bool RestartRequested { get; internal set; }
+
         /// <summary>Destroys every object and forgets all state, for a new start in the same process.</summary>
-        public static void Reset() => World.Reset();
+        public static void Reset()
+        {
+            World.Reset();
+            RestartRequested = false;
+        }
     }
 
     internal static class World
