@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The player starts the game from Main.InitializeOnLoad and stands in for the touch screen.
+// The player starts the game from Main.InitializeOnLoad and stands in for the touch screen and the
+// phone's home key.
 public class PlayerTests
 {
     [Fact]
@@ -22,5 +23,17 @@ public class PlayerTests
         button.SetActive(false);
         Assert.Equal("click: no active object at FrontUICanvas/TestButton", player.Run("click FrontUICanvas/TestButton"));
         Assert.Single(clicked);
+    }
+
+    [Fact]
+    public void TheHomeKeySchedulesTheRemindersAndComingBackCancelsThem()
+    {
+        var session = GameSession.Current;
+        session.Login();
+
+        session.Player.Run("home");
+        Assert.NotEqual("", PlayerPrefs.GetString("LocalNotification"));
+        session.Player.Run("resume");
+        Assert.False(PlayerPrefs.HasKey("LocalNotification"));
     }
 }

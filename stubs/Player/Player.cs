@@ -12,6 +12,9 @@
 //   key NAME              a key press (`key Escape` is the phone's back key)
 //   wait SECONDS          runs frames for a time
 //   until PATH [SECONDS]  runs frames until the object at PATH is active (10 s at most unless given)
+//   home                  the phone's home key: the game goes to the background (OnApplicationFocus(false),
+//                         OnApplicationPause(true) to every object)
+//   resume                back to the game (OnApplicationPause(false), OnApplicationFocus(true))
 //   quit
 // When the game restarts the application (its Android activity's Restart), the player does as the phone: this
 // process ends its game and a new process of the player starts it again from Main.InitializeOnLoad, with the saved
@@ -128,6 +131,12 @@ public class Player
                 var seen = Until(until[0], until.Length > 1 ? float.Parse(until[1], CultureInfo.InvariantCulture) : 10f);
                 if (seen == null) CutShort = line;
                 return seen ?? "";
+            case "home":
+                EngineLoop.Pause(true);
+                return "";
+            case "resume":
+                EngineLoop.Pause(false);
+                return "";
             case "quit":
                 Quit = true;
                 return "";

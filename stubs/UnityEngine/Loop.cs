@@ -34,6 +34,10 @@ namespace UnityEngine
             Input.buttons[0] = pressed;
         }
 
+        /// <summary>The application goes to the background (the phone's home key) or comes back to the front: every
+        /// active behaviour gets OnApplicationFocus and OnApplicationPause, losing focus first and regaining it last.</summary>
+        public static void Pause(bool paused) => World.Pause(paused);
+
         /// <summary>Set when the game asks its Android activity to restart the application: the host starts it again.</summary>
         public static bool RestartRequested { get; internal set; }
 
@@ -90,6 +94,13 @@ namespace UnityEngine
                 if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine, message);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
+
+        internal static void Pause(bool paused)
+        {
+            foreach (var message in paused ? new[] { "OnApplicationFocus", "OnApplicationPause" } : new[] { "OnApplicationPause", "OnApplicationFocus" })
+                foreach (var mb in behaviours.ToList())
+                    if (!mb.destroyed && mb.gameObject.activeInHierarchy) Send(mb, message, message == "OnApplicationPause" ? paused : !paused);
         }
 
         // ---- life cycle ----
