@@ -1,11 +1,14 @@
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
+using Microsoft.Data.Sqlite;
 using UnityEngine;
 using Xunit;
 
 // The program from its start, as a user runs it: the player (a process of its own, fed typed
 // commands) and the server stand-in. A new player gets the narration and the tutorial's two
-// battles; started again, the returning player gets the main city.
+// battles; started again, the returning player gets the main city. A hot update's packs are
+// downloaded at the start and used from the next one.
 public class StartTests
 {
     const string Start = "FrontUICanvas/TapToStartPanel(Clone)/TapToStart/Start";
@@ -63,6 +66,61 @@ public class StartTests
             Assert.Matches(@"MainTopPanel\(Clone\)/Bar/Crystal/Count  \[""\d+""\]", again);
             Assert.Matches(@"MainTopPanel\(Clone\)/Bar/Stamina/Value  \[""\d+/\d+""\]", again);
             Assert.DoesNotContain("[Exception]", again);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void AHotUpdateDownloadsItsPacksAndTheNextStartUsesThem()
+    {
+        var dataPath = Path.Combine(TestSetup.DataPath, "hotupdate");
+        var packs = Path.Combine(dataPath, "packs");
+        Directory.CreateDirectory(packs);
+        // A data pack: the client database with a new loading text, which asks for a restart.
+        var db = Path.Combine(dataPath, "euclid_dat_en-US.bytes");
+        File.Copy(GameServer.Server.DefaultDataFile(), db);
+        using (var connection = new SqliteConnection("Data Source=" + db + ";Pooling=False"))
+        {
+            connection.Open();
+            var update = connection.CreateCommand();
+            update.CommandText = "UPDATE local SET text = $text WHERE key = 'LOADING_VIEW_02'";
+            update.Parameters.AddWithValue("$text", "Loading the update...");
+            Assert.Equal(1, update.ExecuteNonQuery());
+        }
+        using (var zip = ZipFile.Open(Path.Combine(packs, "data.zip"), ZipArchiveMode.Create)) zip.CreateEntryFromFile(db, "data/euclid_dat_en-US.bytes");
+        // A bundle pack: the panel bundle as one file (a zip of its folder) with a new start button's label.
+        var bundle = Path.Combine(dataPath, "panel");
+        ZipFile.CreateFromDirectory(Path.Combine(Application.streamingAssetsPath, "AssetBundles", "panel"), bundle);
+        using (var zip = ZipFile.Open(bundle, ZipArchiveMode.Update))
+        {
+            var entry = zip.GetEntry("assets/prefabs/panel/taptostartpanel.prefab");
+            string prefab;
+            using (var reader = new StreamReader(entry.Open())) prefab = reader.ReadToEnd();
+            entry.Delete();
+            using (var writer = new StreamWriter(zip.CreateEntry(entry.FullName).Open())) writer.Write(prefab.Replace("\"Tap to start\"", "\"Tap to play the update\""));
+        }
+        using (var zip = ZipFile.Open(Path.Combine(packs, "panel.zip"), ZipArchiveMode.Create)) zip.CreateEntryFromFile(bundle, "panel");
+        File.WriteAllText(Path.Combine(packs, "packs.json"), "[{\"pack\": \"data\", \"version\": \"99.0\", \"restart\": true}, {\"pack\": \"panel\", \"version\": \"99.0\"}]");
+
+        var server = new GameServer.Server { PacksFolder = packs };
+        var url = GameSession.ChannelOverride(Path.Combine(dataPath, "files"), 18100 + (System.Environment.ProcessId + 200) % 400);
+        server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(dataPath, "server"));
+        try
+        {
+            var first = Play(dataPath, "until " + Start + " 600\ntree\n");
+            Assert.Contains("Download completed: " + url + "/resourceLoad/pack/data.zip", first);
+            Assert.Contains("Download completed: " + url + "/resourceLoad/pack/panel.zip", first);
+            Assert.Contains("restart: the game starts again", first);
+            Assert.Contains(Start + "/Label  [\"Tap to play the update\"]", first);
+
+            var again = Play(dataPath, "until FrontUICanvas/LoadingPanel(Clone) 600\ntree\nuntil " + Start + " 600\ntree\n");
+            Assert.Contains("LoadingPanel(Clone)/Loading/LoadingText  [\"Loading the update...\"]", again);
+            Assert.Contains(Start + "/Label  [\"Tap to play the update\"]", again);
+            Assert.DoesNotContain("Start download", again);
+            Assert.DoesNotContain("[Exception]", first + again);
         }
         finally
         {

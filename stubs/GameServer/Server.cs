@@ -176,6 +176,7 @@ namespace GameServer
                     c.Response.OutputStream.Write(BlankPng, 0, BlankPng.Length);
                     return;
                 }
+                if (path.StartsWith(PackPath)) { ServePack(c, path.Substring(PackPath.Length)); return; }
                 string body;
                 int status = 200;
                 lock (_lock) body = Route(path, p, ref status);
@@ -203,7 +204,7 @@ namespace GameServer
             {
                 switch (path)
                 {
-                    case "/resourceLoad/load": return Ok(new object[0]); // no packages: loading goes on with what the client ships
+                    case "/resourceLoad/load": return Ok(Packs(p)); // the hot update's packs (Packs.cs)
                     case "/announce": return Announce(p);
                     case "/siteuser/user": return Ok(UserLogin(cmd, p));
                     case "/asession/main": return Ok(Master(cmd, p));

@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine's API (not Unity's code): assets read from files. An asset bundle is
-// a folder (src/StreamingAssets/AssetBundles/<bundle>/), its asset names the files' paths in it, in
-// lower case, as Unity names them. A prefab (.prefab) or an asset object (.asset) is a JSON text:
+// a folder (src/StreamingAssets/AssetBundles/<bundle>/), or one file that is a zip of such a folder
+// (as a hot update's pack brings it), its asset names the files' paths in it, in lower case, as
+// Unity names them. A prefab (.prefab) or an asset object (.asset) is a JSON text:
 //   { "name": "Panel", "active": true, "layer": 5,
 //     "rect": { "anchorMin": [0, 0], "anchorMax": [1, 1], "pivot": [0.5, 0.5], "anchoredPosition": [0, 0], "sizeDelta": [0, 0] },
 //     "components": [ { "type": "Text", "text": "Title", "fontSize": 30 }, { "type": "UIComponents", "texts": ["Title"] } ],
@@ -16,6 +17,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
@@ -29,13 +31,16 @@ namespace UnityEngine
         static readonly HashSet<string> TextExtensions = new HashSet<string> { ".txt", ".bytes", ".json", ".csv", ".xml", ".js", "" };
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-        internal static Object Read(string file, Type type)
+        internal static Object Read(string file, Type type) => Read(file, () => File.ReadAllBytes(file), type);
+
+        /// <summary>An asset from a file's name and its content.</summary>
+        internal static Object Read(string file, Func<byte[]> content, Type type)
         {
             var ext = Path.GetExtension(file).ToLowerInvariant();
             Object asset;
-            if (ext == ".prefab") asset = ReadPrefab(JsonDocument.Parse(File.ReadAllText(file)).RootElement);
-            else if (ext == ".asset") asset = ReadAsset(JsonDocument.Parse(File.ReadAllText(file)).RootElement);
-            else if (TextExtensions.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file));
+            if (ext == ".prefab") asset = ReadPrefab(JsonDocument.Parse(new TextAsset(content()).text).RootElement);
+            else if (ext == ".asset") asset = ReadAsset(JsonDocument.Parse(new TextAsset(content()).text).RootElement);
+            else if (TextExtensions.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(content());
             else asset = Placeholder(type == typeof(Object) ? typeof(TextAsset) : type, Path.GetFileNameWithoutExtension(file));
             if (!type.IsInstanceOfType(asset)) return null;
             if (!(asset is GameObject)) asset.name = Path.GetFileNameWithoutExtension(file);
@@ -161,14 +166,36 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        Dictionary<string, string> _files;
+        // Each asset's name and the file it is read from, with that file's content.
+        Dictionary<string, (string file, Func<byte[]> content)> _files;
 
         public static AssetBundle LoadFromFile(string path)
         {
-            if (!Directory.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
-            var files = Directory.GetFiles(path, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-                .ToDictionary(f => Path.GetRelativePath(path, f).Replace('\\', '/').ToLowerInvariant());
-            return new AssetBundle { _files = files, name = Path.GetFileName(path) };
+            List<(string name, string file, Func<byte[]> content)> files;
+            if (Directory.Exists(path))
+                files = Directory.GetFiles(path, "*", SearchOption.AllDirectories)
+                    .Select(f => (Path.GetRelativePath(path, f).Replace('\\', '/'), f, (Func<byte[]>)(() => File.ReadAllBytes(f)))).ToList();
+            else if (File.Exists(path))
+                using (var zip = ZipFile.OpenRead(path))
+                    files = zip.Entries.Where(e => e.Name != "").Select(e => (e.FullName, e.FullName, Content(e))).ToList();
+            else { Debug.LogError("Unable to open archive file: " + path); return null; }
+            return new AssetBundle
+            {
+                _files = files.OrderBy(f => f.name, StringComparer.Ordinal).ToDictionary(f => f.name.ToLowerInvariant(), f => (f.file, f.content)),
+                name = Path.GetFileName(path),
+            };
+        }
+
+        /// <summary>A zip entry's content, read at once.</summary>
+        static Func<byte[]> Content(ZipArchiveEntry entry)
+        {
+            using (var stream = entry.Open())
+            using (var bytes = new MemoryStream())
+            {
+                stream.CopyTo(bytes);
+                var content = bytes.ToArray();
+                return () => content;
+            }
         }
 
         public string[] GetAllAssetNames() => _files.Keys.ToArray();
@@ -181,12 +208,12 @@ namespace UnityEngine
             var key = name.ToLowerInvariant();
             var file = _files.TryGetValue(key, out var f) ? f
                 : _files.Where(p => Path.GetFileNameWithoutExtension(p.Key) == key).Select(p => p.Value).FirstOrDefault();
-            return file == null ? null : AssetFile.Read(file, type);
+            return file.file == null ? null : AssetFile.Read(file.file, file.content, type);
         }
 
         public void Unload(bool unloadAllLoadedObjects)
         {
-            _files = new Dictionary<string, string>();
+            _files = new Dictionary<string, (string, Func<byte[]>)>();
             destroyed = true;
         }
     }
