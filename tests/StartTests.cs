@@ -7,7 +7,8 @@ using Xunit;
 
 // The program from its start, as a user runs it: the player (a process of its own, fed typed
 // commands) and the server stand-in. A new player gets the narration and the tutorial's two
-// battles; started again, the returning player gets the main city. A hot update's packs are
+// battles; started again, the returning player gets the main city, and a language chosen in the settings
+// is the game's after its restart. A hot update's packs are
 // downloaded at the start and used from the next one.
 public class StartTests
 {
@@ -37,6 +38,26 @@ public class StartTests
     // A drag of the guided step: from the tile (x, y) to the tile (x2, y2) of the 6-wide map.
     static string Drag(int x, int y, int x2, int y2) => "drag " + Tile + "[" + (y * 6 + x) + "] " + Tile + "[" + (y2 * 6 + x2) + "]\nwait 35\n" + Dialogue + Dialogue;
 
+    // A new player's start: the narration and the tutorial's two battles, to the story screen.
+    static readonly string Tutorial =
+        "until " + Start + " 600\nclick " + Start + "\n" +
+        "until FrontUICanvas/SpeakAsidePanel(Clone)/Skip 600\ntree\nclick FrontUICanvas/SpeakAsidePanel(Clone)/Skip\n" +
+        "until FrontUICanvas/GuideTipsPanel(Clone)/Window/Next 600\ntree\n" +
+        "click FrontUICanvas/GuideTipsPanel(Clone)/Window/Next\nclick FrontUICanvas/GuideTipsPanel(Clone)/Window/Ok\nwait 2\n" + Dialogue +
+        Drag(0, 4, 2, 4) + Drag(2, 4, 4, 3) +
+        "until FrontUICanvas/DialoguePanel(Clone) 600\n" + Dialogue + Dialogue + Dialogue +
+        Drag(1, 4, 4, 3) + Drag(1, 3, 4, 3) + Drag(3, 3, 5, 3) +
+        "until FrontUICanvas/StoryNewPanel(Clone) 600\n";
+
+    // From the start screen to the main city, then Settings, the language button, the language's cell (the
+    // config's order) and OK: the game restarts and its start screen and main city are shown again.
+    static string ChooseLanguage(int cell) =>
+        "until " + Start + " 600\nclick " + Start + "\nuntil FrontUICanvas/MainCityPanel(Clone) 600\nwait 3\n" +
+        "click FrontUICanvas/MainButtonPanel(Clone)/Bar/Setting\nwait 2\nclick FrontUICanvas/MainSettingPanel(Clone)/Rows/Language/Button\nwait 2\n" +
+        "click FrontUICanvas/LanguagesPanel(Clone)/Window/Scroll/Content/ChooseLanguageCell(Clone)[" + cell + "]\nwait 1\n" +
+        "click FrontUICanvas/AlertPanel(Clone)/Window/Buttons/Blue\nuntil FrontUICanvas/LoadingPanel(Clone) 600\ntree\n" +
+        "until " + Start + " 600\nclick " + Start + "\nuntil FrontUICanvas/MainCityPanel(Clone) 600\ntree\n";
+
     [Fact]
     public void ANewPlayerPlaysTheTutorialAndComesBackToTheMainCity()
     {
@@ -46,15 +67,7 @@ public class StartTests
         server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(dataPath, "server"));
         try
         {
-            var first = Play(dataPath,
-                "until " + Start + " 600\nclick " + Start + "\n" +
-                "until FrontUICanvas/SpeakAsidePanel(Clone)/Skip 600\ntree\nclick FrontUICanvas/SpeakAsidePanel(Clone)/Skip\n" +
-                "until FrontUICanvas/GuideTipsPanel(Clone)/Window/Next 600\ntree\n" +
-                "click FrontUICanvas/GuideTipsPanel(Clone)/Window/Next\nclick FrontUICanvas/GuideTipsPanel(Clone)/Window/Ok\nwait 2\n" + Dialogue +
-                Drag(0, 4, 2, 4) + Drag(2, 4, 4, 3) +
-                "until FrontUICanvas/DialoguePanel(Clone) 600\n" + Dialogue + Dialogue + Dialogue +
-                Drag(1, 4, 4, 3) + Drag(1, 3, 4, 3) + Drag(3, 3, 5, 3) +
-                "until FrontUICanvas/StoryNewPanel(Clone) 600\n");
+            var first = Play(dataPath, Tutorial);
             Assert.Contains("FrontUICanvas/SpeakAsidePanel(Clone)/Narration", first);
             Assert.Contains("FrontUICanvas/BattleMapPanel(Clone)/Map/RoleMap", first);
             Assert.Contains("until: FrontUICanvas/StoryNewPanel(Clone) is active", first);
@@ -66,6 +79,32 @@ public class StartTests
             Assert.Matches(@"MainTopPanel\(Clone\)/Bar/Crystal/Count  \[""\d+""\]", again);
             Assert.Matches(@"MainTopPanel\(Clone\)/Bar/Stamina/Value  \[""\d+/\d+""\]", again);
             Assert.DoesNotContain("[Exception]", again);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void TheLanguageChosenInTheSettingsIsTheGamesAfterItsRestart()
+    {
+        var dataPath = Path.Combine(TestSetup.DataPath, "language");
+        var server = new GameServer.Server();
+        var url = GameSession.ChannelOverride(Path.Combine(dataPath, "files"), 18100 + (System.Environment.ProcessId + 100) % 400);
+        server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(dataPath, "server"));
+        try
+        {
+            Play(dataPath, Tutorial);
+            var german = Play(dataPath, ChooseLanguage(1));
+            Assert.Contains("restart: the game starts again", german);
+            Assert.Contains("LoadingPanel(Clone)/Loading/LoadingText  [\"Lädt...\"]", german);
+            Assert.Contains("FrontUICanvas/MainCityPanel(Clone)/Story  [button \"Geschichte\"]", german);
+
+            var english = Play(dataPath, ChooseLanguage(0));
+            Assert.Contains("LoadingPanel(Clone)/Loading/LoadingText  [\"Loading...\"]", english);
+            Assert.Contains("FrontUICanvas/MainCityPanel(Clone)/Story  [button \"Story\"]", english);
+            Assert.DoesNotContain("[Exception]", german + english);
         }
         finally
         {
