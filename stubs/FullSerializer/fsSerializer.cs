@@ -2,8 +2,8 @@
 // back. A model's [fsObject] converter comes first, then the direct converters of
 // FullSerializer.Internal.DirectConverters and those added with AddConverter; otherwise scalars,
 // enums (by name), arrays, lists, dictionaries (keys as text) and plain objects through their public
-// fields and public read-write properties, matched to JSON keys by name. Numbers convert to the
-// member's own numeric type.
+// fields, public read-write properties and public auto-properties whatever their setter's access,
+// matched to JSON keys by name. Numbers convert to the member's own numeric type.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -267,11 +267,11 @@ namespace FullSerializer
             return RuntimeHelpers.GetUninitializedObject(type);
         }
 
-        // ---- members: public instance fields and public read-write properties ----
+        // ---- members: public instance fields, public read-write properties and public auto-properties ----
         static MemberInfo[] MembersOf(Type type) => Members.GetOrAdd(type, t =>
             t.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => !f.IsDefined(typeof(NonSerializedAttribute))).Cast<MemberInfo>()
              .Concat(t.GetProperties(BindingFlags.Instance | BindingFlags.Public)
-                 .Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && p.GetSetMethod() != null))
+                 .Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && (p.GetSetMethod() != null || p.GetSetMethod(true)?.IsDefined(typeof(CompilerGeneratedAttribute)) == true)))
              .ToArray());
 
         static Type MemberType(MemberInfo m) => m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
