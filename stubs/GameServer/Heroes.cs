@@ -78,7 +78,7 @@ namespace GameServer
             if (h.level < row.I("minimum_hero_min_level") || h.star < row.I("consume_hero_min_star")) throw new Fail(Err.MaxRarity, "the hero is not ready to evolve");
             PayArticles(row.S("consume_article"));
             h.heroId = targetHero;
-            h.skills = h.skills.Where(s => D.RequireStars(targetHero, s.Key).Length > 0).ToDictionary(s => s.Key, s => s.Value);
+            h.skills = h.skills.Where(s => D.RequireStars(targetHero, s.Value.skillCategoryId).Length > 0).ToDictionary(s => s.Key, s => s.Value);
             UnlockSkills(h);
             PutHero(h);
             return h;
@@ -94,8 +94,8 @@ namespace GameServer
             return C.articles?.modified.Values.ToList() ?? new List<ActorArticle>();
         }
 
-        /// <summary>A new (or evolved) hero's own skills: each category at the highest level its star opens, the
-        /// first category of each skill type equipped. Levels that a higher star opens later are learnt for sp.</summary>
+        /// <summary>A new (or evolved) hero's own skills: each category's levels up to the highest its star opens, the
+        /// top level of the first category of each skill type equipped. Levels that a higher star opens later are learnt for sp.</summary>
         void UnlockSkills(ActorHero h)
         {
             foreach (var hs in D.T("hero_skill").Where(r => r.I("hero_id") == h.heroId))
@@ -103,11 +103,26 @@ namespace GameServer
                 var cat = hs.I("category_id");
                 var stars = hs.Ints("require_star");
                 var level = stars.TakeWhile(s => s <= h.star).Count();
-                if (level == 0 || (h.skills.TryGetValue(cat, out var had) && had.skillLevel >= level)) continue;
+                var had = Learnt(h, cat);
+                if (level == 0 || had >= level) continue;
                 var type = D.Category(cat)?.I("skill_type") ?? 0;
                 var equipped = h.skills.Values.Any(s => s.status == 3 && (D.Category(s.skillCategoryId)?.I("skill_type") ?? 0) == type);
-                h.skills[cat] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = level, status = had?.status ?? (equipped ? 2 : 3) };
+                LearnTo(h, cat, level, had == 0 && !equipped);
             }
+        }
+
+        /// <summary>The skills map is the client's (ActorHero.skills): keyed by role_skill id, an entry for each
+        /// learnt level of a category, status 2 learnt or 3 equipped.</summary>
+        int SkillId(int cat, int level) => D.Category(cat)?.Ints("skill_id").ElementAtOrDefault(level - 1) ?? 0;
+        int Learnt(ActorHero h, int cat) => h.skills.Values.Where(s => s.skillCategoryId == cat).Select(s => s.skillLevel).DefaultIfEmpty(0).Max();
+
+        /// <summary>Learns a category's levels up to the given one; its new top level is equipped in place of an equipped lower one.</summary>
+        void LearnTo(ActorHero h, int cat, int level, bool equip)
+        {
+            equip |= h.skills.Values.Any(s => s.skillCategoryId == cat && s.status == 3);
+            for (int l = Learnt(h, cat) + 1; l <= level; l++)
+                h.skills[SkillId(cat, l)] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = l, status = 2 };
+            if (equip) Equip(h, SkillId(cat, level));
         }
 
         /// <summary>A skill id names a role_skill (its category and level come from role_skill_category), or a category.</summary>
@@ -115,41 +130,39 @@ namespace GameServer
         {
             var (cat, level) = D.CategoryOfSkill(id);
             if (cat != null) return (cat.I("id"), level);
-            if (D.Category(id) != null) return (id, (h.skills.GetValueOrDefault(id)?.skillLevel ?? 0) + 1);
+            if (D.Category(id) != null) return (id, Learnt(h, id) + 1);
             throw new Fail(Err.Request, "no skill " + id);
         }
 
-        int SkillSp(int cat, int level) => D.Skill(D.Category(cat)?.Ints("skill_id").ElementAtOrDefault(level - 1) ?? 0)?.I("sp") ?? 0;
+        int SkillSp(int cat, int level) => D.Skill(SkillId(cat, level))?.I("sp") ?? 0;
 
         object Learn(ActorHero h, int skillId, bool equip)
         {
             var (cat, level) = SkillOf(skillId, h);
             var stars = D.RequireStars(h.heroId, cat);
             if (level < 1 || level > stars.Length || stars[level - 1] > h.star) throw new Fail(Err.Request, "the hero cannot learn this skill");
-            var had = h.skills.GetValueOrDefault(cat);
-            if (had != null && had.skillLevel >= level) throw new Fail(Err.Claimed, "the skill is learnt");
+            if (Learnt(h, cat) >= level) throw new Fail(Err.Claimed, "the skill is learnt");
             var cost = SkillSp(cat, level);
             if (h.sp < cost) throw new Fail(Err.NoSp, "not enough sp");
             h.sp -= cost;
-            h.skills[cat] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = level, status = had?.status == 3 ? 3 : 2 };
-            if (equip) Equip(h, cat);
+            LearnTo(h, cat, level, equip);
             PutHero(h);
             return h;
         }
 
-        void Equip(ActorHero h, int cat)
+        void Equip(ActorHero h, int skillId)
         {
-            var type = D.Category(cat)?.I("skill_type") ?? 0;
+            var type = D.Category(h.skills[skillId].skillCategoryId)?.I("skill_type") ?? 0;
             foreach (var s in h.skills.Values.Where(s => s.status == 3 && (D.Category(s.skillCategoryId)?.I("skill_type") ?? 0) == type)) s.status = 2;
-            h.skills[cat].status = 3;
+            h.skills[skillId].status = 3;
         }
 
         object EquipSkills(ActorHero h, IEnumerable<int> ids)
         {
-            var cats = ids.Select(id => SkillOf(id, h).cat).ToList();
-            if (cats.Any(c => !h.skills.ContainsKey(c))) throw new Fail(Err.Request, "a skill is not learnt");
+            var list = ids.ToList();
+            if (list.Any(id => !h.skills.ContainsKey(id))) throw new Fail(Err.Request, "a skill is not learnt");
             foreach (var s in h.skills.Values.Where(s => s.status == 3)) s.status = 2;
-            foreach (var c in cats) Equip(h, c);
+            foreach (var id in list) Equip(h, id);
             PutHero(h);
             return h;
         }
@@ -161,12 +174,11 @@ namespace GameServer
             foreach (var id in ids)
             {
                 var (cat, level) = SkillOf(id, from);
-                if (!from.skills.TryGetValue(cat, out var src) || src.skillLevel < level) throw new Fail(Err.Request, "the other hero has not learnt " + id);
+                if (Learnt(from, cat) < level) throw new Fail(Err.Request, "the other hero has not learnt " + id);
                 var cost = SkillSp(cat, level);
                 if (h.sp < cost) throw new Fail(Err.NoSp, "not enough sp");
                 h.sp -= cost;
-                var had = h.skills.GetValueOrDefault(cat);
-                if (had == null || had.skillLevel < level) h.skills[cat] = new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = level, status = had?.status == 3 ? 3 : 2 };
+                LearnTo(h, cat, level, false);
             }
             DropHero(from.id);
             PutHero(h);
