@@ -185,7 +185,7 @@ namespace GameServer
                 foreach (var h in D.T("hero").Where(h => D.T("hero_star").Any(s => s.I("hero_id") == h.I("id"))).Take(4))
                     PutHero(NewHero(h.I("id"), LowestStar(h.I("id"))));
             }
-            for (int sn = 1; sn <= 4; sn++)
+            for (int sn = 1; sn <= 5; sn++)
             {
                 var t = new Team { actorId = A.id, teamSn = sn, teamName = "Team " + sn, defensive = sn == 1 };
                 if (sn == 1) foreach (var h in A.heroes.Values.Take(4)) t.members[t.members.Count + 1] = new TeamMember { actorId = A.id, teamSn = 1, slot = t.members.Count + 1, actorHeroId = h.id };
