@@ -195,7 +195,7 @@ namespace GameServer
                 ach.dailyCount++;
                 rewards = Grant(site.S("reward_code"));
                 if (first) SitePassed(ch, ach, site); else ChapterChanged(ach);
-                if (ch.I("chapter_type") == TowerType) { A.dailyValue.trainingPassCount++; Progress("tower", site.I("id"), 1); }
+                if (ch.I("chapter_type") == TowerType) { A.dailyValue.trainingPassCount++; Progress("tower", ch.I("sn"), 1); }
                 else Progress("site", site.I("id"), 1);
             }
             if (!chain) return new { status, rewards, bonus = new List<Acq>(), dailyValue = A.dailyValue };

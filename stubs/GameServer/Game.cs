@@ -146,7 +146,7 @@ namespace GameServer
                         Grant(award);
                         return C;
                     }
-                case "shopDashboard": return new { promotions = D.T("iap_promotion").Select(Promotion).ToList() };
+                case "shopDashboard": Progress("openShop", 0, 1); return new { promotions = D.T("iap_promotion").Select(Promotion).ToList() };
                 case "myEvents": return Events();
                 case "summonDashboard": return D.T("summon_focus").Where(_s.Active).ToDictionary(f => f.I("focus_id"), f => Record(f.I("focus_id")));
                 case "startSummon": return StartSummon(Focus(Int("focusId")));
@@ -377,23 +377,25 @@ namespace GameServer
             foreach (var t in TaskList(1).Values) { t.status = 1; t.progress = "0"; t.acceptTime = Now; }
         }
 
-        // ---- tasks: progress follows the task's path (openSite;id: wins there; openTrainingtower: tower wins;
-        // openShop: purchases; any other: every win) up to progress_requirement; then the award can be picked ----
+        // ---- tasks: progress follows the task's path (openSite;id: wins at that site, openTrainingtower;n: wins on
+        // floor n, a daily task's: any of them; openShop: shop visits; any other: every win) up to progress_requirement;
+        // then the award can be picked ----
         Dictionary<int, ActorTask> TaskList(int type) => A.tasks.TryGetValue(type, out var l) ? l : A.tasks[type] = new Dictionary<int, ActorTask>();
         ActorTask MyTask(int taskId) => A.tasks.Values.Select(l => l.GetValueOrDefault(taskId)).FirstOrDefault(t => t != null) ?? throw new Fail(Err.Request, "no task " + taskId);
         object TaskBoard() => new { tasks = A.tasks, allTaskStatus = new Dictionary<int, TimeValue>() };
 
-        public void Progress(string kind, int siteId, int n)
+        public void Progress(string kind, int place, int n)
         {
             foreach (var t in A.tasks.Values.SelectMany(l => l.Values).Where(t => t.status == 1))
             {
                 var row = D.One("task", "id", t.taskId);
                 if (row == null) continue;
                 var path = row.S("path").Split(';');
+                var here = row.I("task_type") == 1 || path.Length > 1 && path[1] == place.ToString();
                 var counts = path[0] switch
                 {
-                    "openSite" => kind == "site" && path.Length > 1 && path[1] == siteId.ToString(),
-                    "openTrainingtower" => kind == "tower",
+                    "openSite" => kind == "site" && here,
+                    "openTrainingtower" => kind == "tower" && here,
                     "openShop" => kind == "openShop",
                     _ => kind == "site" || kind == "tower",
                 };

@@ -117,7 +117,6 @@ namespace GameServer
             pl.actor.topupPoints += (int)Math.Round(order.amount * 100);
             if (option.table == "iap_membership")
                 pl.actor.membership.subscription = new Subscription { iapId = option.row.I("id"), subscriptionId = option.productId, activeTime = Now, expireTime = Now + 30L * 86400000 };
-            cmd.Progress("openShop", 0, 1);
             pl.pending.Add(cmd.C);
             order.delivered = true;
             _store.Save(pl);
