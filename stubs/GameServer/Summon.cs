@@ -1,7 +1,8 @@
 // Stand-in of the game server's summon: the focuses of summon_focus running now, a session of five
 // orbs drawn in advance (a star by focus_rate/common_rate, then a hero: the focus's heroes by their
 // weights, or any hero with that star), each orb paid for by SUMMON_COST (the n-th of the session)
-// before it is opened: the first by starting the session, the others by redeeming them.
+// before it is opened: the first by starting the session (free for a focus's first summon, as
+// SummonFocusVO.isFirstSummon shows it), the others by redeeming them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -65,7 +66,7 @@ namespace GameServer
                 s.picks[slot] = Draw(f);
                 rec.summonSet[slot] = new SummonSet { slot = slot, color = D.Hero(s.picks[slot][0])?.I("color") ?? 0 };
             }
-            Pay(s, 1);
+            if (rec.summonCount > 0) Pay(s, 1); else s.paid++;
             return rec;
         }
 
