@@ -155,7 +155,9 @@ namespace GameServer
             if (status == 1)
             {
                 r.currentWinCount++;
-                score = 10 + 2 * opponent.arenaTier + 2 * r.currentWinCount;
+                // The opponent team's power, less a tenth for each hero of the player's that fell (ArenaOpponentVO's range).
+                var fallen = (report["combatStatus"]?["attackTeam"] as JArray)?.Count(f => ((int?)f["hp"] ?? 0) <= 0) ?? 0;
+                score = (int)Math.Floor(opponent.team.power * (100 - fallen * 10) / 100f);
                 foreach (var row in D.T("arena_atkscore").Where(x => x.I("atk_score") > r.attackScore && x.I("atk_score") <= r.attackScore + score))
                     rewards.AddRange(Grant(row.S("reward_code")));
                 r.attackScore += score;
