@@ -104,7 +104,8 @@ namespace GameServer
     {
         public long id; public string username, password, userSession, masterSession; public int actorId; public long createTime, lastLoginTime;
     }
-    internal class Order { public long id, userId, createTime; public int playerId, optionId; public float amount; public bool paid, delivered; }
+    /// <summary>An order; paid is never stored (only a test's own SetOrderPaid sets it, in memory).</summary>
+    internal class Order { public long id, userId, createTime; public int playerId, optionId; public float amount; [JsonIgnore] public bool paid; public bool delivered; }
 
     /// <summary>ActorChanges: what a command changed, which the client applies to its Actor.</summary>
     internal class Changes
