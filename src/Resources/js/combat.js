@@ -266,14 +266,14 @@ CombatManager.prototype.checkOver = function () {
     return this.living(DEFENSE).length ? 0 : WIN;
 };
 
-// Ends the battle: the heroes' experience after a win, then the combat over action.
+// Ends the battle: the living heroes' experience after a win, then the combat over action.
 CombatManager.prototype.finish = function (status) {
     var actions = [];
     this.over = true;
     this.status = status;
     if (status === WIN && rules.getTables()) {
         this.roles.forEach(function (r) {
-            if (r.team === ATTACK && r.roleType === 2 && (r.gainExp > 0 || r.gainSp > 0)) {
+            if (r.team === ATTACK && r.roleType === 2 && r.hp > 0 && (r.gainExp > 0 || r.gainSp > 0)) {
                 actions.push(rules.expSync(r));
             }
         });
