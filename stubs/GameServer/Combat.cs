@@ -2,7 +2,8 @@
 // in the client's Guide.cs) from the site, its map, the player's form and the enemy team (the enemy
 // form the client sends, else the site's combat_team_member rows) with a server random list;
 // finishSiteCombat and finishChainCombat read the report's status, give the site's reward code on a
-// win, the heroes' experience, open the next site or chapter, and keep the chain chapter's state.
+// win (a tower floor: its training_tower row's rewards), the heroes' experience, open the next site
+// or chapter, and keep the chain chapter's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,6 +101,7 @@ namespace GameServer
                 : D.Where("combat_team_member", "team_id", site.I("defender_team_id")).OrderBy(m => m.S("instance_id")).Select((m, i) =>
                     EnemyRole(m.I("enemy_id"), m.S("instance_id"), m.I("star", 1), m.I("level", 1), m.I("grade"), m.Ints("skill_id"), m.I("x"), m.I("y"), i)).ToList();
             var map = D.One("site_map", "id", site.I("map_id")) ?? throw new Fail(Err.Request, "no map " + site.I("map_id"));
+            combat.enemyLevel = defense.Select(r => (int)r["level"]).DefaultIfEmpty(0).Max();
             P.combats[combat.id] = combat;
             return new
             {
@@ -186,6 +188,7 @@ namespace GameServer
             var ach = ActorChapter(ch);
             var asite = ach?.sites.GetValueOrDefault(site.I("sn"));
             var rewards = new List<Acq>();
+            var bonus = new List<Acq>();
             C.acquisitions ??= new List<Acq>();
             if (status == 1 && asite != null)
             {
@@ -193,12 +196,17 @@ namespace GameServer
                 asite.status = 1;
                 asite.dailyCount++;
                 ach.dailyCount++;
-                rewards = Grant(site.S("reward_code"));
+                // A tower floor gives its training_tower row's (by the enemies' top level and the day, Sunday 1, as
+                // TrainingDetailView reads it) fixed rewards, and the bonus reward on the day's first clear.
+                var tower = ch.I("chapter_type") != TowerType ? null
+                    : D.T("training_tower").FirstOrDefault(r => r.I("enemy_level") == combat.enemyLevel && r.I("day_of_week") == (int)DateTimeOffset.UtcNow.DayOfWeek + 1);
+                rewards = tower == null ? Grant(site.S("reward_code")) : tower.S("fix_reward_code").Split(';').SelectMany(Grant).ToList();
+                if (tower != null && A.dailyValue.trainingPassCount == 0) bonus = Grant(tower.S("bonus_reward_code"));
                 if (first) SitePassed(ch, ach, site); else ChapterChanged(ach);
                 if (ch.I("chapter_type") == TowerType) { A.dailyValue.trainingPassCount++; Progress("tower", ch.I("sn"), 1); }
                 else Progress("site", site.I("id"), 1);
             }
-            if (!chain) return new { status, rewards, bonus = new List<Acq>(), dailyValue = A.dailyValue };
+            if (!chain) return new { status, rewards, bonus, dailyValue = A.dailyValue };
 
             var cb = A.chainBattleChapter;
             if (cb == null || cb.chapterId != combat.chapterId) throw new Fail(Err.Request, "no chain battle in chapter " + combat.chapterId);

@@ -81,7 +81,7 @@ namespace GameServer
     internal class ActorInfo { public int id; public string name, country; }
     internal class ArenaTeam { public int power; public Dictionary<int, ActorHero> members = new Dictionary<int, ActorHero>(); }
 
-    internal class Combat { public long id; public int siteId, chapterId; public bool chain; public Dictionary<long, int[]> start = new Dictionary<long, int[]>(); }
+    internal class Combat { public long id; public int siteId, chapterId, enemyLevel; public bool chain; public Dictionary<long, int[]> start = new Dictionary<long, int[]>(); }
 
     /// <summary>Everything the game server keeps of one player.</summary>
     internal class Player
