@@ -431,7 +431,7 @@ namespace GameServer
             return r;
         }
 
-        // ---- shop promotions (iap_promotion, priced as the payment server's options) and events ----
+        // ---- shop promotions (iap_promotion, priced as the payment server's options, their pictures served here) and events ----
         static long WeekEnd => (Now / Day + 7 - (int)DateTimeOffset.UtcNow.DayOfWeek) * Day;
 
         object Promotion(Row r)
@@ -440,6 +440,7 @@ namespace GameServer
             return new
             {
                 id = r.I("id"), sn = r.I("sn"), name = r.S("name"), description = r.S("description"), resourceCode = r.S("resource_code"),
+                resource = new { icon1 = D.One("resource", "code", r.S("resource_code"))?.S("icon_1"), image = _s.Base + "/event/promotion_" + r.I("id") + ".png" },
                 endTime = r.Has("end_time") ? r.L("end_time") : WeekEnd, rewardCode = r.S("reward_code"), priceType = "money",
                 price = _s.PriceText("iap_promotion", r.I("id")),
                 awards = D.Award(r.S("reward_code")).ToDictionary(_ => (++sn).ToString(), a => new Acq { id = sn, targetType = a.type, targetId = a.id, amount = a.amount }),

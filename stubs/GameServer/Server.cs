@@ -171,7 +171,7 @@ namespace GameServer
                 var path = req.Url.AbsolutePath.TrimEnd('/');
                 if (path.StartsWith("/event/"))
                 {
-                    // An event's picture (ActorEvent.imageUrl): a blank 1x1 PNG.
+                    // An event's or a shop promotion's picture (ActorEvent.imageUrl, ShopPromotion.resource.image): a blank 1x1 PNG.
                     c.Response.ContentType = "image/png";
                     c.Response.OutputStream.Write(BlankPng, 0, BlankPng.Length);
                     return;
