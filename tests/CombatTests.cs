@@ -257,17 +257,31 @@ public class CombatTests
     }
 
     // The tables that CombatBridge.InitJsCsvData sends at login (here made in the test, as the data
-    // tables are not shipped yet): a kill gives experience and sp, a level brings stat points.
-    [Fact]
-    public void AWinGivesTheHeroesExperienceByTheTables()
+    // tables are not shipped yet), for the battle that run fights.
+    static void WithTables(Action run)
     {
-        Begin(Tutorial());
         var engine = JsEngine.GetInstance();
         try
         {
             engine.CallGlobalFunction("combatSetCsv", new List<object> {
                 "{\"1\":{\"level\":1,\"expRequire\":50,\"gainSp\":1},\"2\":{\"level\":2,\"expRequire\":100,\"gainSp\":3}}",
                 "{\"1-6-4\":[2]}", "{\"1\":{\"id\":1,\"gainExp\":60,\"gainSp\":2}}", "{}" });
+            run();
+        }
+        finally
+        {
+            engine.CallGlobalFunction("combatSetCsv", new List<object> { "{}", "{}", "{}", "{}" });
+        }
+    }
+
+    // A kill gives experience and sp, a level brings stat points.
+    [Fact]
+    public void AWinGivesTheHeroesExperienceByTheTables()
+    {
+        Begin(Tutorial());
+        WithTables(() =>
+        {
+            var engine = JsEngine.GetInstance();
             var bridge = CombatBridge.Instance();
             Step(Wait<string>(done => bridge.GetMoveOperationJson("101_2", new Vector5(2, 4), done)));
             Step(Wait<string>(done => bridge.NextStep(true, done)));
@@ -282,10 +296,37 @@ public class CombatTests
             var figure = "{\"character\":1,\"star\":4,\"level\":2,\"hp\":18,\"dmg\":7,\"hpGrow\":6,\"atkGrow\":5,\"skills\":[{\"skillType\":4,\"hp\":2}]}";
             var grown = JSON.Decode((string)engine.CallGlobalFunction("combatGetRoleAttributeGrow", new List<object> { figure })[1]).AsDictionary;
             Assert.Equal((21L, 7L), (grown["hp"].AsInt64, grown["atk"].AsInt64));
-        }
-        finally
+        });
+    }
+
+    // The hero of 1 HP kills one bandit and is killed by the other, which the second hero then kills:
+    // the win's experience steps are the living hero's only (the battle map has taken the dead one off),
+    // and the battle ends in its report.
+    [Fact]
+    public void AWonBattleWithADeadHeroEndsInItsReport()
+    {
+        var data = Tutorial();
+        CombatInitRole hero = data.initTeamAttack.members[0], bandit = data.initTeamDefense.members[0];
+        var second = JSON.Decode<CombatInitRole>(JSON.Encode(hero));
+        var other = JSON.Decode<CombatInitRole>(JSON.Encode(bandit));
+        (hero.x, hero.y, hero.hp, bandit.x, bandit.y, bandit.hp) = (3, 3, 1, 4, 3, 1);
+        (second.id, second.instanceId, second.x, second.y) = ("101_3", 3, 2, 2);
+        (other.id, other.instanceId, other.x, other.y, other.hp) = ("102_2", 2, 3, 2, 1);
+        data.initTeamAttack.members.Add(second);
+        data.initTeamDefense.members.Add(other);
+        Begin(data);
+        WithTables(() =>
         {
-            engine.CallGlobalFunction("combatSetCsv", new List<object> { "{}", "{}", "{}", "{}" });
-        }
+            var bridge = CombatBridge.Instance();
+            Step(Wait<string>(done => bridge.GetAttackOperationJson("101_2", new Vector5(-1, -1), new Vector5(4, 3), done)));
+            Step(Wait<string>(done => bridge.EndRoundJson(done)));
+            Step(Wait<string>(done => bridge.NextStep(true, done)));
+            var won = Step(Wait<string>(done => bridge.GetAttackOperationJson("101_3", new Vector5(-1, -1), new Vector5(3, 2), done)));
+            Assert.Equal(new[] { "101_3" }, won.actions.OfType<CombatActionSyncExpVo>().Select(e => e.actorId));
+            Assert.Equal(1, ((CombatActionCombatOverVO)won.actions.Last()).status);
+            var report = Report();
+            Assert.Equal(1, report.combatStatus.status);
+            Assert.Equal(0, report.combatStatus.attackTeam.Single(r => r.id == "101_2").hp);
+        });
     }
 }

@@ -259,6 +259,46 @@ public class ScreensTests
         Assert.True(failures.Count == 0, "Screens that throw:\n" + string.Join("\n", failures));
     }
 
+    // The hero screen as a user goes through it: the formation pages through the five teams and back,
+    // the equip dialog lists the hero's learnt skills of a type (the learnt one that is not equipped is
+    // equipped, equipSkill, in the client's hero), and a hero's detail shows its stats.
+    [Fact]
+    public void TheHeroScreenPagesFiveTeamsEquipsALearntSkillAndShowsStats()
+    {
+        S.Login();
+        var failures = new List<string>();
+        Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) failures.Add(message); };
+        Application.logMessageReceived += log;
+        try
+        {
+            const string hero = "FrontUICanvas/MainHeroPanel(Clone)/", detail = "FrontUICanvas/HeroDetailPanel(Clone)/";
+            OnHeroes();
+            var teams = Enumerable.Range(0, 5).Select(_ => S.Player.Run("click " + hero + "HeroTeamPanel/Right") + S.Player.Run("wait 1") +
+                GameObject.Find(hero + "HeroTeamPanel/TeamName").GetComponent<UnityEngine.UI.Text>().text).ToList();
+            Assert.Equal(new[] { "Team 2", "Team 3", "Team 4", "Team 5", "Team 1" }, teams);
+
+            Open(typeof(HeroChangeSkillView), new object[] { HeroHeadVO.TransformActorHero(Hero.id), 1 });
+            var items = VM.GetView<HeroChangeSkillView>().GetComponentsInChildren<SkillDetailItem>().ToList();
+            var index = items.FindIndex(i => i.status == 2);
+            Assert.True(index >= 0, "the equip dialog lists no learnt skill to equip");
+            var learnt = items[index].skillDetailVO.id;
+            S.Player.Run("click FrontUICanvas/HeroChangeSkillPanel(Clone)/Skills/Content/SkillDetailItem(Clone)[" + index + "]");
+            S.Player.Run("click FrontUICanvas/HeroChangeSkillPanel(Clone)/Confirm");
+            S.Until(() => Hero.GetSkillStatus(learnt) == 3);
+
+            S.Player.Run("click " + hero + "HeroInfoPanel/Look");
+            S.Until(() => VM.GetView<HeroDetailView>() != null);
+            var stats = GameObject.Find(detail + "DetailContainer/Detail/Attributes").GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => t.name == "Value");
+            Assert.All(stats.Take(5), t => Assert.NotEqual("0", t.text));
+        }
+        finally
+        {
+            Application.logMessageReceived -= log;
+            VM.RemoveAllView();
+        }
+        Assert.Empty(failures);
+    }
+
     // The battle scene plays a unit's two strikes in a row (no counter between) as one attack_2,
     // which must land twice before it completes, else the exchange waits for its second hurt.
     [Fact]
