@@ -146,7 +146,7 @@ namespace GameServer
                         Grant(award);
                         return C;
                     }
-                case "shopDashboard": return new { promotions = D.T("iap_promotion").Select(Promotion).ToList() };
+                case "shopDashboard": Progress("openShop", 0, 1); return new { promotions = D.T("iap_promotion").Select(Promotion).ToList() };
                 case "myEvents": return Events();
                 case "summonDashboard": return D.T("summon_focus").Where(_s.Active).ToDictionary(f => f.I("focus_id"), f => Record(f.I("focus_id")));
                 case "startSummon": return StartSummon(Focus(Int("focusId")));
@@ -185,7 +185,7 @@ namespace GameServer
                 foreach (var h in D.T("hero").Where(h => D.T("hero_star").Any(s => s.I("hero_id") == h.I("id"))).Take(4))
                     PutHero(NewHero(h.I("id"), LowestStar(h.I("id"))));
             }
-            for (int sn = 1; sn <= 4; sn++)
+            for (int sn = 1; sn <= 5; sn++)
             {
                 var t = new Team { actorId = A.id, teamSn = sn, teamName = "Team " + sn, defensive = sn == 1 };
                 if (sn == 1) foreach (var h in A.heroes.Values.Take(4)) t.members[t.members.Count + 1] = new TeamMember { actorId = A.id, teamSn = 1, slot = t.members.Count + 1, actorHeroId = h.id };
@@ -377,23 +377,25 @@ namespace GameServer
             foreach (var t in TaskList(1).Values) { t.status = 1; t.progress = "0"; t.acceptTime = Now; }
         }
 
-        // ---- tasks: progress follows the task's path (openSite;id: wins there; openTrainingtower: tower wins;
-        // openShop: purchases; any other: every win) up to progress_requirement; then the award can be picked ----
+        // ---- tasks: progress follows the task's path (openSite;id: wins at that site, openTrainingtower;n: wins on
+        // floor n, a daily task's: any of them; openShop: shop visits; any other: every win) up to progress_requirement;
+        // then the award can be picked ----
         Dictionary<int, ActorTask> TaskList(int type) => A.tasks.TryGetValue(type, out var l) ? l : A.tasks[type] = new Dictionary<int, ActorTask>();
         ActorTask MyTask(int taskId) => A.tasks.Values.Select(l => l.GetValueOrDefault(taskId)).FirstOrDefault(t => t != null) ?? throw new Fail(Err.Request, "no task " + taskId);
         object TaskBoard() => new { tasks = A.tasks, allTaskStatus = new Dictionary<int, TimeValue>() };
 
-        public void Progress(string kind, int siteId, int n)
+        public void Progress(string kind, int place, int n)
         {
             foreach (var t in A.tasks.Values.SelectMany(l => l.Values).Where(t => t.status == 1))
             {
                 var row = D.One("task", "id", t.taskId);
                 if (row == null) continue;
                 var path = row.S("path").Split(';');
+                var here = row.I("task_type") == 1 || path.Length > 1 && path[1] == place.ToString();
                 var counts = path[0] switch
                 {
-                    "openSite" => kind == "site" && path.Length > 1 && path[1] == siteId.ToString(),
-                    "openTrainingtower" => kind == "tower",
+                    "openSite" => kind == "site" && here,
+                    "openTrainingtower" => kind == "tower" && here,
                     "openShop" => kind == "openShop",
                     _ => kind == "site" || kind == "tower",
                 };
@@ -429,7 +431,7 @@ namespace GameServer
             return r;
         }
 
-        // ---- shop promotions (iap_promotion, priced as the payment server's options) and events ----
+        // ---- shop promotions (iap_promotion, priced as the payment server's options, their pictures served here) and events ----
         static long WeekEnd => (Now / Day + 7 - (int)DateTimeOffset.UtcNow.DayOfWeek) * Day;
 
         object Promotion(Row r)
@@ -438,6 +440,7 @@ namespace GameServer
             return new
             {
                 id = r.I("id"), sn = r.I("sn"), name = r.S("name"), description = r.S("description"), resourceCode = r.S("resource_code"),
+                resource = new { icon1 = D.One("resource", "code", r.S("resource_code"))?.S("icon_1"), image = _s.Base + "/event/promotion_" + r.I("id") + ".png" },
                 endTime = r.Has("end_time") ? r.L("end_time") : WeekEnd, rewardCode = r.S("reward_code"), priceType = "money",
                 price = _s.PriceText("iap_promotion", r.I("id")),
                 awards = D.Award(r.S("reward_code")).ToDictionary(_ => (++sn).ToString(), a => new Acq { id = sn, targetType = a.type, targetId = a.id, amount = a.amount }),

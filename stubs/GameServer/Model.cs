@@ -81,7 +81,7 @@ namespace GameServer
     internal class ActorInfo { public int id; public string name, country; }
     internal class ArenaTeam { public int power; public Dictionary<int, ActorHero> members = new Dictionary<int, ActorHero>(); }
 
-    internal class Combat { public long id; public int siteId, chapterId; public bool chain; public Dictionary<long, int[]> start = new Dictionary<long, int[]>(); }
+    internal class Combat { public long id; public int siteId, chapterId, enemyLevel; public bool chain; public Dictionary<long, int[]> start = new Dictionary<long, int[]>(); }
 
     /// <summary>Everything the game server keeps of one player.</summary>
     internal class Player
@@ -104,7 +104,8 @@ namespace GameServer
     {
         public long id; public string username, password, userSession, masterSession; public int actorId; public long createTime, lastLoginTime;
     }
-    internal class Order { public long id, userId, createTime; public int playerId, optionId; public float amount; public bool paid, delivered; }
+    /// <summary>An order; paid is never stored (only a test's own SetOrderPaid sets it, in memory).</summary>
+    internal class Order { public long id, userId, createTime; public int playerId, optionId; public float amount; [JsonIgnore] public bool paid; public bool delivered; }
 
     /// <summary>ActorChanges: what a command changed, which the client applies to its Actor.</summary>
     internal class Changes
