@@ -56,6 +56,7 @@ namespace GameServer
             h.star++;
             h.level = 1;
             h.exp = 0;
+            OpenSkills(h);
             PutHero(h);
             return h;
         }
@@ -112,9 +113,21 @@ namespace GameServer
         }
 
         /// <summary>The skills map is the client's (ActorHero.skills): keyed by role_skill id, an entry for each
-        /// learnt level of a category, status 2 learnt or 3 equipped.</summary>
+        /// learnt level of a category, status 2 learnt or 3 equipped, and status 1 for a level its star opens, not learnt.</summary>
         int SkillId(int cat, int level) => D.Category(cat)?.Ints("skill_id").ElementAtOrDefault(level - 1) ?? 0;
-        int Learnt(ActorHero h, int cat) => h.skills.Values.Where(s => s.skillCategoryId == cat).Select(s => s.skillLevel).DefaultIfEmpty(0).Max();
+        int Learnt(ActorHero h, int cat) => h.skills.Values.Where(s => s.skillCategoryId == cat && s.status >= 2).Select(s => s.skillLevel).DefaultIfEmpty(0).Max();
+
+        /// <summary>An advanced hero's levels that its new star opens are unlocked (status 1), to be learnt for sp.</summary>
+        void OpenSkills(ActorHero h)
+        {
+            foreach (var hs in D.T("hero_skill").Where(r => r.I("hero_id") == h.heroId))
+            {
+                var cat = hs.I("category_id");
+                var open = hs.Ints("require_star").TakeWhile(s => s <= h.star).Count();
+                for (int l = Learnt(h, cat) + 1; l <= open; l++)
+                    h.skills.TryAdd(SkillId(cat, l), new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = l, status = 1 });
+            }
+        }
 
         /// <summary>Learns a category's levels up to the given one; its new top level is equipped in place of an equipped lower one.</summary>
         void LearnTo(ActorHero h, int cat, int level, bool equip)
@@ -160,7 +173,7 @@ namespace GameServer
         object EquipSkills(ActorHero h, IEnumerable<int> ids)
         {
             var list = ids.ToList();
-            if (list.Any(id => !h.skills.ContainsKey(id))) throw new Fail(Err.Request, "a skill is not learnt");
+            if (list.Any(id => !h.skills.TryGetValue(id, out var s) || s.status < 2)) throw new Fail(Err.Request, "a skill is not learnt");
             foreach (var s in h.skills.Values.Where(s => s.status == 3)) s.status = 2;
             foreach (var id in list) Equip(h, id);
             PutHero(h);
