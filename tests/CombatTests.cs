@@ -289,6 +289,9 @@ public class CombatTests
             var exp = (CombatActionSyncExpVo)won.GetAction(CombatConstant.COMBAT_ACTION_SYNC_EXP);
             Assert.Equal(("101_2", 2, 10, 100, true), (exp.actorId, exp.level, exp.exp, exp.nextExp, exp.isUpLevel));
             Assert.Equal((1, 1, 2, 3), (exp.hp, exp.dmg, exp.sp, exp.upSp));
+            // The sync before it keeps the exp the hero came with: ExpUpView animates from there.
+            var sync = (CombatActionSyncVO)won.GetAction(CombatConstant.COMBAT_ACTION_SYNC);
+            Assert.Equal(0, sync.roleStatus.Single(r => r.id == "101_2").exp);
             Assert.Equal(CombatConstant.COMBAT_ACTION_COMBAT_OVER, won.actions.Last().type);
             var hero = Report().combatStatus.attackTeam.Single();
             Assert.Equal((60, 2), (hero.exp, hero.sp));

@@ -197,7 +197,7 @@ CombatManager.prototype.sync = function () {
     return {type: A_SYNC, syncAll: true, roleStatus: this.roles.filter(function (r) {
         return r.hp > 0;
     }).map(function (r) {
-        return {id: r.id, hp: r.hp, x: r.x, y: r.y, cd: r.cd, level: r.level || 0, exp: r.exp + r.gainExp,
+        return {id: r.id, hp: r.hp, x: r.x, y: r.y, cd: r.cd, level: r.level || 0, exp: r.exp,
             maxHp: r.maxHp, dmg: r.dmg || 0, defPhy: r.defPhy || 0, defMag: r.defMag || 0, speed: r.speed || 0,
             rvrsIncmt: 0, rvrsDecrement: 0, buff: zero(), debuff: zero(), actionMade: r.acted};
     })};
