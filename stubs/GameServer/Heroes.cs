@@ -99,11 +99,8 @@ namespace GameServer
         /// top level of the first category of each skill type equipped. Levels that a higher star opens later are learnt for sp.</summary>
         void UnlockSkills(ActorHero h)
         {
-            foreach (var hs in D.T("hero_skill").Where(r => r.I("hero_id") == h.heroId))
+            foreach (var (cat, level) in StarLevels(h))
             {
-                var cat = hs.I("category_id");
-                var stars = hs.Ints("require_star");
-                var level = stars.TakeWhile(s => s <= h.star).Count();
                 var had = Learnt(h, cat);
                 if (level == 0 || had >= level) continue;
                 var type = D.Category(cat)?.I("skill_type") ?? 0;
@@ -120,14 +117,14 @@ namespace GameServer
         /// <summary>An advanced hero's levels that its new star opens are unlocked (status 1), to be learnt for sp.</summary>
         void OpenSkills(ActorHero h)
         {
-            foreach (var hs in D.T("hero_skill").Where(r => r.I("hero_id") == h.heroId))
-            {
-                var cat = hs.I("category_id");
-                var open = hs.Ints("require_star").TakeWhile(s => s <= h.star).Count();
+            foreach (var (cat, open) in StarLevels(h))
                 for (int l = Learnt(h, cat) + 1; l <= open; l++)
                     h.skills.TryAdd(SkillId(cat, l), new HeroSkill { actorHeroId = h.id, skillCategoryId = cat, skillLevel = l, status = 1 });
-            }
         }
+
+        /// <summary>Each of the hero's skill categories (hero_skill) with how many of its levels the hero's star opens.</summary>
+        IEnumerable<(int cat, int level)> StarLevels(ActorHero h) => D.T("hero_skill").Where(r => r.I("hero_id") == h.heroId)
+            .Select(r => (r.I("category_id"), r.Ints("require_star").TakeWhile(s => s <= h.star).Count()));
 
         /// <summary>Learns a category's levels up to the given one; its new top level is equipped in place of an equipped lower one.</summary>
         void LearnTo(ActorHero h, int cat, int level, bool equip)
