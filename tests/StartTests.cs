@@ -35,6 +35,24 @@ public class StartTests
         }
     }
 
+    /// <summary>
+    /// Runs play (given the server's address) with the server stand-in on a loopback port of the test's own (18100
+    /// and the offset, by process), the channel of the game whose data is in dataPath pointed at it.
+    /// </summary>
+    static void OnItsOwnServer(GameServer.Server server, string dataPath, int offset, System.Action<string> play)
+    {
+        var url = GameSession.ChannelOverride(Path.Combine(dataPath, "files"), 18100 + (System.Environment.ProcessId + offset) % 400);
+        server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(dataPath, "server"));
+        try
+        {
+            play(url);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
     // A drag of the guided step: from the tile (x, y) to the tile (x2, y2) of the 6-wide map.
     static string Drag(int x, int y, int x2, int y2) => "drag " + Tile + "[" + (y * 6 + x) + "] " + Tile + "[" + (y2 * 6 + x2) + "]\nwait 35\n" + Dialogue + Dialogue;
 
@@ -62,10 +80,7 @@ public class StartTests
     public void ANewPlayerPlaysTheTutorialAndComesBackToTheMainCity()
     {
         var dataPath = Path.Combine(TestSetup.DataPath, "start");
-        var server = new GameServer.Server();
-        var url = GameSession.ChannelOverride(Path.Combine(dataPath, "files"), 18100 + System.Environment.ProcessId % 400);
-        server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(dataPath, "server"));
-        try
+        OnItsOwnServer(new GameServer.Server(), dataPath, 0, url =>
         {
             var first = Play(dataPath, Tutorial);
             Assert.Contains("FrontUICanvas/SpeakAsidePanel(Clone)/Narration", first);
@@ -79,21 +94,14 @@ public class StartTests
             Assert.Matches(@"MainTopPanel\(Clone\)/Bar/Crystal/Count  \[""\d+""\]", again);
             Assert.Matches(@"MainTopPanel\(Clone\)/Bar/Stamina/Value  \[""\d+/\d+""\]", again);
             Assert.DoesNotContain("[Exception]", again);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void TheLanguageChosenInTheSettingsIsTheGamesAfterItsRestart()
     {
         var dataPath = Path.Combine(TestSetup.DataPath, "language");
-        var server = new GameServer.Server();
-        var url = GameSession.ChannelOverride(Path.Combine(dataPath, "files"), 18100 + (System.Environment.ProcessId + 100) % 400);
-        server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(dataPath, "server"));
-        try
+        OnItsOwnServer(new GameServer.Server(), dataPath, 100, url =>
         {
             Play(dataPath, Tutorial);
             var german = Play(dataPath, ChooseLanguage(1));
@@ -105,11 +113,7 @@ public class StartTests
             Assert.Contains("LoadingPanel(Clone)/Loading/LoadingText  [\"Loading...\"]", english);
             Assert.Contains("FrontUICanvas/MainCityPanel(Clone)/Story  [button \"Story\"]", english);
             Assert.DoesNotContain("[Exception]", german + english);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
@@ -144,10 +148,7 @@ public class StartTests
         using (var zip = ZipFile.Open(Path.Combine(packs, "panel.zip"), ZipArchiveMode.Create)) zip.CreateEntryFromFile(bundle, "panel");
         File.WriteAllText(Path.Combine(packs, "packs.json"), "[{\"pack\": \"data\", \"version\": \"99.0\", \"restart\": true}, {\"pack\": \"panel\", \"version\": \"99.0\"}]");
 
-        var server = new GameServer.Server { PacksFolder = packs };
-        var url = GameSession.ChannelOverride(Path.Combine(dataPath, "files"), 18100 + (System.Environment.ProcessId + 200) % 400);
-        server.Start(url + "/", GameServer.Server.DefaultDataFile(), Path.Combine(dataPath, "server"));
-        try
+        OnItsOwnServer(new GameServer.Server { PacksFolder = packs }, dataPath, 200, url =>
         {
             var first = Play(dataPath, "until " + Start + " 600\ntree\n");
             Assert.Contains("Download completed: " + url + "/resourceLoad/pack/data.zip", first);
@@ -160,10 +161,6 @@ public class StartTests
             Assert.Contains(Start + "/Label  [\"Tap to play the update\"]", again);
             Assert.DoesNotContain("Start download", again);
             Assert.DoesNotContain("[Exception]", first + again);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }
