@@ -133,17 +133,38 @@ public class CombatTests
     // team as SiteViewModel does (the heroes that keep is true of).
     static CombatStartResult StartStorySite(Func<CombatFormUnit, bool> keep)
     {
+        var start = StartStorySite(100001, keep);
+        Assert.Equal(2, start.initData.initTeamDefense.members.Count);
+        return start;
+    }
+
+    // A story site of the shipped database, started so.
+    internal static CombatStartResult StartStorySite(int siteId, Func<CombatFormUnit, bool> keep)
+    {
         var session = GameSession.Current;
         session.Login();
-        var site = SiteDetailVO.Initialize(100001);
+        var site = SiteDetailVO.Initialize(siteId);
         var form = LocalTeams.GetLocalTeams().GetCombatActorHeroFormBySiteId(site.siteId);
         form.form.RemoveAll(unit => !keep(unit));
         var started = session.Call(h => GameService.StartSiteCombat(site.chapterId, site.sn, form, null, h));
         Assert.True(GameUtil.CheckResponse(started));
         var start = ((Result<CombatStartResult>)started.message).result;
         Assert.Equal(form.form.Count, start.initData.initTeamAttack.members.Count);
-        Assert.Equal(2, start.initData.initTeamDefense.members.Count);
         return start;
+    }
+
+    // A started battle fought by both teams in auto mode to its end: its steps (the first, of its
+    // start, included) and its report's JSON.
+    internal static (List<CombatStepVO> steps, string report) FightInAutoMode(CombatInitData data)
+    {
+        var steps = new List<CombatStepVO> { Begin(data) };
+        for (int i = 0; i < 500; i++)
+        {
+            var json = Wait<string>(done => CombatBridge.Instance().NextStep(true, done));
+            if (string.IsNullOrEmpty(json)) break;
+            steps.Add(Step(json));
+        }
+        return (steps, ReportJson());
     }
 
     // The whole team in auto mode wins the site; the report goes back to the server.
@@ -151,20 +172,15 @@ public class CombatTests
     public void AStorySiteOnTheShippedDataIsFoughtToItsEndAndReported()
     {
         var start = StartStorySite(unit => true);
+        var (steps, reportJson) = FightInAutoMode(start.initData);
 
         // The HP each unit starts with (its passive skills' HP included), less the damage the steps show.
-        var sync = (CombatActionSyncVO)Begin(start.initData).GetAction(CombatConstant.COMBAT_ACTION_SYNC);
+        var sync = (CombatActionSyncVO)steps[0].GetAction(CombatConstant.COMBAT_ACTION_SYNC);
         var hp = sync.roleStatus.ToDictionary(r => r.id, r => r.hp);
-        for (int i = 0; i < 500; i++)
-        {
-            var json = Wait<string>(done => CombatBridge.Instance().NextStep(true, done));
-            if (string.IsNullOrEmpty(json)) break;
-            foreach (var effect in Step(json).actions.OfType<CombatActionSkillVO>().SelectMany(s => s.effects))
-                foreach (var d in effect.data.Where(d => d.type == CombatConstant.COMBAT_ACTION_EFFECT_HP_DAMAGE || d.type == CombatConstant.COMBAT_ACTION_EFFECT_HP_HEAL))
-                    hp[effect.takerId] = Math.Max(0, hp[effect.takerId] + Convert.ToInt32(d.value));
-        }
+        foreach (var effect in steps.Skip(1).SelectMany(s => s.actions.OfType<CombatActionSkillVO>()).SelectMany(s => s.effects))
+            foreach (var d in effect.data.Where(d => d.type == CombatConstant.COMBAT_ACTION_EFFECT_HP_DAMAGE || d.type == CombatConstant.COMBAT_ACTION_EFFECT_HP_HEAL))
+                hp[effect.takerId] = Math.Max(0, hp[effect.takerId] + Convert.ToInt32(d.value));
 
-        var reportJson = ReportJson();
         var report = JSON.Decode<CombatReport>(reportJson);
         Assert.True(report.combatStatus.over);
         Assert.Equal(1, report.combatStatus.status);
