@@ -255,11 +255,15 @@ INSERT INTO local (key, text) VALUES
 ('LOADING_VIEW_01', 'Preparing the screens...'),
 ('LOADING_VIEW_02', 'Loading...'),
 ('LOADING_VIEW_03', 'An arena match is still open. Resume it?'),
+('MAIL_SUPPLIES_CONTENT', 'Jewels to train your heroes, and a potion for when your stamina runs low.'),
+('MAIL_SUPPLIES_TITLE', 'Supplies for the Road'),
 ('MAIL_VIEW_01', 'Mail'),
 ('MAIL_VIEW_02', 'Message'),
 ('MAIL_VIEW_03', 'No mail.'),
 ('MAIL_VIEW_04', 'Attachments'),
 ('MAIL_VIEW_05', 'Claimed'),
+('MAIL_WELCOME_CONTENT', 'Welcome to the realm, my lord! Take these crystals for the road ahead.'),
+('MAIL_WELCOME_TITLE', 'Welcome'),
 ('MAIN_CITY_VIEW_01', 'Events'),
 ('MAIN_CITY_VIEW_02', 'There are no events right now.'),
 ('MAIN_CITY_VIEW_03', 'Story'),
@@ -1807,11 +1811,12 @@ CREATE TABLE iap_promotion (
     sn INTEGER NOT NULL DEFAULT 0,
     name TEXT NOT NULL DEFAULT '',
     description TEXT NOT NULL DEFAULT '',
+    reward_code TEXT NOT NULL DEFAULT '',
     resource_code TEXT NOT NULL DEFAULT ''
 );
-INSERT INTO iap_promotion (id, sn, name, description, resource_code) VALUES
-(201, 1, 'Starter Pack', 'Crystals and jewels for new lords.', 'promotion_201'),
-(202, 2, 'Weekly Pack', 'Jewels and stamina potions every week.', 'promotion_202');
+INSERT INTO iap_promotion (id, sn, name, description, reward_code, resource_code) VALUES
+(201, 1, 'Starter Pack', 'Crystals and jewels for new lords.', 'iap_201', 'promotion_201'),
+(202, 2, 'Weekly Pack', 'Jewels and stamina potions every week.', 'iap_202', 'promotion_202');
 
 -- The monthly card; id = gameOptionId; reward_code is the daily reward.
 CREATE TABLE iap_membership (
@@ -1930,7 +1935,14 @@ INSERT INTO award (code, sn, target_type, target_id, target_amount) VALUES
 ('iap_102', 1, 4, 21, 130),
 ('iap_103', 1, 4, 21, 280),
 ('iap_104', 1, 4, 21, 600),
-('iap_105', 1, 4, 21, 1300);
+('iap_105', 1, 4, 21, 1300),
+('iap_201', 1, 4, 21, 300),
+('iap_201', 2, 1, 45, 500),
+('iap_202', 1, 1, 45, 500),
+('iap_202', 2, 1, 32, 3),
+('MAIL_WELCOME', 1, 4, 21, 50),
+('MAIL_SUPPLIES', 1, 1, 45, 300),
+('MAIL_SUPPLIES', 2, 1, 32, 1);
 
 -- Local reminders: type 1 daily at time (HH:mm), 2 once at time (a date), 3 when stamina is full; delay in seconds.
 CREATE TABLE pushnotification (

@@ -1,6 +1,7 @@
 -- The German texts (de-DE) of the local table: src/Game.csproj builds euclid_dat_de-DE.bytes from
 -- euclid_dat.sql and then this file. Each key here replaces its English text; a key missing here
--- keeps the English one. The other tables keep their English names.
+-- keeps the English one. The reminders (pushnotification) get their German title and description
+-- at the end; the other tables keep their English names.
 CREATE TEMP TABLE local_text (
     key TEXT PRIMARY KEY,
     text TEXT NOT NULL
@@ -242,11 +243,15 @@ INSERT INTO local_text (key, text) VALUES
 ('LOADING_VIEW_01', 'Bildschirme werden vorbereitet...'),
 ('LOADING_VIEW_02', 'Lädt...'),
 ('LOADING_VIEW_03', 'Ein Arena-Duell ist noch offen. Fortsetzen?'),
+('MAIL_SUPPLIES_CONTENT', 'Juwelen, um deine Helden zu trainieren, und ein Trank für den Fall, dass deine Ausdauer knapp wird.'),
+('MAIL_SUPPLIES_TITLE', 'Vorräte für die Reise'),
 ('MAIL_VIEW_01', 'Post'),
 ('MAIL_VIEW_02', 'Nachricht'),
 ('MAIL_VIEW_03', 'Keine Post.'),
 ('MAIL_VIEW_04', 'Anhänge'),
 ('MAIL_VIEW_05', 'Abgeholt'),
+('MAIL_WELCOME_CONTENT', 'Willkommen im Reich, mein Fürst! Nimm diese Kristalle für den Weg, der vor dir liegt.'),
+('MAIL_WELCOME_TITLE', 'Willkommen'),
 ('MAIN_CITY_VIEW_01', 'Events'),
 ('MAIN_CITY_VIEW_02', 'Zurzeit gibt es keine Events.'),
 ('MAIN_CITY_VIEW_03', 'Geschichte'),
@@ -404,3 +409,7 @@ INSERT INTO local_text (key, text) VALUES
 
 UPDATE local SET text = (SELECT text FROM local_text WHERE local_text.key = local.key)
 WHERE key IN (SELECT key FROM local_text);
+
+UPDATE pushnotification SET title = 'Mittagspause', description = 'Deine Helden sind bereit für einen Kampf!' WHERE id = 1;
+UPDATE pushnotification SET title = 'Abendappell', description = 'Deine Helden erwarten deine Befehle.' WHERE id = 2;
+UPDATE pushnotification SET title = 'Ausdauer voll', description = 'Deine Ausdauer ist voll.' WHERE id = 3;
