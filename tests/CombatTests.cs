@@ -304,7 +304,7 @@ public class CombatTests
 
     // The hero of 1 HP kills one bandit and is killed by the other, which the second hero then kills:
     // the win's experience steps are the living hero's only (the battle map has taken the dead one off),
-    // and the battle ends in its report.
+    // and the battle ends in its report, where the dead hero keeps the exp and sp it came with.
     [Fact]
     public void AWonBattleWithADeadHeroEndsInItsReport()
     {
@@ -329,7 +329,8 @@ public class CombatTests
             Assert.Equal(1, ((CombatActionCombatOverVO)won.actions.Last()).status);
             var report = Report();
             Assert.Equal(1, report.combatStatus.status);
-            Assert.Equal(0, report.combatStatus.attackTeam.Single(r => r.id == "101_2").hp);
+            var dead = report.combatStatus.attackTeam.Single(r => r.id == "101_2");
+            Assert.Equal((0, hero.exp, hero.sp), (dead.hp, dead.exp, dead.sp));
         });
     }
 }

@@ -657,8 +657,9 @@ function finals(roles, team) {
     return roles.filter(function (r) {
         return r.team === team;
     }).map(function (r) {
-        return {id: r.id, prototypeId: r.prototypeId, hp: r.hp, cd: r.cd, exp: r.exp + r.gainExp,
-            sp: r.sp + Math.floor(r.gainSp), killBy: r.killBy};
+        var living = r.hp > 0 ? 1 : 0;
+        return {id: r.id, prototypeId: r.prototypeId, hp: r.hp, cd: r.cd, exp: r.exp + living * r.gainExp,
+            sp: r.sp + living * Math.floor(r.gainSp), killBy: r.killBy};
     });
 }
 
