@@ -57,6 +57,7 @@ public class MainButtonView : BaseView
         UIEventTrigger.Get(_guildButton).onClick = this.OnClickGuild; 
         UIEventTrigger.Get(_storeButton).onClick = this.OnClickStore; 
         UIEventTrigger.Get(_settingButton).onClick = this.OnClickSetting; 
+        Game.ViewModelManager.summonViewModel.actorSummonRecordChanged += this.CheckSummonRedPoint;
     }
 
     public override void RemoveListener()
@@ -69,6 +70,7 @@ public class MainButtonView : BaseView
         // The settings button handler is left in place here; it is overwritten on the next
         // AddListener.
         UIEventTrigger.Get(_storeButton).onClick = null; 
+        Game.ViewModelManager.summonViewModel.actorSummonRecordChanged -= this.CheckSummonRedPoint;
     }
 
 
