@@ -80,6 +80,17 @@ sealed class GameSession
         Until(() => GameData.actor != null);
     }
 
+    /// <summary>Runs frames until a callback of the game comes back, and gives its value.</summary>
+    public T Wait<T>(Action<Action<T>> call)
+    {
+        (T value, bool done) result = default;
+        call(value => result = (value, true));
+        Until(() => result.done);
+        return result.value;
+    }
+
+    public object Wait(Action<Action> call) => Wait<object>(done => call(() => done(null)));
+
     public ServiceResponse Call(Action<ServiceResponseHandler> call)
     {
         ServiceResponse response = null;

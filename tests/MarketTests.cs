@@ -9,16 +9,6 @@ public class MarketTests
     static GameSession S => GameSession.Current;
     static ViewManager VM => Game.ViewManager;
 
-    // Runs frames until a callback of the game comes back.
-    static T Wait<T>(Action<Action<T>> call)
-    {
-        (T value, bool done) result = default;
-        call(value => result = (value, true));
-        S.Until(() => result.done);
-        return result.value;
-    }
-
-    static void Wait(Action<Action> call) => Wait<object>(done => call(() => done(null)));
 
     // The top bar's stamina button, with stamina spent on the first story site and potions in the bag,
     // opens the potion exchange; its Use button gives a potion for stamina.
@@ -55,23 +45,23 @@ public class MarketTests
         var record = summon.actorSummonRecord;
         try
         {
-            Wait(summon.OpenSummonView);
+            S.Wait(summon.OpenSummonView);
             var focus = summon.GetAllSummonFocusVos().Last(f => f.isFirstSummon).focusId;
             var cost = ConfigValue.GetSummonCost()[1];
             long money = GameData.actor.GetMoney(cost.currency.id);
             int heroes = GameData.actor.heroes.Count;
 
-            Wait(done => summon.StartSummon(focus, done));
-            var first = Wait<ActorHero>(done => summon.SummonHero(focus, 1, done));
+            S.Wait(done => summon.StartSummon(focus, done));
+            var first = S.Wait<ActorHero>(done => summon.SummonHero(focus, 1, done));
             Assert.Equal(money, GameData.actor.GetMoney(cost.currency.id));
-            Wait(done => summon.RedeemSummon(focus, 2, done));
+            S.Wait(done => summon.RedeemSummon(focus, 2, done));
             Assert.Equal(money - cost.amount, GameData.actor.GetMoney(cost.currency.id));
-            var second = Wait<ActorHero>(done => summon.SummonHero(focus, 2, done));
+            var second = S.Wait<ActorHero>(done => summon.SummonHero(focus, 2, done));
 
             Assert.Equal(heroes + 2, GameData.actor.heroes.Count);
             Assert.Contains(first.id, GameData.actor.heroes.Keys);
             Assert.Contains(second.id, GameData.actor.heroes.Keys);
-            Wait(done => summon.EndSummon(focus, done));
+            S.Wait(done => summon.EndSummon(focus, done));
         }
         finally
         {
@@ -86,7 +76,7 @@ public class MarketTests
     public void APaidCrystalPackIsDeliveredOnce()
     {
         S.Login();
-        var product = Wait<List<Product>>(Game.ViewModelManager.shopViewModel.LoadProducts).First();
+        var product = S.Wait<List<Product>>(Game.ViewModelManager.shopViewModel.LoadProducts).First();
         var order = S.Call(h => GameService.AddOrder(GameData.actor.user.id, GameData.actor.id, product.topupOptionId.ToString(),
             GameData.currentServer.id, GameData.msGameUserInitData.gameUser.sessionId, product.name, h));
         Assert.True(GameUtil.CheckResponse(order));
@@ -99,7 +89,7 @@ public class MarketTests
         long crystals = Crystals();
         S.Server.SetOrderPaid(id);
 
-        Wait<SDKResult>(done => Game.sdk.Purchase(id, product.productId, product.name, product.currency, product.price, null, done));
+        S.Wait<SDKResult>(done => Game.sdk.Purchase(id, product.productId, product.name, product.currency, product.price, null, done));
         Assert.Equal(crystals + product.amount, Crystals());
         Assert.True(GameUtil.CheckResponse(S.Call(h => GameService.RecallByTest(id, "2", h))));
         Assert.Equal(crystals + product.amount, Crystals());

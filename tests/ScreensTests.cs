@@ -15,16 +15,6 @@ public class ScreensTests
     static ViewModelManager Models => Game.ViewModelManager;
     static ActorHero Hero => GameData.actor.heroes.Values.First();
 
-    // Runs frames until a callback of the game comes back.
-    static T Wait<T>(Action<Action<T>> call)
-    {
-        (T value, bool done) result = default;
-        call(value => result = (value, true));
-        S.Until(() => result.done);
-        return result.value;
-    }
-
-    static object Wait(Action<Action> call) => Wait<object>(done => call(() => done(null)));
     static object Field(object o, string name) =>
         o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
@@ -97,19 +87,19 @@ public class ScreensTests
     };
 
     static SummonViewModel Summon => Models.summonViewModel;
-    static SummonFocusVO Focus() { Wait(Summon.OpenSummonView); return Summon.GetAllSummonFocusVos()[0]; }
+    static SummonFocusVO Focus() { S.Wait(Summon.OpenSummonView); return Summon.GetAllSummonFocusVos()[0]; }
 
     // A summon session, started as SummonConfirmView starts one.
     static int Session()
     {
-        if (Summon.actorSummonRecord == null) Wait(done => Summon.StartSummon(Focus().focusId, done));
+        if (Summon.actorSummonRecord == null) S.Wait(done => Summon.StartSummon(Focus().focusId, done));
         return Summon.actorSummonRecord.summonFocusId;
     }
 
     // The actor's tasks as changes of the given status, as GameUtil.ShowTaskTips lists them.
     static Tuple<List<TaskChangeVO>, Action> Tasks(int status)
     {
-        Wait(Models.taskViewModel.OpenTask);
+        S.Wait(Models.taskViewModel.OpenTask);
         return Tuple.Create(GameData.actor.tasks.Values.SelectMany(t => t.Values)
             .Select(t => new TaskChangeVO(t) { currentStatus = status }).ToList(), (Action)(() => { }));
     }
@@ -120,15 +110,15 @@ public class ScreensTests
     // The data that each screen's caller passes, made as the caller makes it (other screens get null).
     static readonly Dictionary<Type, Func<object>> Data = new Dictionary<Type, Func<object>>
     {
-        [typeof(ActivityView)] = () => { Wait<List<ActorEvent>>(Models.activityViewModel.GetActivityData); return null; },
-        [typeof(AnnounceView)] = () => JSON.Decode<Announce>(Wait<ResponseResult>(done => GameService.CheckAnnounce(r => done(r))).dataAsText),
-        [typeof(ArenaChallengeConfirmView)] = () => { Wait(Arena.GetArenaOpponents); return Arena.GetArenaOpponentDatas()[0]; },
+        [typeof(ActivityView)] = () => { S.Wait<List<ActorEvent>>(Models.activityViewModel.GetActivityData); return null; },
+        [typeof(AnnounceView)] = () => JSON.Decode<Announce>(S.Wait<ResponseResult>(done => GameService.CheckAnnounce(r => done(r))).dataAsText),
+        [typeof(ArenaChallengeConfirmView)] = () => { S.Wait(Arena.GetArenaOpponents); return Arena.GetArenaOpponentDatas()[0]; },
         [typeof(ArenaChooseTopView)] = () => new ArenaChooseView.CallbackData(() => { }),
         [typeof(ArenaConsumeArticleView)] = () => "article",
         // Opened on BATTLE_END of an arena duel, which leaves the result and the new dashboard.
         [typeof(ArenaResultView)] = () =>
         {
-            Wait(Arena.GetActorArenaDashboard);
+            S.Wait(Arena.GetActorArenaDashboard);
             Arena.arenaCombatResult = new ArenaDuelCombatResult { status = 1, scoreChange = 10, dashboard = Arena.arenaDashboard,
                 rewards = DataHelper.GetRewards("arena_atk_1").Select(w => new Acquisition { targetType = w.targetType, targetId = w.targetId, amount = w.amount }).ToList() };
             return null;
@@ -150,7 +140,7 @@ public class ScreensTests
         [typeof(ChainChallengeDetailView)] = () => Chain().chainChapterVO,
         [typeof(ChainChallengeTipView)] = Chain,
         [typeof(ChangeTeamNameView)] = () => 1,
-        [typeof(ClaimAllRewardView)] = () => { Wait(Models.mainMailViewModel.GetMailBox); return Models.mainMailViewModel.GetAllAttachmentAwards(); },
+        [typeof(ClaimAllRewardView)] = () => { S.Wait(Models.mainMailViewModel.GetMailBox); return Models.mainMailViewModel.GetAllAttachmentAwards(); },
         [typeof(CombatReportView)] = () => 1,
         [typeof(CombatRoundView)] = () => new Tuple<int, int, Action>(1, CombatConstant.COMBAT_TEAM_TYPE_ATTACK, () => { }),
         [typeof(CombatSetView)] = () => Tuple.Create(Tutorial().initData.initMap.siteId, 1),
@@ -178,11 +168,11 @@ public class ScreensTests
         [typeof(HeroMergeInfoView)] = LevelUp,
         [typeof(HeroNewLevelUpedAttributeInfoView)] = LevelUp,
         [typeof(HeroSkillSortOrderView)] = () => "SKILL_FILTER_TYPE_ALL",
-        [typeof(MailDetailView)] = () => { Wait(Models.mainMailViewModel.GetMailBox); return Models.mainMailViewModel.actorMails.First(); },
+        [typeof(MailDetailView)] = () => { S.Wait(Models.mainMailViewModel.GetMailBox); return Models.mainMailViewModel.actorMails.First(); },
         [typeof(MainButtonView)] = () => MainButtonType.MAIN_CITY,
-        [typeof(MainMailView)] = () => Wait(Models.mainMailViewModel.GetMailBox),
+        [typeof(MainMailView)] = () => S.Wait(Models.mainMailViewModel.GetMailBox),
         [typeof(MainSettingView)] = () => false,
-        [typeof(MainSummonView)] = () => Wait(Summon.OpenSummonView),
+        [typeof(MainSummonView)] = () => S.Wait(Summon.OpenSummonView),
         [typeof(MergeConfirmView)] = () => { Mergeable(); return new object[] { Duplicate.id, Hero.id }; },
         [typeof(RebirthTipView)] = () => ArticleVO.TransformArticle(ArticleId.SageStone),
         [typeof(RedeemCodeAwardView)] = () => DataHelper.GetRewards("checkin_crystal").Select(AwardVO.Initialize).ToList(),
@@ -197,15 +187,15 @@ public class ScreensTests
         [typeof(StoryNewHeadView)] = () => 1,
         [typeof(StoryNewView)] = () => StoryVO.Initialize(1, (int)ChapterType.NORMAL, 1),
         [typeof(SummonConfirmView)] = Focus,
-        [typeof(SummonDetailView)] = () => { var f = Focus(); return new object[] { Wait<List<SummonRate>>(done => Summon.GetSummonFocusRates(f.focusId, done)), f }; },
+        [typeof(SummonDetailView)] = () => { var f = Focus(); return new object[] { S.Wait<List<SummonRate>>(done => Summon.GetSummonFocusRates(f.focusId, done)), f }; },
         [typeof(SummonEndView)] = () => Session(),
-        [typeof(SummonHeroDialogView)] = () => Wait<ActorHero>(done => Summon.SummonHero(Session(), 1, done)).id,
+        [typeof(SummonHeroDialogView)] = () => S.Wait<ActorHero>(done => Summon.SummonHero(Session(), 1, done)).id,
         [typeof(SummonTipsView)] = () => Session(),
         [typeof(SummonView)] = () => { Session(); return true; },
         [typeof(TapToStartView)] = () => false,
         [typeof(TaskCompleteView)] = () => Tasks(2),
         [typeof(TaskProgressView)] = () => Tasks(1),
-        [typeof(TaskView)] = () => Wait(Models.taskViewModel.OpenTask),
+        [typeof(TaskView)] = () => S.Wait(Models.taskViewModel.OpenTask),
         [typeof(TipsClickView)] = () => Tips(Tuple.Create(DataHelper.GetArticle(ArticleId.SageStone).name, DataHelper.GetArticle(ArticleId.SageStone).description)),
         [typeof(TipsStaminaView)] = () => Tips(Tuple.Create("10/60", Game.LOC_TEXT("TIPS_STAMINA_VIEW_03"))),
         // A floor of the open tower, as its TrainingLayerCell makes it.
