@@ -16,11 +16,16 @@ public class CityMailTests
     const string ClaimAll = "FrontUICanvas/TaskClaimAllRewardPanel(Clone)", Claimed = "FrontUICanvas/TaskClaimSuccessPanel(Clone)";
     const int DailyBattles = 1001, ClearChapter1 = 2001;
 
-    static void Wait(Action<Action> call)
+    // Logs in for the session. Its new player has a narration, then the tutorial's first battle, whose
+    // start clears the screens and takes the combat module over: the narration is skipped, as a user
+    // skips it, and that battle comes to its first tip before the test goes on.
+    static void Login()
     {
-        bool done = false;
-        call(() => done = true);
-        S.Until(() => done);
+        const string narration = "FrontUICanvas/SpeakAsidePanel(Clone)";
+        S.Login();
+        if (VM.GetView<SpeakAsideView>() == null || Guide.EventGo.GetComponent<Guide>() != null) return;
+        if (GameObject.Find(narration) != null) Click(narration + "/Skip");
+        Until("FrontUICanvas/GuideTipsPanel(Clone)");
     }
 
     static void Click(string path) => Assert.Equal("", S.Player.Run("click " + path));
@@ -84,7 +89,7 @@ public class CityMailTests
     [Fact]
     public void AMailsClaimAndClaimAllTakeTheAttachmentsIntoTheActor()
     {
-        S.Login();
+        Login();
         var mails = Models.mainMailViewModel;
         try
         {
@@ -105,7 +110,7 @@ public class CityMailTests
             var others = mails.actorMails.Where(m => m.attachmentStatus == 1).ToList();
             Assert.NotEmpty(others);
             ClaimedInto(others.SelectMany(m => m.mail.attachments), () => ClaimAllOn(Mailbox));
-            Wait(mails.GetMailBox);
+            S.Wait(mails.GetMailBox);
             Assert.All(others.Append(mail).Select(m => m.id), id => Assert.Equal(2, mails.actorMails.Single(m => m.id == id).attachmentStatus));
         }
         finally
@@ -119,11 +124,11 @@ public class CityMailTests
     [Fact]
     public void WonSitesCountInTheTasksWhoseRewardsAreClaimedOneAndAll()
     {
-        S.Login();
+        Login();
         var tasks = Models.taskViewModel;
         try
         {
-            Wait(tasks.OpenTask);
+            S.Wait(tasks.OpenTask);
             var daily = int.Parse(TaskOf(DailyBattles).progress);
             WinStorySite(100001);
             Assert.Equal(Math.Min(3, daily + 1), int.Parse(TaskOf(DailyBattles).progress));
@@ -159,7 +164,7 @@ public class CityMailTests
     [Fact]
     public void TheDaysCheckInGivesItsAwardOnce()
     {
-        S.Login();
+        Login();
         var checkIn = Models.checkInViewModel;
         try
         {
