@@ -16,18 +16,6 @@ public class CityMailTests
     const string ClaimAll = "FrontUICanvas/TaskClaimAllRewardPanel(Clone)", Claimed = "FrontUICanvas/TaskClaimSuccessPanel(Clone)";
     const int DailyBattles = 1001, ClearChapter1 = 2001;
 
-    // Logs in for the session. Its new player has a narration, then the tutorial's first battle, whose
-    // start clears the screens and takes the combat module over: the narration is skipped, as a user
-    // skips it, and that battle comes to its first tip before the test goes on.
-    static void Login()
-    {
-        const string narration = "FrontUICanvas/SpeakAsidePanel(Clone)";
-        S.Login();
-        if (VM.GetView<SpeakAsideView>() == null || Guide.EventGo.GetComponent<Guide>() != null) return;
-        if (GameObject.Find(narration) != null) Click(narration + "/Skip");
-        Until("FrontUICanvas/GuideTipsPanel(Clone)");
-    }
-
     static void Click(string path) => Assert.Equal("", S.Player.Run("click " + path));
 
     // Runs frames until the panel at path is on the screen.
@@ -89,7 +77,7 @@ public class CityMailTests
     [Fact]
     public void AMailsClaimAndClaimAllTakeTheAttachmentsIntoTheActor()
     {
-        Login();
+        S.Login();
         var mails = Models.mainMailViewModel;
         try
         {
@@ -124,7 +112,7 @@ public class CityMailTests
     [Fact]
     public void WonSitesCountInTheTasksWhoseRewardsAreClaimedOneAndAll()
     {
-        Login();
+        S.Login();
         var tasks = Models.taskViewModel;
         try
         {
@@ -164,7 +152,7 @@ public class CityMailTests
     [Fact]
     public void TheDaysCheckInGivesItsAwardOnce()
     {
-        Login();
+        S.Login();
         var checkIn = Models.checkInViewModel;
         try
         {

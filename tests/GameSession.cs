@@ -70,14 +70,33 @@ sealed class GameSession
         Assert.True(done());
     }
 
-    /// <summary>Logs in as a user does, with a tap on the start screen, once for the session.</summary>
+    /// <summary>
+    /// Logs in as a user does, with a tap on the start screen, once for the session. The session's player is
+    /// one who has played the tutorial (a new player's tutorial would start its battle over the tests' screens
+    /// some 20 s in): the first login marks it done, as the tutorial's end does (Guide.Refresh), and the game
+    /// starts again to the main city.
+    /// </summary>
     public void Login()
     {
         if (GameData.actor != null) return;
+        TapToStart();
+        Until(() => GameData.actor != null);
+        if (!GameData.GuideEnable) return;
+        var status = JSON.Decode<ActorStatus>(GameData.actor.status);
+        status.guideIndex = -1;
+        GameData.actor.UpdateStatus(status);
+        Assert.True(Call(h => GameService.ChangeActorStatus(JSON.Encode(status), h)).ok);
+        EngineLoop.Reset();
+        StartGame();
+        TapToStart();
+        Until(() => GameObject.Find("FrontUICanvas/MainCityPanel(Clone)") != null);
+    }
+
+    void TapToStart()
+    {
         const string start = "FrontUICanvas/TapToStartPanel(Clone)/TapToStart/Start";
         Until(() => GameObject.Find(start) != null);
         Player.Run("click " + start);
-        Until(() => GameData.actor != null);
     }
 
     /// <summary>Runs frames until a callback of the game comes back, and gives its value.</summary>

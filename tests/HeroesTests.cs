@@ -46,19 +46,8 @@ public class HeroesTests
     // A hero of the test's own, new from an award.
     static ActorHero NewHero() => GameData.actor.GetActorHero(Redeem("site_special_hero").heroes.modified.Keys.Single());
 
-    // Runs frames until a callback of the game comes back.
-    static T Wait<T>(Action<Action<T>> call)
-    {
-        (T value, bool done) result = default;
-        call(value => result = (value, true));
-        S.Until(() => result.done);
-        return result.value;
-    }
-
-    static void Wait(Action<Action> call) => Wait<object>(done => call(() => done(null)));
-
     // The hero screen, which the hero's dialogs open over (it fills the view model's hero list).
-    static void OnHeroes() => Wait(done => VM.OpenMainHeroView(done));
+    static void OnHeroes() => S.Wait(done => VM.OpenMainHeroView(done));
 
     // A new hero levelled up to the level its advance asks, with the common jewels that takes (the jewels of
     // its colour that the level-up takes first are given back), and the actor given the badges and feathers
@@ -82,7 +71,7 @@ public class HeroesTests
         try
         {
             OnHeroes();
-            Wait(done => Models.mainHeroViewModel.AdvanceHero(hero.id, done));
+            S.Wait(done => Models.mainHeroViewModel.AdvanceHero(hero.id, done));
         }
         finally
         {
@@ -107,7 +96,7 @@ public class HeroesTests
         try
         {
             OnHeroes();
-            Wait(done => Models.heroDetailViewModel.LearnSkill(hero.id, skill.id, false, done));
+            S.Wait(done => Models.heroDetailViewModel.LearnSkill(hero.id, skill.id, false, done));
         }
         finally
         {
@@ -145,7 +134,7 @@ public class HeroesTests
         try
         {
             OnHeroes();
-            Wait<ActorHero>(done => Models.mainHeroViewModel.MergeHero(hero.id, copy.id, done));
+            S.Wait<ActorHero>(done => Models.mainHeroViewModel.MergeHero(hero.id, copy.id, done));
         }
         finally
         {
@@ -183,10 +172,10 @@ public class HeroesTests
         try
         {
             SetMembers(sn, heroes);
-            Wait(done => Models.mainHeroViewModel.ChangeTeamName(sn, "Vanguard", done));
+            S.Wait(done => Models.mainHeroViewModel.ChangeTeamName(sn, "Vanguard", done));
             Assert.Equal("Vanguard", GameData.actor.heroTeams[sn].teamName);
 
-            Wait(done => LoginAsync.Logout(done));
+            S.Wait(done => LoginAsync.Logout(done));
             S.Login();
 
             Assert.Equal("Vanguard", GameData.actor.heroTeams[sn].teamName);
@@ -195,7 +184,7 @@ public class HeroesTests
         finally
         {
             SetMembers(sn, members);
-            Wait(done => Models.mainHeroViewModel.ChangeTeamName(sn, name, done));
+            S.Wait(done => Models.mainHeroViewModel.ChangeTeamName(sn, name, done));
             VM.RemoveAllView();
         }
     }
