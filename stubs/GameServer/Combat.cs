@@ -110,7 +110,8 @@ namespace GameServer
                 initData = new
                 {
                     initTeamAttack = new { id = site.I("attacker_team_id"), displayName = A.name, useAIDecider = false, maxMember = site.I("attacker_member_limit"), members = attack },
-                    initTeamDefense = new { id = site.I("defender_team_id"), displayName = "DEFENDER", useAIDecider = true, maxMember = site.I("defender_member_limit"), members = defense },
+                    // A tower floor names no defender team: its enemies (the client's form) are its chapter's, as TrainingLayerCell's teamId.
+                    initTeamDefense = new { id = site.I("defender_team_id") > 0 ? site.I("defender_team_id") : chapterId, displayName = "DEFENDER", useAIDecider = true, maxMember = site.I("defender_member_limit"), members = defense },
                     initMap = new { id = map.I("id"), siteId = site.I("id"), name = site.S("name"), width = map.I("width"), height = map.I("height"), block = map.Has("block") ? map.S("block") : null, data = map.S("data") },
                     randomNumberList = Enumerable.Range(0, 200).Select(_ => (float)Math.Round(_s.Rng.NextDouble(), 4)).ToList(),
                     roundLimit = site.I("round_limit"),
