@@ -12,7 +12,7 @@ using Xunit;
 public class CombatTests
 {
     // Runs a bridge call and frames until its callback comes back on the main thread.
-    static T Wait<T>(Action<Action<T>> call)
+    internal static T Wait<T>(Action<Action<T>> call)
     {
         T result = default(T);
         bool done = false;
@@ -41,7 +41,7 @@ public class CombatTests
     }
 
     // A new battle of the tutorial's init data, as CombatManager.Start begins one.
-    static CombatStepVO Begin(CombatInitData data)
+    internal static CombatStepVO Begin(CombatInitData data)
     {
         var bridge = CombatBridge.Instance();
         Wait(done => bridge.NewCombatManager(done));
@@ -51,7 +51,7 @@ public class CombatTests
 
     static string ReportJson() => Wait<string>(done => CombatBridge.Instance().GetCombatReport(done));
 
-    static CombatReport Report() => JSON.Decode<CombatReport>(ReportJson());
+    internal static CombatReport Report() => JSON.Decode<CombatReport>(ReportJson());
 
     static List<int> Types(CombatStepVO step) => step.actions.Select(a => a.type).ToList();
 
