@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -55,6 +56,9 @@ sealed class GameSession
 
     void StartGame()
     {
+        // A new start begins, as in a new process, without the last game's listeners (its view models') in the
+        // NotificationCenter, which would otherwise take the new game's notices.
+        typeof(NotificationCenter).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Player.Start();
         Player.Run("wait 1");
     }
@@ -73,8 +77,9 @@ sealed class GameSession
     /// <summary>
     /// Logs in as a user does, with a tap on the start screen, once for the session. The session's player is
     /// one who has played the tutorial (a new player's tutorial would start its battle over the tests' screens
-    /// some 20 s in): the first login marks it done, as the tutorial's end does (Guide.Refresh), and the game
-    /// starts again to the main city.
+    /// some 20 s in): at the first login the tutorial is marked done, as its end marks it (Guide.Refresh), the
+    /// narration is skipped as a user skips it (the tutorial it starts then ends at once), and the main city
+    /// opens as it does for a returning player.
     /// </summary>
     public void Login()
     {
@@ -86,9 +91,10 @@ sealed class GameSession
         status.guideIndex = -1;
         GameData.actor.UpdateStatus(status);
         Assert.True(Call(h => GameService.ChangeActorStatus(JSON.Encode(status), h)).ok);
-        EngineLoop.Reset();
-        StartGame();
-        TapToStart();
+        const string narration = "FrontUICanvas/SpeakAsidePanel(Clone)";
+        Until(() => GameObject.Find(narration) != null);
+        Player.Run("click " + narration + "/Skip");
+        Game.ViewManager.OpenMainCityView(null);
         Until(() => GameObject.Find("FrontUICanvas/MainCityPanel(Clone)") != null);
     }
 

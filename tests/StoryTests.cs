@@ -42,31 +42,15 @@ public class StoryTests
         return PathOf(t.parent) + "/" + t.name + (named.Count > 1 ? "[" + named.IndexOf(t) + "]" : "");
     }
 
-    // Runs frames until a callback of the game comes back.
-    static void Wait(Action<Action> call)
-    {
-        bool done = false;
-        call(() => done = true);
-        S.Until(() => done);
-    }
-
-    // Runs test as a player past the tutorial (the status Guide.Refresh sends at its end) with the battle animations
-    // off; then, once the game's callbacks are in, leaves no battle behind and puts the status, the setting and the
-    // screens back.
+    // Runs test with the battle animations off; then, once the game's callbacks are in, leaves no battle behind and
+    // puts the setting and the screens back.
     static void AsAPlayer(Action test)
     {
         S.Login();
-        var status = GameData.actor.status;
         var animation = PlayerPrefs.GetInt(GameConstant.PREFS_KEY_COMBAT_ANIMATION, 1);
         try
         {
-            var guide = Guide.EventGo.GetComponent<Guide>();
-            if (guide != null) guide.GuideOnExit();
             VM.RemoveAllView();
-            var done = JSON.Decode<ActorStatus>(status);
-            done.guideIndex = -1;
-            GameData.actor.UpdateStatus(done);
-            Assert.True(GameUtil.CheckResponse(S.Call(h => GameService.ChangeActorStatus(GameData.actor.status, h))));
             PlayerPrefs.SetInt(GameConstant.PREFS_KEY_COMBAT_ANIMATION, 0);
             test();
         }
@@ -77,8 +61,6 @@ public class StoryTests
             CombatManager.GetInstance().CleanCombatReport();
             VM.RemoveAllView();
             PlayerPrefs.SetInt(GameConstant.PREFS_KEY_COMBAT_ANIMATION, animation);
-            GameData.actor.status = status;
-            S.Call(h => GameService.ChangeActorStatus(status, h));
         }
     }
 
@@ -206,8 +188,8 @@ public class StoryTests
         {
             var summon = LocalSummon.GetLocalSummon();
             if (summon != null && !summon.isEndSummon)
-                Wait(done => Game.ViewModelManager.summonViewModel.EndSummon(summon.localActorSummonRecord.summonFocusId, done));
-            if (LocalArena.GetLocalArena()?.isMatched == true) Wait(Game.ViewModelManager.arenaViewModel.AbortDuelMatch);
+                S.Wait(done => Game.ViewModelManager.summonViewModel.EndSummon(summon.localActorSummonRecord.summonFocusId, done));
+            if (LocalArena.GetLocalArena()?.isMatched == true) S.Wait(Game.ViewModelManager.arenaViewModel.AbortDuelMatch);
             VM.OpenStoryView(StoryVO.Initialize(1, (int)ChapterType.NORMAL, 1));
             S.Until(() => Shown<StoryNewView>() != null);
             Click(PathOf(Shown<StoryNewView>().GetComponentsInChildren<StoryItem>().First(i => i.gameObject.activeInHierarchy && i.siteVO.siteId == 100001).transform));
@@ -256,12 +238,12 @@ public class StoryTests
             var arena = Game.ViewModelManager.arenaViewModel;
             try
             {
-                Wait(arena.GetActorArenaDashboard);
-                if (arena.GetArenaCount() == 0 && arena.arenaDashboard.record.matchInfo == null) Wait(done => arena.BuyArenaChance("article", done));
+                S.Wait(arena.GetActorArenaDashboard);
+                if (arena.GetArenaCount() == 0 && arena.arenaDashboard.record.matchInfo == null) S.Wait(done => arena.BuyArenaChance("article", done));
                 int choice = -1;
                 for (int i = 0; i < 5 && choice < 0; i++)
                 {
-                    Wait(arena.GetArenaOpponents);
+                    S.Wait(arena.GetArenaOpponents);
                     choice = arena.GetArenaOpponentDatas().FindIndex(o => BeatenOnEachMap(arena.GetArenaActorById(o.actorId)));
                 }
                 Assert.True(choice >= 0, "no choice offered an opponent that the team beats");
@@ -282,7 +264,7 @@ public class StoryTests
             }
             finally
             {
-                Wait(arena.AbortDuelMatch);
+                S.Wait(arena.AbortDuelMatch);
             }
         });
     }
