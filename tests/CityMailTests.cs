@@ -16,25 +16,15 @@ public class CityMailTests
     const string ClaimAll = "FrontUICanvas/TaskClaimAllRewardPanel(Clone)", Claimed = "FrontUICanvas/TaskClaimSuccessPanel(Clone)";
     const int DailyBattles = 1001, ClearChapter1 = 2001;
 
-    static void Click(string path) => Assert.Equal("", S.Player.Run("click " + path));
-
     // Runs frames until the panel at path is on the screen.
     static void Until(string path) => S.Until(() => GameObject.Find(path) != null);
-
-    // The player's path of an object on the screen (Name[i] for the i-th of its namesakes).
-    static string PathOf(Transform t)
-    {
-        if (t.parent == null) return t.name;
-        var twins = t.parent.Cast<Transform>().Where(c => c.name == t.name).ToList();
-        return PathOf(t.parent) + "/" + t.name + (twins.Count > 1 ? "[" + twins.IndexOf(t) + "]" : "");
-    }
 
     // Claim All on a screen (the mailbox, the tasks), then Claim in the list of the rewards it opens.
     static void ClaimAllOn(string screen)
     {
-        Click(screen + "/Window/ClaimAll");
+        S.Click(screen + "/Window/ClaimAll");
         Until(ClaimAll);
-        Click(ClaimAll + "/Small/Claim");
+        S.Click(ClaimAll + "/Small/Claim");
         Until(Claimed);
     }
 
@@ -86,14 +76,14 @@ public class CityMailTests
             var row = VM.GetView<MainMailView>().GetComponentsInChildren<MailItem>().FirstOrDefault(i => i.actorMail.attachmentStatus == 1);
             Assert.True(row != null, "no mail with attachments to claim");
             var mail = row.actorMail;
-            Click(PathOf(row.transform));
+            S.Click(GameSession.PathOf(row.transform));
             Until(Mail);
             ClaimedInto(mail.mail.attachments, () =>
             {
-                Click(Mail + "/Window/Claim");
+                S.Click(Mail + "/Window/Claim");
                 S.Until(() => mails.actorMails.Single(m => m.id == mail.id).attachmentStatus == 2);
             });
-            Click(Mail + "/Window/Ok");
+            S.Click(Mail + "/Window/Ok");
 
             var others = mails.actorMails.Where(m => m.attachmentStatus == 1).ToList();
             Assert.NotEmpty(others);
@@ -130,11 +120,11 @@ public class CityMailTests
             var row = VM.GetView<TaskView>().GetComponentsInChildren<TaskItem>().Single(i => i.taskVO.taskId == DailyBattles);
             ClaimedInto(Rewards(DataHelper.GetTask(DailyBattles).rewardCode), () =>
             {
-                Click(PathOf(row.transform));
+                S.Click(GameSession.PathOf(row.transform));
                 Until(Award);
             });
             Assert.Equal(3, TaskOf(DailyBattles).status);
-            Click(Award + "/Window/Ok");
+            S.Click(Award + "/Window/Ok");
 
             var complete = GameData.actor.tasks.Values.SelectMany(l => l.Values).Where(t => t.status == 2).Select(t => t.taskId).ToList();
             Assert.Contains(ClearChapter1, complete);
@@ -162,11 +152,11 @@ public class CityMailTests
             var day = checkIn.checkDay;
             ClaimedInto(Rewards(DataHelper.GetCheckInsByDay(day).Values.Single(c => c.day == day).awardCode), () =>
             {
-                Click(CheckIn + "/Window/Confirm");
+                S.Click(CheckIn + "/Window/Confirm");
                 Until(Award);
             });
             Assert.Equal(day, GameData.actor.checkInRecord.value);
-            Click(Award + "/Window/Ok");
+            S.Click(Award + "/Window/Ok");
 
             Assert.False(checkIn.CheckCanCheckIn());
             VM.ShowView<CheckInView>();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -84,7 +85,9 @@ sealed class GameSession
     public void Login()
     {
         if (GameData.actor != null) return;
-        TapToStart();
+        const string start = "FrontUICanvas/TapToStartPanel(Clone)/TapToStart/Start";
+        Until(() => GameObject.Find(start) != null);
+        Player.Run("click " + start);
         Until(() => GameData.actor != null);
         if (!GameData.GuideEnable) return;
         var status = JSON.Decode<ActorStatus>(GameData.actor.status);
@@ -98,11 +101,18 @@ sealed class GameSession
         Until(() => GameObject.Find("FrontUICanvas/MainCityPanel(Clone)") != null);
     }
 
-    void TapToStart()
+    /// <summary>The player's click on the object at each path in turn, each answered without an error.</summary>
+    public void Click(params string[] paths)
     {
-        const string start = "FrontUICanvas/TapToStartPanel(Clone)/TapToStart/Start";
-        Until(() => GameObject.Find(start) != null);
-        Player.Run("click " + start);
+        foreach (var path in paths) Assert.Equal("", Player.Run("click " + path));
+    }
+
+    /// <summary>The path of an object as the player's commands name it (Name[i]: the i-th of the siblings called Name).</summary>
+    public static string PathOf(Transform t)
+    {
+        if (t.parent == null) return t.name;
+        var twins = t.parent.Cast<Transform>().Where(c => c.name == t.name).ToList();
+        return PathOf(t.parent) + "/" + t.name + (twins.Count > 1 ? "[" + twins.IndexOf(t) + "]" : "");
     }
 
     /// <summary>Runs frames until a callback of the game comes back, and gives its value.</summary>

@@ -15,7 +15,7 @@ public class ScreensTests
     static ViewModelManager Models => Game.ViewModelManager;
     static ActorHero Hero => GameData.actor.heroes.Values.First();
 
-    static object Field(object o, string name) =>
+    internal static object Field(object o, string name) =>
         o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
     // The screen as its caller opens it: the ViewManager's Open<Screen> where the caller uses one

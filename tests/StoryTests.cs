@@ -15,31 +15,11 @@ public class StoryTests
     static ViewManager VM => Game.ViewManager;
     const string Controls = "FrontUICanvas/BattleMapPanel(Clone)/ControlGroup/";
 
-    static object Field(object o, string name) =>
-        o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-
     // The view of that type if it is on the screen (a closed one stays in the ViewManager, inactive).
     static T Shown<T>() where T : BaseView
     {
         var view = VM.GetView<T>();
         return view != null && view.gameObject.activeInHierarchy ? view : null;
-    }
-
-    static void Click(params string[] paths)
-    {
-        foreach (var path in paths)
-        {
-            var result = S.Player.Run("click " + path);
-            Assert.True(result == "", result);
-        }
-    }
-
-    // The path of an object as the player's commands name it (Name[i]: the i-th of the siblings called Name).
-    static string PathOf(Transform t)
-    {
-        if (t.parent == null) return t.name;
-        var named = Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).Where(c => c.name == t.name).ToList();
-        return PathOf(t.parent) + "/" + t.name + (named.Count > 1 ? "[" + named.IndexOf(t) + "]" : "");
     }
 
     // Runs test with the battle animations off; then, once the game's callbacks are in, leaves no battle behind and
@@ -83,11 +63,11 @@ public class StoryTests
     }
 
     // The battle map waits for the player's move.
-    static bool Operable() => Shown<BattleMapView>() != null && (bool)Field(Shown<BattleMapView>(), "_operable");
+    static bool Operable() => Shown<BattleMapView>() != null && (bool)ScreensTests.Field(Shown<BattleMapView>(), "_operable");
 
     // A hero of the team has fallen: the map has taken it off.
     static bool Fallen(BattleMapView map) =>
-        map._roleVos.Values.Any(r => r.IsAttacker && !((Dictionary<string, SpriteComponent>)Field(map, "_roles")).ContainsKey(r.id));
+        map._roleVos.Values.Any(r => r.IsAttacker && !((Dictionary<string, SpriteComponent>)ScreensTests.Field(map, "_roles")).ContainsKey(r.id));
 
     // Fights the battle on the map to its end as a player can: on each turn of the team the Auto button, cancelled at
     // once so that the next turn comes back to the player; with revive (which the chain and the arena do not offer),
@@ -101,13 +81,13 @@ public class StoryTests
             if (!Operable()) continue;
             if (revive && Fallen(Shown<BattleMapView>()))
             {
-                Click(Controls + "Set", "FrontUICanvas/CombatSetPanel(Clone)/Window/Rebirth", "FrontUICanvas/RebirthPanel(Clone)/Window/Ok");
+                S.Click(Controls + "Set", "FrontUICanvas/CombatSetPanel(Clone)/Window/Rebirth", "FrontUICanvas/RebirthPanel(Clone)/Window/Ok");
                 S.Until(() => !Fallen(Shown<BattleMapView>()));
             }
-            else Click(Controls + "BtnBar/Auto", Controls + "Cancel");
+            else S.Click(Controls + "BtnBar/Auto", Controls + "Cancel");
         }
         Assert.NotNull(Shown<CombatReportView>());
-        Click("FrontUICanvas/CombatReportPanel(Clone)");
+        S.Click("FrontUICanvas/CombatReportPanel(Clone)");
     }
 
     // The game's record of the unfinished battle (in the PlayerPrefs), null when there is none.
@@ -127,14 +107,14 @@ public class StoryTests
             VM.OpenTrainingTowerView(StoryVO.Initialize((int)HomeItemType.TrainingTower, 1));
             S.Until(() => Shown<TrainingTowerView>()?.layerCells.Count > 0);
             var floor = Shown<TrainingTowerView>().layerCells.First(c => c.chapterVO.sn == 1);
-            Click(PathOf(floor.transform));
+            S.Click(GameSession.PathOf(floor.transform));
             S.Until(() => Shown<TrainingDetailView>() != null);
             var vo = (TrainingSiteDetailVo)Shown<TrainingDetailView>().data;
             var tower = DataHelper.GetTrainingTower(vo.maxEnemyLevel, Convert.ToInt32(TimeUtil.ServerDate.DayOfWeek) + 1);
             var reward = DataHelper.GetRewards(tower.fixRewardCode[0])[0];
             int passes = GameData.actor.dailyValue.trainingPassCount, articles = GameData.actor.GetArticleAmount(reward.targetId);
 
-            Click("FrontUICanvas/SiteDetailPanel(Clone)/Attack");
+            S.Click("FrontUICanvas/SiteDetailPanel(Clone)/Attack");
             Fight(revive: true);
 
             S.Until(() => GameData.actor.dailyValue.trainingPassCount != passes);
@@ -153,15 +133,15 @@ public class StoryTests
         {
             VM.OpenChainChallengeview();
             S.Until(() => Shown<ChainChallengeView>() != null);
-            Click("FrontUICanvas/ChainChallengePanel(Clone)/Scroll/Content/chainChallengeItem0");
+            S.Click("FrontUICanvas/ChainChallengePanel(Clone)/Scroll/Content/chainChallengeItem0");
             S.Until(() => Shown<ChainChallengeChapterView>() != null);
             var item = Shown<ChainChallengeChapterView>().GetComponentsInChildren<ChainChapterItem>().First(c => c.chainChapterVO.sn == 1);
             var stage = item.chainChapterVO;
             try
             {
-                Click(PathOf(item.transform));
+                S.Click(GameSession.PathOf(item.transform));
                 S.Until(() => Shown<ChainChallengeDetailView>() != null);
-                Click("FrontUICanvas/SiteDetailPanel(Clone)/Attack");
+                S.Click("FrontUICanvas/SiteDetailPanel(Clone)/Attack");
                 Fight();
 
                 S.Until(() => { TapAway(); return Record()?.siteId == stage.siteDetailVOList[1].siteId && Operable(); });
@@ -192,9 +172,9 @@ public class StoryTests
             if (LocalArena.GetLocalArena()?.isMatched == true) S.Wait(Game.ViewModelManager.arenaViewModel.AbortDuelMatch);
             VM.OpenStoryView(StoryVO.Initialize(1, (int)ChapterType.NORMAL, 1));
             S.Until(() => Shown<StoryNewView>() != null);
-            Click(PathOf(Shown<StoryNewView>().GetComponentsInChildren<StoryItem>().First(i => i.gameObject.activeInHierarchy && i.siteVO.siteId == 100001).transform));
+            S.Click(GameSession.PathOf(Shown<StoryNewView>().GetComponentsInChildren<StoryItem>().First(i => i.gameObject.activeInHierarchy && i.siteVO.siteId == 100001).transform));
             S.Until(() => Shown<SiteDetailView>() != null);
-            Click("FrontUICanvas/SiteDetailPanel(Clone)/Attack");
+            S.Click("FrontUICanvas/SiteDetailPanel(Clone)/Attack");
             S.Until(() => { TapAway(); return Operable(); });
             // The hero at (2, 7) of the 6-wide map one tile forward; at the next hero's turn the record holds the move.
             var moved = S.Player.Run("drag " + tiles + "[44] " + tiles + "[38]");
@@ -204,10 +184,10 @@ public class StoryTests
 
             Game.Restart();
             S.Until(() => GameObject.Find(start) != null);
-            Click(start);
+            S.Click(start);
             S.Until(() => Shown<AlertView>() != null);
             Assert.Equal(Game.LOC_TEXT("BATTLE_TEXT_16"), GameObject.Find("FrontUICanvas/AlertPanel(Clone)/Window/Content/Message").GetComponent<UnityEngine.UI.Text>().text);
-            Click("FrontUICanvas/AlertPanel(Clone)/Window/Buttons/Blue");
+            S.Click("FrontUICanvas/AlertPanel(Clone)/Window/Buttons/Blue");
             Fight();
 
             S.Until(() => { TapAway(); return Shown<StoryNewView>() != null; });
@@ -248,13 +228,13 @@ public class StoryTests
                 }
                 Assert.True(choice >= 0, "no choice offered an opponent that the team beats");
                 VM.OpenArenaChooseView();
-                S.Until(() => Shown<ArenaChooseView>() != null && (bool)Field(Shown<ArenaChooseView>(), "_isCanClick"));
-                Click("FrontUICanvas/ArenaChoosePanel(Clone)/Opponents/" + (choice == 0 ? "Opponent" : "Opponent(Clone)[" + (choice - 1) + "]"));
+                S.Until(() => Shown<ArenaChooseView>() != null && (bool)ScreensTests.Field(Shown<ArenaChooseView>(), "_isCanClick"));
+                S.Click("FrontUICanvas/ArenaChoosePanel(Clone)/Opponents/" + (choice == 0 ? "Opponent" : "Opponent(Clone)[" + (choice - 1) + "]"));
                 S.Until(() => Shown<ArenaChallengeConfirmView>() != null);
                 var opponent = (ArenaOpponentVO)Shown<ArenaChallengeConfirmView>().data;
                 int score = arena.GetAttackScore();
                 var before = arena.arenaCombatResult;
-                Click("FrontUICanvas/ArenaChallengeConfirmPanel(Clone)/Attack");
+                S.Click("FrontUICanvas/ArenaChallengeConfirmPanel(Clone)/Attack");
                 Fight();
 
                 S.Until(() => arena.arenaCombatResult != before);
