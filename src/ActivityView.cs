@@ -159,6 +159,8 @@ public class ActivityView : Dialog {
          // Not loaded yet: the loading object stays visible until the download callback swaps the
          // sprite in.
          CreateActivitySprite(actorEvent, sprite1 => {
+            if (actorEvent != _currentActorEvent)
+               return;
             _activityImage.sprite = sprite1;
             _activityImage.gameObject.SetActive(true);
             loadingObj.gameObject.SetActive(false);
