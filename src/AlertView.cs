@@ -97,14 +97,15 @@ public class AlertView : SmallWindowView
     {
         Game.ViewManager.CloseView(this, true, () =>
         {
-            if (_redBtnCallback == null)
+            Action callback = _redBtnCallback;
+            CleanCallBack();
+            if (callback == null)
             {
                 return;
             }
             else
             {
-                _redBtnCallback();
-                CleanCallBack();
+                callback();
             }
 	    });
     }
@@ -113,14 +114,15 @@ public class AlertView : SmallWindowView
     {
         Game.ViewManager.CloseView(this, true, () =>
         {
-            if (_blueBtnCallback == null)
+            Action callback = _blueBtnCallback;
+            CleanCallBack();
+            if (callback == null)
             {
                 return;
             }
             else
             {
-                _blueBtnCallback();
-                CleanCallBack();
+                callback();
             }
         });
     }
