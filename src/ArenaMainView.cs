@@ -177,6 +177,7 @@ public class ArenaMainView : BaseView
             _status == GameConstant.ACTOR_ARENA_STATUS_AWARDED)
         {
             _seasonEndObj.SetActive(true);
+            _endSeasonStepText.text = _viewModel.GetCurrentSeasonTier().ToString();
             _seasonTierObj.SetActive(false);
             _contentBG.SetActive(false);
         }
