@@ -82,6 +82,8 @@ public class ArenaResultView : BaseView
     private long _endTime;
     //回调action
     private static System.Action awr;
+    //奖励是否已展示
+    private bool _awardsShown;
 
     /// <summary>
     /// 初始化
@@ -172,6 +174,7 @@ public class ArenaResultView : BaseView
         _status = _viewModel.arenaCombatResult.status;
         // 战斗奖励
         _awards = _viewModel.arenaCombatResult.rewards;
+        _awardsShown = false;
         // The callback opens the lobby views behind this panel and then the reward popups. The
         // score setup below does not wait for it.
         Fade(1, 0.5f, () =>
@@ -259,6 +262,7 @@ public class ArenaResultView : BaseView
             // the gain, e.g. 1200 + 35 = 1235.
             if(_currentScore == 0)
             {
+                _addScore = _viewModel.arenaCombatResult.scoreChange;
                 int score = preScore + _addScore;
                 _allScoreCountText.text = score.ToString();
                 _currentScoreText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_05", score);
@@ -400,6 +404,15 @@ public class ArenaResultView : BaseView
     /// </summary>
     private void ShowAwards(System.Action callback = null)
     {
+        if (_awardsShown)
+        {
+            if (callback != null)
+            {
+                callback();
+            }
+            return;
+        }
+        _awardsShown = true;
         System.Collections.Generic.List<AwardVO> awardVOs = GameUtil.InitializeCombatAcquisition(_awards);
         GameUtil.ShowCombatAwards(awardVOs, delegate ()
         {
@@ -422,7 +435,7 @@ public class ArenaResultView : BaseView
         // Blocks further taps while the content slides, so a second tap cannot start another
         // slide; MoveAnimation hides it on completion.
         _clickMask.gameObject.SetActive(true);
-        // Order: slide out, then reward popups and task tips, then the arena lobby opens.
+        // Order: slide out, then reward popups and task tips if not yet shown, then the arena lobby opens.
         MoveAnimation(-1, () =>
         {
             ShowAwards(() =>
