@@ -25,6 +25,7 @@ public class AwardView : BaseView {
     private HeroHeadItem _awardHero;
     protected CanvasGroup _canvasGroup;
     const float _animationTime = 0.2f;
+    private bool _closing = false;
 
 
     public AwardView() {
@@ -71,6 +72,7 @@ public class AwardView : BaseView {
     /// empty list closes the view instead.
     /// </summary>
     public void ShowAward() {
+        _closing = false;
         if (_awardVos != null && _awardVos.Count > 0) {
             var awardVo = _awardVos[0];
             _awardVos.RemoveAt(0);
@@ -118,6 +120,10 @@ public class AwardView : BaseView {
     /// The next award appears only after the close tween has finished.
     /// </summary>
     protected void OnBlueButtonClicked(GameObject go) {
+        if (_closing) {
+            return;
+        }
+        _closing = true;
         PlayCloseEffect(ShowAward);
     }
 
