@@ -69,6 +69,9 @@ public abstract class BaseView : Container
 	{
 		// The CanvasGroup is added lazily, so a view that is never shown or hidden carries none.
 		if (canvasGroup == null) {
+			canvasGroup = gameObject.GetComponent<CanvasGroup> ();
+		}
+		if (canvasGroup == null) {
 			canvasGroup = gameObject.AddComponent<CanvasGroup> ();
 		}
 		canvasGroup.alpha = 1;
@@ -80,6 +83,9 @@ public abstract class BaseView : Container
 
 	public virtual void Hide()
 	{
+		if (canvasGroup == null) {
+			canvasGroup = gameObject.GetComponent<CanvasGroup> ();
+		}
 		if (canvasGroup == null) {
 			canvasGroup = gameObject.AddComponent<CanvasGroup> ();
 		}
