@@ -430,9 +430,6 @@ public class BattlegroundView : BaseView, IBattle {
             hpBox.SetPosition(new Vector3(roleEffectPos.x + rinMin.x + width * 0.45f / 2 - 70, roleEffectPos.y + rinMin.y + height * 0.45f + _hpOffsetY, 0));
         else
             hpBox.SetPosition(new Vector3(roleEffectPos.x + rinMin.x + width * 0.45f / 2, roleEffectPos.y + rinMin.y + height * 0.45f + _hpOffsetY, 0));
-        // This call runs after the branch above, so every number ends at the -70 offset whatever
-        // attackup is.
-        hpBox.SetPosition(new Vector3(roleEffectPos.x + rinMin.x + width * 0.45f / 2 - 70, roleEffectPos.y + rinMin.y + height * 0.45f + _hpOffsetY, 0));
         hpBox.gameObject.SetActive(true);
         Utils.SetTimeout(() => {
             if (hpBox != null)
@@ -513,6 +510,7 @@ public class BattlegroundView : BaseView, IBattle {
         // again.
         Resources.UnloadAsset(_sceneConfig);
         _sceneConfig = null;
+        _sceneName = string.Empty;
 
     }
 
