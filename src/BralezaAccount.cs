@@ -177,6 +177,7 @@ public class BralezaAccount : IAccountSdk
                     {
                         var val = json["data"].AsObject;
                         UnityEngine.Debug.Log("Braleza HTSDK  customParams:" + val["customParams"].Value);
+                        _loginCallback(new SDKResult(new SDKError(resultCode, "登陆失败"), null));
                     }
                     break;
                 }
