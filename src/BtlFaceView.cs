@@ -88,6 +88,7 @@ public class BtlFaceView : BaseView
     {
         base.OnExit();
         UIUtils.SetLucidSprite(_img);
+        _imgName = null;
     }
 
     public override void Stop()
