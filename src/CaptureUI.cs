@@ -52,6 +52,19 @@ public class CaptureUI : MonoBehaviour {
 		Hide ();
 	}
 
+	void OnDestroy () {
+		if (rt != null) {
+			rt.Release ();
+			Destroy (rt);
+		}
+		if (img != null && img.material != null) {
+			Destroy (img.material);
+		}
+		if (blur != null) {
+			Destroy (blur);
+		}
+	}
+
 	public void Capture () {
 		renderCamera.targetTexture = rt;
 		if (useBlur) {

@@ -93,6 +93,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public int depth { get; set; }
         public bool autoGenerateMips { get; set; } = true;
+        public void Release() { }
     }
 
     public static class Graphics
