@@ -37,6 +37,7 @@ public class CheckInCell : TableViewCell
             if (i < cellData.Count)
             {
                 var data = cellData[i];
+                checkInItem.gameObject.SetActive(true);
                 checkInItem.UpdatePrefab(data);
             }
             else
