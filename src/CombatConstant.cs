@@ -60,7 +60,7 @@ public class CombatConstant
     public static string EXE_POINT_AFTER_TARGET_DODGE = "onAfterTargetDodge";
     public static string EXE_POINT_KILL_TARGET = "onKillTarget";
     public static string EXE_POINT_ROLE_DIED = "onRoleDied";
-    public static string EXE_POINT_BEFORE_BEAT_BACK = "onBeforeBeenBeatBack";
+    public static string EXE_POINT_BEFORE_BEAT_BACK = "onBeforeBeatBack";
     public static string EXE_POINT_BEFORE_BEEN_BEAT_BACK = "onBeforeBeenBeatBack";
     public static string EXE_POINT_AFTER_BEEN_BEAT_BACK = "onAfterBeenBeatBack";
     public static string EXE_POINT_AFTER_BEAT_BACK = "onAfterBeatBack";    
