@@ -79,7 +79,7 @@ public class CombatEffectDataVOConverter : ModelConverter<CombatEffectDataVO>
 			|| model.type == CombatConstant.COMBAT_ACTION_EFFECT_ACTIONMADE)
 		{
 			// COMBAT_ACTION_EFFECT_SUMMON_RESERVE is written as a string here. The read side has
-			// no matching branch for it, so on decode it falls into the integer case.
+			// a matching branch for it, so on decode it is read back as a string.
 			result += SerializeMember<string>(serialized, null, "value", model.value.ToString());
 		}
 		else
@@ -130,6 +130,7 @@ public class CombatEffectDataVOConverter : ModelConverter<CombatEffectDataVO>
 					|| type == CombatConstant.COMBAT_ACTION_EFFECT_RESURGENCE
 					|| type == CombatConstant.COMBAT_ACTION_EFFECT_SUMMON_ROLE
 					|| type == CombatConstant.COMBAT_ACTION_EFFECT_SUMMON_TRAP
+					|| type == CombatConstant.COMBAT_ACTION_EFFECT_SUMMON_RESERVE
 					|| type == CombatConstant.COMBAT_ACTION_EFFECT_ACTIONMADE)
 				{
 					model.value = value.AsString;
