@@ -167,9 +167,9 @@ public class CombatSetView : Dialog
 
 	private void RefreshButton()
 	{
-		// This stage type never offers revive. For other types, revive is hidden only by a
-		// "Nonitem" condition, and an empty condition list shows it.
-		if (this._vo.type == 0x65)
+		// These stage types never offer revive. For other types, revive is hidden by a "Nonitem"
+		// condition or the guide, and an empty condition list shows it outside the guide.
+		if (this._vo.type == 0x65 || this._vo.type == 5)
 		{
 			this._rebirthBtn.gameObject.SetActive(false);
 		}
@@ -187,7 +187,7 @@ public class CombatSetView : Dialog
 					}
 				}
 			}
-			this._rebirthBtn.gameObject.SetActive(true);
+			this._rebirthBtn.gameObject.SetActive(!GameData.GuideEnable);
 		}
 	}
 }
