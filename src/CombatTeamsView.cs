@@ -128,10 +128,10 @@ public class CombatTeamsView : BaseView {
     private void ChangeTeamNumAnimation(int dirction) {
         RectTransform currentCellRect = _teamCellContiner.transform.GetChild(_index).GetComponent<RectTransform>();
         var currentPoint = _pointLayout.transform.GetChild(_index).gameObject;
-        // The wrap bound is the container's child count, not the team count.
+        // The wrap bound is the team count, not the container's child count.
         var index = dirction > 0
-            ? (_index >= _teamCellContiner.transform.childCount - 1 ? 0 : _index + 1)
-            : _index = (_index <= 0 ? _teamCellContiner.transform.childCount - 1 : _index - 1);
+            ? (_index >= _localTeams.teams.Count - 1 ? 0 : _index + 1)
+            : _index = (_index <= 0 ? _localTeams.teams.Count - 1 : _index - 1);
 
         RectTransform destCellRect = _teamCellContiner.transform.GetChild(index).GetComponent<RectTransform>();
         var destPoint = _pointLayout.transform.GetChild(index).gameObject;
