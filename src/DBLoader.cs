@@ -543,8 +543,8 @@ public class DBLoader
         skill_id as skillId,
         skill_type as skillType,
         color as colors,
-        weapon,
-        arm as arm
+        weapon as weapons,
+        arm as arms
         from role_skill_category where id=?", id);
     }
 
@@ -642,11 +642,10 @@ public class DBLoader
 
     public List<Task> GetSeriesTask(int series)
     {
-        // This selects the type and series columns directly. GetTask reads task_type instead, and
-        // only GetTask maps progress_requirement.
+        // This selects the same columns as GetTask, with type read from task_type.
         return _connection.Query<Task>(@"select 
         id,
-        type,
+        task_type as type,
         series,
         name,
         sn,
@@ -655,6 +654,7 @@ public class DBLoader
         path,
         reward_code as rewardCode,
         progress_template as progressTemplate,
+        progress_requirement as progressRequirement,
         end_time as endTime
         from task where series=?", series).ToList();
     }
