@@ -203,6 +203,7 @@ public class DialogueView : BaseView
         if (string.IsNullOrEmpty(vo.emotionName))
         {
             _emotion = string.Empty;
+            _emotionImage.gameObject.SetActive(false);
             return;
         }
         // Unchanged emotion keeps its current sprite and position.
@@ -301,6 +302,7 @@ public class DialogueView : BaseView
         {
             UIUtils.SetLucidSprite(image);
         }
+        _sceneName = null;
     }
 
     public override void AddListener()
