@@ -20,12 +20,17 @@ public class FacebookAccount : IAccountSdk
 				{
 						// ActivateApp runs in InitCallback after asynchronous initialization, or
 						// immediately when the SDK is already initialized; the callback argument
-						// is never invoked.
-						FB.Init(InitCallback, OnHideUnity, null);
+						// is invoked afterwards in both cases.
+						FB.Init(() =>
+						{
+								InitCallback();
+								if (callback != null) callback();
+						}, OnHideUnity, null);
 				}
 				else
 				{
 						FB.ActivateApp();
+						if (callback != null) callback();
 				}
 		}
 
