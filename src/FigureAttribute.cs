@@ -133,10 +133,11 @@ public class FigureAttribute:YAttribute,IFigureAttribute
 
     public virtual FigureAttribute TransformFromActorHero(ActorHero ah)
     {
-		// Missing data is only logged, and execution continues with the null values.
+		// Missing star data is logged and nothing is added; missing skills are only logged.
 		if(ah.GetStar() == null)
 		{
 			Log.Error(new object[] {"heroStar is Null "  , ah.heroId});
+			return this;
 		}
 		if(ah.GetEquipedSkills() == null)
 		{
