@@ -251,7 +251,9 @@ public class HelpTipsView : Dialog
 			_leftButton.gameObject.SetActive(true);
 			_rightButton.gameObject.SetActive(true);
 		}
-		// An empty tip list still reaches this index and would fail.
+		// An empty tip list stops here, before indexing.
+		if (_helpTips.Count == 0)
+			return;
 		HelpTip tip = _helpTips[_currentIndex];
 		// A tip without a resource shows only the measured text; a tip with one shows the image
 		// and its caption.
