@@ -104,8 +104,8 @@ public class HeroAdvanceStarView : CustomComponent
     }
 
     /// <summary>
-    /// The right slot opens details for the current hero and the left slot for the advanced clone,
-    /// the opposite of what each slot displays.
+    /// Both slots open details for the current hero, although the right slot displays the advanced
+    /// clone below max star.
     /// </summary>
     private void OnLongClickRightHeroSlot(GameObject go)
     {
@@ -123,7 +123,7 @@ public class HeroAdvanceStarView : CustomComponent
         HeroHeadSlot slot = go.GetComponent<HeroHeadSlot>();
         if (!slot.isEmpty)
         {
-            FigureVO figureVO = FigureVO.TransformActorHero(_newActorHero);
+            FigureVO figureVO = FigureVO.TransformActorHero(_actorHero);
             Tuple<FigureVO, int> tuple = new Tuple<FigureVO, int>(figureVO, 2);
             Game.ViewManager.OpenHeroDetailView(tuple);
         }
