@@ -191,7 +191,7 @@ public class HeroDetailView : Dialog {
 		tipsData.isShowClickObjBG = true;
 
 		RoleEvolution roleEvolution = DataHelper.GetRoleEvolution (_currentFigureDetailVo.evolution);
-		string tittle = string.Format ("<color=FFFFFFFF>{0}</color>", roleEvolution.name);
+		string tittle = string.Format ("<color=#FFFFFFFF>{0}</color>", roleEvolution.name);
 		string detail = roleEvolution.description;
 		Tuple<string, string> tuple = new Tuple<string, string> (tittle, detail);
 		tipsData.data = tuple;
@@ -205,7 +205,7 @@ public class HeroDetailView : Dialog {
 		tipsData.isShowClickObjBG = true;
 		// Attribute id 17 supplies the experience tooltip text.
 		RoleAttribute roleAttribute = DataHelper.GetRoleAttribute(17);
-		string tittle = string.Format ("<color=FFFFFFFF>{0}</color>", roleAttribute.name);
+		string tittle = string.Format ("<color=#FFFFFFFF>{0}</color>", roleAttribute.name);
 		string detail = roleAttribute.description;
 		Tuple<string, string> tuple = new Tuple<string, string> (tittle, detail);
 		tipsData.data = tuple;
@@ -219,7 +219,7 @@ public class HeroDetailView : Dialog {
 		tipsData.isShowClickObjBG = true;
 		// Attribute id 18 supplies the level tooltip text.
 		RoleAttribute roleAttribute = DataHelper.GetRoleAttribute(18);
-		string tittle = string.Format ("<color=FFFFFFFF>{0}</color>", roleAttribute.name);
+		string tittle = string.Format ("<color=#FFFFFFFF>{0}</color>", roleAttribute.name);
 		string detail = roleAttribute.description;
 		Tuple<string, string> tuple = new Tuple<string, string> (tittle, detail);
 		tipsData.data = tuple;
