@@ -104,6 +104,7 @@ public class HeroEvolutionView : HeroBaseView
             if (heroEvolutionList.Count == 1)
             {
                 leftEvolution = heroEvolutionList[0];
+                rightEvolution = null;
             }
             else if (heroEvolutionList.Count == 2)
             {
@@ -204,7 +205,7 @@ public class HeroEvolutionView : HeroBaseView
         else
         {
             leftObj.gameObject.SetActive(false);
-
+            _leftEvolution = false;
         }
     }
 
@@ -251,6 +252,7 @@ public class HeroEvolutionView : HeroBaseView
         else
         {
             rightObj.gameObject.SetActive(false);
+            _rightEvolution = false;
         }
     }
 
