@@ -189,6 +189,7 @@ public class HeroHeadItemCell : TableViewCell
 				sequence.InsertCallback((float)this.cellDatas.Count * offsetTweenTime, delegate()
 				{
 					btnRect.DOAnchorPosX(btnRect.anchoredPosition.x - moveX, moveTime, false);
+					this.SetUndoButtonAlpha(1f, moveTime);
 				});
 			}
 		}
