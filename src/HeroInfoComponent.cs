@@ -42,6 +42,7 @@ public class HeroInfoComponent : CustomComponent
     private GameObject _animationPos;
     private GameObject _heroAnimationObj;
     private string _currentSkeletonName;
+    private int _animationRequestId;
 
     private Dictionary<int, GameObject> _skillPosDic = new Dictionary<int, GameObject>();
 
@@ -310,6 +311,7 @@ public class HeroInfoComponent : CustomComponent
 
     public void RefreshHeroAnimation(FigureVO figureDatailVo)
     {
+        var requestId = ++_animationRequestId;
         if(figureDetailVo == null)
         {
             _currentSkeletonName = string.Empty;
@@ -318,7 +320,8 @@ public class HeroInfoComponent : CustomComponent
         }
         _animationPos.gameObject.SetActive(true);
         // The SkeletonGraphic is reused if one is already there and added only on first use.
-        SkeletonGraphic skeleton = _animationPos.GetComponent<SkeletonGraphic>() ?? _animationPos.AddComponent<SkeletonGraphic>();
+        SkeletonGraphic skeleton = _animationPos.GetComponent<SkeletonGraphic>();
+        if (skeleton == null) skeleton = _animationPos.AddComponent<SkeletonGraphic>();
         Hero hero = DataHelper.GetHero(figureDetailVo.prototypeId);
         var skeletonName = hero.resource.animation;
         // The asset is only reloaded when the skeleton changes. If it is the same skeleton, the
@@ -332,6 +335,11 @@ public class HeroInfoComponent : CustomComponent
             var skeletonAsset = null as SkeletonDataAsset;
             Action<int, SkeletonDataAsset> refreshImpl = (count, asset) =>
             {
+                // A later refresh has taken over, so this one's late callbacks do nothing.
+                if (requestId != _animationRequestId)
+                {
+                    return;
+                }
                 // The fade callback passes null, so it keeps any asset that arrived earlier
                 // instead of overwriting it.
                 skeletonAsset = skeletonAsset ?? asset;
