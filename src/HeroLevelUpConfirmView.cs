@@ -129,9 +129,9 @@ public class HeroLevelUpConfirmView : Dialog
                 // cost 400 with 250 held takes 150 from item 45.
                 _article_1_amount.text = string.Format("<color=#FFFFFFFF>{0}</color><color=#FFC51DFF> → {1}</color>", actorArticle_1.amount.ToString("N0"), "0");
 
-                // Unlike the branch above, this branch and the next one read actorArticle_2 with
-                // no null check.
-                int hero_2_exp = actorArticle_2.amount;
+                // As in the branch above, a missing item 45 counts as an amount of 0 here and in
+                // the next branch.
+                int hero_2_exp = actorArticle_2 != null ? actorArticle_2.amount : 0;
                 _article_2_amount.text = string.Format("<color=#FFFFFFFF>{0}</color><color=#FFC51DFF> → {1}</color>", hero_2_exp.ToString("N0"), (hero_2_exp - hero_upgrade_cost + actorArticle_1.amount).ToString("N0"));
             }
         }
@@ -141,7 +141,8 @@ public class HeroLevelUpConfirmView : Dialog
             var article_1 = DataHelper.GetArticle(heroLevelUp.consumeArticle);
             UIUtils.SetSprite(_article_1_icon, article_1.resource.icon1, false, null);
             _article_1_amount.text = string.Format("<color=#FFFFFFFF>{0}</color><color=#FFC51DFF> → {1}</color>", 0, 0);
-            _article_2_amount.text = string.Format("<color=#FFFFFFFF>{0}</color><color=#FFC51DFF> → {1}</color>", actorArticle_2.amount.ToString("N0"), (actorArticle_2.amount - hero_upgrade_cost).ToString("N0"));
+            int hero_2_amount = actorArticle_2 != null ? actorArticle_2.amount : 0;
+            _article_2_amount.text = string.Format("<color=#FFFFFFFF>{0}</color><color=#FFC51DFF> → {1}</color>", hero_2_amount.ToString("N0"), (hero_2_amount - hero_upgrade_cost).ToString("N0"));
         }
     }
 
