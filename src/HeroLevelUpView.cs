@@ -164,6 +164,7 @@ public class HeroLevelUpView : CustomComponent
             }
             else
             {
+                _newActorHero = _actorHero.Clone() as ActorHero;
                 RefreshMaxLevel();
             }
         }
