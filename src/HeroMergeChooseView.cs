@@ -132,8 +132,8 @@ public class HeroMergeChooseView : Dialog
 
     private void OnClickConfirmButton(GameObject go)
     {
-        // _consumeHeroId is assigned only by a click in SetClickHeroHeadBG; a row preselected
-        // through _selectId does not set it, so confirming without clicking passes the default 0.
+        // _consumeHeroId is assigned by a click in SetClickHeroHeadBG or by a row preselected
+        // through _selectId in RefreshHeroList.
         _chooseCallback.SafeInvoke(_consumeHeroId);
         Close();  
     }
@@ -195,6 +195,7 @@ public class HeroMergeChooseView : Dialog
                 {
                     _heroHeadItemList[i].isClick = true;
                     _currentSelectHeroHeadItem = _heroHeadItemList[i];
+                    _consumeHeroId = _selectId;
                 }
                 else
                 {
