@@ -73,11 +73,14 @@ public class HeroMergeConfirmView : Dialog
                 RefreshHeroListView(_currentHeroList);
             }
 
-            // The first pooled row is selected by default, so this requires at least one row to
-            // exist; with an empty pool this index throws.
-            _currentSelectHeroHeadItem = _heroHeadItemList[0];
-            _currentSelectHeroHeadItem.isClick = true;
-            RefreshHeroInfoPanel();
+            // The first pooled row is selected by default, so this is done only when at least one
+            // row exists.
+            if (_currentHeroList != null && _currentHeroList.Count > 0)
+            {
+                _currentSelectHeroHeadItem = _heroHeadItemList[0];
+                _currentSelectHeroHeadItem.isClick = true;
+                RefreshHeroInfoPanel();
+            }
 
             RefreshButton();
         }
