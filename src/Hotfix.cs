@@ -154,9 +154,9 @@ public static class Hotfix
                         if (item.restart) {
                             reloadAppRequired = true;
                         }
-                        // Matches only a package named exactly "data", while FixedStatus matches
-                        // names starting with "data/euclid_dat_".
-                        if (item.pack == "data") {
+                        // Matches a package named "data" and, like FixedStatus, names starting
+                        // with "data/euclid_dat_".
+                        if (item.pack == "data" || item.pack.StartsWith("data/euclid_dat_")) {
                             reloadDataRequired = true;
                         }
                         if (System.Linq.Enumerable.Contains(GameConstant.PRELOAD_ASSETBUNDLES, item.pack)) {
