@@ -69,6 +69,7 @@ public class HttpManager
         // The file name is the MD5 of the URL, so the same URL always maps to the same file in
         // pathToSave.
         var saveFile = Path.Combine(pathToSave, Utils.MD5(url));
+        var tempFile = saveFile + ".tmp";
         // An existing file is treated as complete and reported at once, without checking its size
         // or contents.
         if (File.Exists(saveFile))
@@ -89,14 +90,18 @@ public class HttpManager
             handler
         };
         _inProcessing[url] = aList;
+        if (File.Exists(tempFile))
+            File.Delete(tempFile);
 
         HTTPRequest request = new HTTPRequest(new Uri(url), (req, resp) =>
         {
             List<Action<bool, string>> l;
             // On failure, every queued handler gets (false, empty). Any fragments already appended
-            // stay on disk.
-            if ((req.State != HTTPRequestStates.Finished) || resp == null || !resp.IsSuccess)
+            // are removed from disk.
+            if ((req.State != HTTPRequestStates.Finished && req.State != HTTPRequestStates.Processing) || resp == null || !resp.IsSuccess)
             {
+                if (File.Exists(tempFile))
+                    File.Delete(tempFile);
                 if (_inProcessing.TryGetValue(url, out l))
                 {
                     Log.Debug("Download file failed!", url);
@@ -112,7 +117,7 @@ public class HttpManager
             var fragments = resp.GetStreamedFragments();
             // This callback runs once per streamed fragment batch, so the file is opened in Append
             // mode to add each batch in order.
-            using (var stream = new FileStream(saveFile, FileMode.Append))
+            using (var stream = new FileStream(tempFile, FileMode.Append))
             {
                 foreach (var bytes in fragments)
                 {
@@ -124,6 +129,7 @@ public class HttpManager
             if (resp.IsStreamingFinished)
             {
                 Log.Debug("Download finished!", url);
+                File.Move(tempFile, saveFile);
                 List<Action<bool, string>> l2;
                 if (_inProcessing.TryGetValue(url, out l2))
                 {
