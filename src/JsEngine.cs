@@ -126,6 +126,8 @@ public class JsEngine
     /// MonoPInvokeCallback so IL2CPP can produce a reverse P/Invoke stub for them.
     /// </summary>
     private delegate int duktape_function(IntPtr ctx);
+    private static readonly duktape_function printCallback = CPrintCallback;
+    private static readonly duktape_function requireCallback = CRequireCallback;
     [DllImport(JSDll)]
     private static extern int duk_push_c_function(IntPtr ctx, duktape_function func, int nargs);
 
@@ -380,7 +382,7 @@ public class JsEngine
         duk_module_init(ctx); // init Duktape.modSearch
 
         // Init print function
-        duk_push_c_function(ctx, CPrintCallback, 1 /*nargs*/);
+        duk_push_c_function(ctx, printCallback, 1 /*nargs*/);
         duk_put_global_string(ctx, "print");
 
         // Init globals
@@ -390,7 +392,7 @@ public class JsEngine
         duk_get_global_string(ctx, "Duktape"); // get global Duktape obj
         // Duktape calls modSearch with (id, require, exports, module). With 4 declared args the id
         // sits at index -4 inside the callback.
-        duk_push_c_function(ctx, CRequireCallback, 4 /*nargs(modId, require, exports, module)*/);
+        duk_push_c_function(ctx, requireCallback, 4 /*nargs(modId, require, exports, module)*/);
         // Index -2 is the Duktape object, because the function just pushed sits above it at -1.
         duk_put_prop_string(ctx, -2, "modSearch"); // Duktape.modSearch = modSearch
         duk_pop(ctx);
@@ -583,8 +585,8 @@ public class JsEngine
                     duk_push_cs_value(ctx, arg);
                 }
             }
-            // Only int, string, bool, float, double and null are pushed. Any other type pushes
-            // nothing, so args.Count can exceed the number of values actually on the stack.
+            // Only int, string, bool, float, double and null are converted. Any other type pushes
+            // undefined, so args.Count matches the number of values actually on the stack.
             int stat_code = duk_pcall(ctx, args == null ? 0 : args.Count); // Call global function
             if (stat_code == DUK_EXEC_ERROR)
             {
@@ -672,8 +674,8 @@ public class JsEngine
     }
 
     /// <summary>
-    /// Float and double both become JS numbers. Long, other numeric types and objects push nothing
-    /// at all.
+    /// Float and double both become JS numbers. Long, other numeric types and objects push
+    /// undefined.
     /// </summary>
     private static void duk_push_cs_value(IntPtr ctx, object val)
     {
@@ -696,6 +698,10 @@ public class JsEngine
         else if (val is float || val is double)
         {
             duk_push_number(ctx, Convert.ToDouble(val));
+        }
+        else
+        {
+            duk_push_undefined(ctx);
         }
     }
 
