@@ -71,7 +71,7 @@ public class Main : MonoBehaviour
             {
                 persistentVersion = new System.Version(System.IO.File.ReadAllText(persistentVersionFile).Trim());
             }
-            catch (System.ArgumentException ex)
+            catch (System.Exception ex)
             {
                 Log.Warn("Read version file failed!", ex);
             }
