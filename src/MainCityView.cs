@@ -354,7 +354,7 @@ public class MainCityView : BaseView
         GameFunction gameFunction = DataHelper.GetGameFunction("chain");
         // The same keys as the click handlers are read here, so the lock icons and the click-time
         // alerts agree on what is unlocked.
-        if (gameFunction.CheckActive())
+        if (gameFunction == null || gameFunction.CheckActive())
         {
             _chainLockImage.gameObject.SetActive(false);
         }
@@ -363,7 +363,7 @@ public class MainCityView : BaseView
             _chainLockImage.gameObject.SetActive(true);
         }
         gameFunction = DataHelper.GetGameFunction("trainTower");
-        if (gameFunction.CheckActive())
+        if (gameFunction == null || gameFunction.CheckActive())
         {
             _trainTowerLockImage.gameObject.SetActive(false);
         }
@@ -372,7 +372,7 @@ public class MainCityView : BaseView
             _trainTowerLockImage.gameObject.SetActive(true);
         }
         gameFunction = DataHelper.GetGameFunction("arena");
-        if (gameFunction.CheckActive())
+        if (gameFunction == null || gameFunction.CheckActive())
         {
             _arenaLockImage.gameObject.SetActive(false);
         }
@@ -382,7 +382,7 @@ public class MainCityView : BaseView
         }
 
         gameFunction = DataHelper.GetGameFunction("specialStory");
-        if (gameFunction.CheckActive())
+        if (gameFunction == null || gameFunction.CheckActive())
         {
             _specialStoryLockImage.gameObject.SetActive(false);
         }
@@ -397,7 +397,7 @@ public class MainCityView : BaseView
 
         gameFunction = DataHelper.GetGameFunction("task");
 
-        if (gameFunction.CheckActive())
+        if (gameFunction == null || gameFunction.CheckActive())
         {
             _taskLockImage.gameObject.SetActive(false);
         }
