@@ -622,10 +622,10 @@ public class MainHeroViewModel : ViewModel
                     LocalTeams.RemoveMemberFromLocalTeam(actorHeroId);
                 }
 
-                // The hero is registered under its post-evolution id. Add is called without
-                // checking whether the key already exists, so this relies on whatever the map does
-                // with an existing key.
-                GameData.actor.heroes.Add(ah.id, ah);
+                // The pre-evolution key is dropped first, then the hero is registered under its
+                // post-evolution id, replacing any entry the response's changes already put there.
+                GameData.actor.heroes.Remove(actorHeroId);
+                GameData.actor.heroes[ah.id] = ah;
                 HeroHeadVO item = HeroHeadVO.TransformActorHeroToHeroHeadVO(ah);
                 // A fresh head entry is appended at the end, so the roster list order changes
                 // until it is sorted again.
@@ -916,16 +916,17 @@ public class MainHeroViewModel : ViewModel
                             bool flag6 = vo1.attackType != vo2.attackType;
                             if (flag6)
                             {
-                                // When attack types differ, vo1 goes after vo2 if its type is 1 or
-                                // 3, and before it otherwise. This looks at vo1 only.
+                                // When attack types differ, a type of 1 or 3 goes after any other
+                                // type. Within the same group the lower type goes first.
                                 bool flag7 = vo1.attackType == 1 || vo1.attackType == 3;
-                                if (flag7)
+                                bool flag12 = vo2.attackType == 1 || vo2.attackType == 3;
+                                if (flag7 != flag12)
                                 {
-                                    result = 1;
+                                    result = flag7 ? 1 : -1;
                                     return result;
                                 }
 
-                                result = -1;
+                                result = vo1.attackType.CompareTo(vo2.attackType);
                                 return result;
                             }
                             else
@@ -1013,13 +1014,14 @@ public class MainHeroViewModel : ViewModel
                     if (flag5)
                     {
                         bool flag6 = vo1.attackType == 1 || vo1.attackType == 3;
-                        if (flag6)
+                        bool flag11 = vo2.attackType == 1 || vo2.attackType == 3;
+                        if (flag6 != flag11)
                         {
-                            result = 1;
+                            result = flag6 ? 1 : -1;
                             return result;
                         }
 
-                        result = -1;
+                        result = vo1.attackType.CompareTo(vo2.attackType);
                         return result;
                     }
                     else
@@ -1097,13 +1099,14 @@ public class MainHeroViewModel : ViewModel
                     if (flag4)
                     {
                         bool flag5 = vo1.attackType == 1 || vo1.attackType == 3;
-                        if (flag5)
+                        bool flag11 = vo2.attackType == 1 || vo2.attackType == 3;
+                        if (flag5 != flag11)
                         {
-                            result = 1;
+                            result = flag5 ? 1 : -1;
                             return result;
                         }
 
-                        result = -1;
+                        result = vo1.attackType.CompareTo(vo2.attackType);
                         return result;
                     }
                     else
@@ -1195,13 +1198,14 @@ public class MainHeroViewModel : ViewModel
                         if (flag5)
                         {
                             bool flag6 = vo1.attackType == 1 || vo1.attackType == 3;
-                            if (flag6)
+                            bool flag12 = vo2.attackType == 1 || vo2.attackType == 3;
+                            if (flag6 != flag12)
                             {
-                                result = 1;
+                                result = flag6 ? 1 : -1;
                                 return result;
                             }
 
-                            result = -1;
+                            result = vo1.attackType.CompareTo(vo2.attackType);
                             return result;
                         }
                         else
@@ -1301,13 +1305,14 @@ public class MainHeroViewModel : ViewModel
                             if (flag6)
                             {
                                 bool flag7 = vo1.attackType == 1 || vo1.attackType == 3;
-                                if (flag7)
+                                bool flag12 = vo2.attackType == 1 || vo2.attackType == 3;
+                                if (flag7 != flag12)
                                 {
-                                    result = 1;
+                                    result = flag7 ? 1 : -1;
                                     return result;
                                 }
 
-                                result = -1;
+                                result = vo1.attackType.CompareTo(vo2.attackType);
                                 return result;
                             }
                             else
@@ -1408,13 +1413,14 @@ public class MainHeroViewModel : ViewModel
                                 if (flag7)
                                 {
                                     bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    if (flag8)
+                                    bool flag12 = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (flag8 != flag12)
                                     {
-                                        result = 1;
+                                        result = flag8 ? 1 : -1;
                                         return result;
                                     }
 
-                                    result = -1;
+                                    result = vo1.attackType.CompareTo(vo2.attackType);
                                     return result;
                                 }
                                 else
@@ -1507,13 +1513,14 @@ public class MainHeroViewModel : ViewModel
                                 if (flag7)
                                 {
                                     bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    if (flag8)
+                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (flag8 != flag13)
                                     {
-                                        result = 1;
+                                        result = flag8 ? 1 : -1;
                                         return result;
                                     }
 
-                                    result = -1;
+                                    result = vo1.attackType.CompareTo(vo2.attackType);
                                     return result;
                                 }
                                 else
@@ -1615,13 +1622,14 @@ public class MainHeroViewModel : ViewModel
                                 if (flag7)
                                 {
                                     bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    if (flag8)
+                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (flag8 != flag13)
                                     {
-                                        result = 1;
+                                        result = flag8 ? 1 : -1;
                                         return result;
                                     }
 
-                                    result = -1;
+                                    result = vo1.attackType.CompareTo(vo2.attackType);
                                     return result;
                                 }
                                 else
@@ -1722,13 +1730,14 @@ public class MainHeroViewModel : ViewModel
                                 if (flag7)
                                 {
                                     bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    if (flag8)
+                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (flag8 != flag13)
                                     {
-                                        result = 1;
+                                        result = flag8 ? 1 : -1;
                                         return result;
                                     }
 
-                                    result = -1;
+                                    result = vo1.attackType.CompareTo(vo2.attackType);
                                     return result;
                                 }
                                 else
@@ -1829,13 +1838,14 @@ public class MainHeroViewModel : ViewModel
                                 if (flag7)
                                 {
                                     bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    if (flag8)
+                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (flag8 != flag13)
                                     {
-                                        result = 1;
+                                        result = flag8 ? 1 : -1;
                                         return result;
                                     }
 
-                                    result = -1;
+                                    result = vo1.attackType.CompareTo(vo2.attackType);
                                     return result;
                                 }
                                 else
@@ -1936,13 +1946,14 @@ public class MainHeroViewModel : ViewModel
                                 if (flag7)
                                 {
                                     bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    if (flag8)
+                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (flag8 != flag13)
                                     {
-                                        result = 1;
+                                        result = flag8 ? 1 : -1;
                                         return result;
                                     }
 
-                                    result = -1;
+                                    result = vo1.attackType.CompareTo(vo2.attackType);
                                     return result;
                                 }
                                 else
@@ -2043,13 +2054,14 @@ public class MainHeroViewModel : ViewModel
                                 if (flag7)
                                 {
                                     bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    if (flag8)
+                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (flag8 != flag13)
                                     {
-                                        result = 1;
+                                        result = flag8 ? 1 : -1;
                                         return result;
                                     }
 
-                                    result = -1;
+                                    result = vo1.attackType.CompareTo(vo2.attackType);
                                     return result;
                                 }
                                 else
