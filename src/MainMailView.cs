@@ -254,8 +254,8 @@ public class MainMailView : Dialog, ITableViewDataSource
         UIEventTrigger.Get(_claimAllBtn).onClick = OnClickClaim;
         UIEventTrigger.Get(_leftButton).onClick = OnClickLeft;
         UIEventTrigger.Get(_rightButton).onClick = OnClickRight;
-        // RefreshMailView is subscribed here but never removed in RemoveListener. The left and
-        // right handlers stay assigned too.
+        // RefreshMailView is subscribed here and removed in RemoveListener. The left and
+        // right handlers stay assigned.
         _viewModel.RefreshMailView += RefreshMailView;
     }
 
@@ -264,6 +264,7 @@ public class MainMailView : Dialog, ITableViewDataSource
         base.RemoveListener();
         UIEventTrigger.Get(_backBtn).onClick = null;
         UIEventTrigger.Get(_claimAllBtn).onClick = null;
+        _viewModel.RefreshMailView -= RefreshMailView;
     }
     
     private void OnClickBack(GameObject go)
