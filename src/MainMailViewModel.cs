@@ -310,9 +310,9 @@ public class MainMailViewModel : ViewModel
 	{
 		HUDView.Show();
 
-		// Only actorMails loses the entry; actorMailGroups still holds the deleted mail until
-		// GroupActorMails runs again.
+		// The deleted entry is removed from both actorMails and actorMailGroups.
 		GameService.DeleteMail(mailId, (response) => {
+			HUDView.Remove();
 			if (GameUtil.CheckResponse(response))
 			{
 				if (response.ok)
@@ -331,10 +331,16 @@ public class MainMailViewModel : ViewModel
 						}
 					}
 
+					for (int j = 0; j < actorMailGroups.Count; j++)
+					{
+						actorMailGroups[j].RemoveAll(m => m.id == newActorMail.id);
+					}
+
 					if (RefreshMailView != null)
 					{
 						RefreshMailView();
 					}
+					Utils.SafeInvoke(callBack);
 					GameData.actor.Notify("MAIL_STATUS_CHANGE");
 				}
 			}
