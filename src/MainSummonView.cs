@@ -195,6 +195,7 @@ public class MainSummonView : BaseView
 	public override void OnExit ()
 	{
 		base.OnExit ();
+		TickUtil.StopPerSecondTick (RefreshTimeItem);
 		UIUtils.SetLucidSprite (_summonFocusImage);
 		UIUtils.SetLucidSprite (_background);
 	}
@@ -422,10 +423,13 @@ public class MainSummonView : BaseView
 		if (leftTime <= 0) {
 			leftTime = 0;
 			_viewModel.GetActorSummonRecords (()=>{
+				_vos = _viewModel.GetAllSummonFocusVos();
+				_summonFocusCount = _vos.Count;
 				_currentIndex = 0;
 				_currentVo = _vos[_currentIndex];
 				CreatePoint(_vos.Count);
 				RefreshPoint();
+				RefreshCurrentSummonFocus();
 			});
 		}
 		var time = TimeUtil.FormatCountdown (leftTime);
