@@ -26,7 +26,8 @@ public class ModalLayer : Container {
 	protected virtual void Init ()
 	{
         // Reuses an existing Image if one is already on the object instead of adding a second.
-        _image = gameObject.GetComponent<Image>() ?? gameObject.AddComponent<Image>();
+        _image = gameObject.GetComponent<Image>();
+        if (_image == null) _image = gameObject.AddComponent<Image>();
         _image.color = new Color(0, 0, 0, 0.5f);
         _image.rectTransform.anchorMin = Vector2.zero;
         _image.rectTransform.anchorMax = Vector2.one;
