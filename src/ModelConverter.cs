@@ -26,7 +26,7 @@ public class ModelConverter<T> : fsDirectConverter<T> {
                 else if (fsData.IsBool)
                     pi.SetValue(model, fsData.AsBool, null);
                 else if (fsData.IsDouble)
-                    pi.SetValue(model, fsData.AsDouble, null);
+                    pi.SetValue(model, pi.PropertyType.IsAssignableFrom(typeof(double)) ? (object)fsData.AsDouble : Convert.ChangeType(fsData.AsDouble, pi.PropertyType), null);
                 else if (fsData.IsList || fsData.IsDictionary)
                 {
                     // Nested lists and maps go through a separate serializer so they take the
