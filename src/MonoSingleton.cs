@@ -48,11 +48,16 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
     }
 
     /// <summary>
-    /// Destroying any instance destroys the cached instance's GameObject and clears the cache. The
+    /// Destroying the cached instance destroys its GameObject and clears the cache. The
     /// next Instance() call creates a new one.
     /// </summary>
     protected virtual void OnDestroy()
     {
+        if (instance != this)
+        {
+            return;
+        }
+
         if (instance != null)
         {
             GameObject.Destroy(instance.gameObject);
