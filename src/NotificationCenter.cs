@@ -43,6 +43,10 @@ public class NotificationCenter
     {
         // Throws KeyNotFoundException if the name was never added.
         _handlers[name] -= handler;
+        if (_handlers[name] == null)
+        {
+            _handlers.Remove(name);
+        }
     }
 
     public void Notify(string name, object body)
