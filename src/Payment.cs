@@ -113,6 +113,7 @@ public static class Payment
             LoadProductListFromThirdParty(paymentMethods, (dec) =>
             {
                 _methodsProductList = dec;
+                _membershipProduct = null;
 
                 // If no platform returned data, the products keep the server price and displayText
                 // from the topup option.
@@ -209,7 +210,7 @@ public static class Payment
 
     /// <summary>
     /// Returns the last option matching the membership id, so with several payment methods only one
-    /// of them becomes the membership product. Throws if _iapMembership is null.
+    /// of them becomes the membership product. Returns null if _iapMembership is null.
     /// </summary>
     private static MembershipProduct FilterTopupOptionIapMembership()
     {
@@ -220,7 +221,7 @@ public static class Payment
             TopupOption topupOption = _options[i];
             int optionId = topupOption.gameOptionId;
 
-            if (optionId == _iapMembership.id)
+            if (_iapMembership != null && optionId == _iapMembership.id)
             {
                 membershipProduct = MembershipProduct.Initialize(topupOption, _iapMembership);
             }
@@ -500,8 +501,7 @@ public static class Payment
     }
 
     /// <summary>
-    /// Depends on ReLoadProducts having run: _promotionProducts and _methodsProductList are read
-    /// without null checks.
+    /// Depends on ReLoadProducts having run: _promotionProducts is read without a null check.
     /// </summary>
     public static void ReLoadPromotionProducts(List<ShopPromotion> shopPromotions, Action<Dictionary<int, List<PromotionProduct>>> callback)
     {
@@ -562,7 +562,7 @@ public static class Payment
             return;
         }
 
-        if (Utils.IsEmpty(_methodsProductList.data))
+        if (_methodsProductList == null || Utils.IsEmpty(_methodsProductList.data))
         {
             callback(_shopPromotionProducts);
             Log.Warn(LOG_TAG, "thirdPartyProductList is empty");
