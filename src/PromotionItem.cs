@@ -13,6 +13,7 @@ public class PromotionItem : CustomComponent
     private UIText _endTimeText;
     private long _endTime;
     private UIText _priceText;
+    private bool _ticking;
 
     protected override void InitComponent()
     {
@@ -63,7 +64,11 @@ public class PromotionItem : CustomComponent
         // The text is drawn once right away so it is not blank for the first second before the
         // per-second tick starts.
         RefreshTimeItem();
-        TickUtil.TickPerSecond(RefreshTimeItem);
+        if (!_ticking)
+        {
+            _ticking = true;
+            TickUtil.TickPerSecond(RefreshTimeItem);
+        }
     }
 
     private void RefreshTimeItem()
@@ -80,5 +85,10 @@ public class PromotionItem : CustomComponent
         }
         string time = TimeUtil.FormatCountdown(leftMilliseconds);
         _endTimeText.text = Game.LOC_TEXT("SPECIAL_STORY_TEXT_02", time);
+    }
+
+    private void OnDestroy()
+    {
+        TickUtil.StopPerSecondTick(RefreshTimeItem);
     }
 }
