@@ -260,6 +260,7 @@ public class ShopPromotionView : Dialog
             this._canBuy = false;
 
             TickUtil.StopPerSecondTick(this.RefreshTimeItem);
+            return;
         }
 
         string end = TimeUtil.FormatCountdown(leftTime);
