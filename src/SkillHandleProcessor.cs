@@ -16,6 +16,8 @@ public class SkillHandleProcessor : SkillProcessor {
     IBattle _battle;
     int _attackAmount;
     int _maxHurtAmount;
+    // Hurts started on the defender since its hurt animation last completed.
+    int _hurtAmount;
     bool _end;
     bool _endClicked;
     bool _dead;
@@ -26,7 +28,7 @@ public class SkillHandleProcessor : SkillProcessor {
 
     public SkillHandleProcessor(IMap iMap, IBattle battle, SpriteComponent attacker, SpriteComponent defender, CombatActionSkillVO firstSkillAction, CombatActionSkillVO secondSkillAction, bool isQuickEnd, Action<List<CombatDelayEffectDataVO>, bool> callback = null) {
 		_amount = 0;
-        // Expected hit count, one or two. OnHurtCompleted subtracts this whole amount.
+        // Expected hit count, one or two.
         _maxHurtAmount = secondSkillAction == null ? 1 : 2;
 		// Both flags set means the first Close call in Start ends the exchange at once.
 		_end = isQuickEnd;
@@ -221,6 +223,7 @@ public class SkillHandleProcessor : SkillProcessor {
 
     void PlyaHurtingAnimations() {
         AddAmount("Hurt 1");
+        _hurtAmount++;
         _battle.Shake();
         
         Game.SoundManager.PlaySound("audio_battle_hurt");
@@ -267,10 +270,12 @@ public class SkillHandleProcessor : SkillProcessor {
     }
 
     /// <summary>
-    /// Releases all expected hits in one step, one or two depending on _maxHurtAmount.
+    /// Releases every hurt started since the last completed one: a hurt started while another
+    /// still plays (the two hits of attack_2) replaces it, so only the last one completes.
     /// </summary>
     void OnHurtCompleted() {
-        _amount -= _maxHurtAmount;
+        _amount -= _hurtAmount;
+        _hurtAmount = 0;
         if(!_defender.dead) {
             _defender.SetAnimation("stand", true, 0, 0);
         }
@@ -415,7 +420,7 @@ public class SkillHandleProcessor : SkillProcessor {
 
 /********* move start *********/
     void Move(int type, float duration) {
-        if(endValue <= 0) {
+        if(Mathf.Abs(_attacker.transform.localPosition.x - _defender.transform.localPosition.x) <= 295) {
             return;
         }
         if(_attacker.script.IsRemote) return;
