@@ -131,6 +131,8 @@ public class SoundManager
             audio.volume += dt;
             if (dt < 0 && audio.volume <= targetVolume || dt > 0 && audio.volume >= targetVolume)
             {
+                _fadeInCoroutine = null;
+                _fadeOutCoroutine = null;
                 Utils.SafeInvoke(handler);
                 yield break;
             }
@@ -158,12 +160,12 @@ public class SoundManager
         _currentBGM = res;
         if (!IsBGMOpen) return;
 
-        // Already loaded: unmute and fade it back in if it was muted by MuteBGM, otherwise leave
-        // it playing.
+        // Already loaded: unmute and fade it back in if it was muted or is fading out, otherwise
+        // leave it playing.
         if (_gameObjectsDict.ContainsKey(res))
         {
             var audio = _gameObjectsDict[res].GetComponent<AudioSource>();
-            if (audio.mute)
+            if (audio.mute || null != _fadeOutCoroutine)
             {
                 if (IsBGMOpen)
                 {
@@ -188,8 +190,8 @@ public class SoundManager
             audioSource.volume = 0f;
             audioSource.clip = audioClip;
             audioSource.loop = loop;
-            // Play(ulong) takes the delay in samples, not seconds.
-            audioSource.Play((ulong)delayTime);
+            // PlayDelayed takes the delay in seconds.
+            audioSource.PlayDelayed(delayTime);
             FadeIn(audioSource, null);
 
             if (!loop)
@@ -318,7 +320,7 @@ public class SoundManager
             audioSource.clip = clip;
             audioSource.loop = loop;
             audioSource.volume = _soundVolumn;
-            audioSource.Play((ulong)delayTime);
+            audioSource.PlayDelayed(delayTime);
 
             if (!loop)
                 GameObject.Destroy(audioSource.gameObject, clip.length);

@@ -152,6 +152,7 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Play(ulong delay) => Play();
+        public void PlayDelayed(float delay) => Play();
         public void Stop() => isPlaying = false;
     }
 
