@@ -97,9 +97,8 @@ public class SpecialStoryView :BaseView,ITableViewDataSource
         base.AddListener();
         UIEventTrigger.Get(_backButton).onClick = OnClickBackButton;
         UIEventTrigger.Get(_helpButton).onClick = OnClickHelpButton;
-        // A change to the special chapters re-runs Refresh on the list already fetched in OnEnter;
-        // it does not fetch the list again.
-        _viewModel.SpecialChapterChanged += Refresh;
+        // A change to the special chapters fetches the list again and re-runs Refresh on it.
+        _viewModel.SpecialChapterChanged += OnSpecialChapterChanged;
     }
 
     public override void RemoveListener()
@@ -107,7 +106,13 @@ public class SpecialStoryView :BaseView,ITableViewDataSource
         base.RemoveListener();
         UIEventTrigger.Get(_backButton).onClick = null;
         UIEventTrigger.Get(_helpButton).onClick = null;
-        _viewModel.SpecialChapterChanged -= Refresh;
+        _viewModel.SpecialChapterChanged -= OnSpecialChapterChanged;
+    }
+
+    private void OnSpecialChapterChanged()
+    {
+        _chapterVOs = _viewModel.GetSpecialStoryActorChapters();
+        Refresh();
     }
 
     private void OnClickBackButton(GameObject go)
