@@ -30,7 +30,7 @@ public static class SpineUtils {
         animation.material = defaultMat;
         // The data asset and material must be assigned before Initialize. Initialize builds the
         // skeleton from whatever is set at that moment.
-        animation.Initialize(false);
+        animation.Initialize(true);
         // Spine graphics never block clicks meant for UI elements underneath them.
         animation.raycastTarget = false;
         animation.timeScale = 1;
@@ -51,7 +51,7 @@ public static class SpineUtils {
         animation.skeletonDataAsset = skeletonDataAsset;
         animation.material = defaultMat;
         animation.initialSkinName = defaultSkinName;
-        animation.Initialize(false);
+        animation.Initialize(true);
         animation.raycastTarget = false;
         animation.timeScale = 1;
         return animation;
