@@ -276,8 +276,7 @@ public class StoryNewView : BaseView
                     _storyVo = StoryVO.Initialize(1, 3, _sn);
                     _chapterVO = _viewModel.GetChapterVo(_worldId, _model, _sn);
                     _maxOpenedSn = _storyVo.openedChapterSn;
-                    UpdateModelBtn();
-                    RefreshSites();
+                    RefreshStoryView();
                 });
         }
     }
