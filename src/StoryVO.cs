@@ -207,7 +207,7 @@ public class ChainChapterVO : ChapterVO
         chainChapterVO.chapterId = chapter.id;
         chainChapterVO.sn = chapter.sn;
         chainChapterVO.snStr = chapter.snStr;
-        chainChapterVO.chapterId = chapter.id;
+        chainChapterVO.worldId = chapter.worldId;
         chainChapterVO.chapterType = chapter.chapterType;
         chainChapterVO.title = chapter.title;
         chainChapterVO.chapterName = chapter.name;
