@@ -425,7 +425,7 @@ public class SummonView : BaseView
         var summonPos = go.GetComponent<SummonPos>();
         // _isTouch lets only one orb at a time show the pressed animation; exit or click clears
         // it.
-        if (!_isTouch && !summonPos.isSelectStatus && _isRedeem)
+        if (!_isTouch && !summonPos.isSelectStatus && !summonPos.isSummoned && _isRedeem)
         {
             summonPos.summonPosAC.PlayTouch();
 
