@@ -24,9 +24,9 @@ public class TPSDKResult
     public int errorCode { get; set; }
     public List<string> message { get; set; }
     public bool IsOK {
-        // Zero and negative codes both count as success, so a code such as -1002 still takes the
-        // success path, even though it has a localized error message.
-        get { return errorCode <= 0; }
+        // Only zero counts as success, so a code such as -1002 takes the failure path and
+        // its localized error message applies.
+        get { return errorCode == 0; }
     }
     
     public override string ToString()
