@@ -35,8 +35,9 @@ public class TextureMask : MonoBehaviour {
 				_img.sprite.textureRect.width / _img.sprite.rect.width,  
 				_img.sprite.textureRect.height / _img.sprite.rect.height); 
 
-			// Writes into the shared material, so every image using it gets these values; the last
-			// call wins.
+			// Writes into a copy of the material owned by this image, so other images that shared
+			// the material keep their own values.
+			_img.material = new Material(_img.material);
 			_img.material.SetVector("fix", fix);  
 			_img.material.SetVector("fix2", fix2);  
 		} else { //单张贴图，不打包图集  
