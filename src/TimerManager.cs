@@ -45,12 +45,16 @@ public class TimerManager
 
             if (action.isCancelled)
             {
+                _delayActions.Remove(action.id);
                 yield break;
             }
 
             action.handler();
         }
         while (isRepeat);
+
+        _delayActions.Remove(action.id);
+        _timeoutTimerSet.Remove(action.id);
     }
 
     private long SetTimer(bool isRepeat, Action handler, float duration)
@@ -59,8 +63,8 @@ public class TimerManager
 
         Game.Mono.StartCoroutine(CoroutineHandler(isRepeat, action));
 
-        // Entries are never removed from this map, even after a one-shot fires or a timer is
-        // cleared.
+        // Entries are removed from this map when a one-shot fires or a cleared timer reaches
+        // its next tick.
         _delayActions[action.id] = action;
 
         return action.id;
