@@ -243,7 +243,7 @@ public class TrainingLayerCell : CustomComponent {
         while (true) {
             var index = Random.Range(0, roles.Count);
             enemyId = roles[index].id;
-            EnemyStar enemyStar = DataHelper.GetEnemyStar(enemyId, star);
+            EnemyStar enemyStar = DataHelper.GetEnemyStar(enemyId, star == 0 ? 5 : star);
             if (enemyStar != null) {
                 break;
             }
