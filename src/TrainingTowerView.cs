@@ -63,12 +63,12 @@ public class TrainingTowerView : BaseView
 		RefreshTrainingTower();
 		// Keeps the title drawn above the freshly created floor cells.
 		_titleObj.transform.SetAsLastSibling();
+		// Sets the scroll to the top before the position chosen for the floor, so the floor position
+		// is what remains.
+		_scrollRect.verticalNormalizedPosition = 1f;
 		RefreshTrainingTowerLayerPos(storyVO.sn);
 		OnCombatEnd(storyVO.awardVos);
 		ShowTowerDetailView(storyVO.showDetail, storyVO.sn);
-		// Sets the scroll to the top after the position chosen for the floor, so the top position
-		// is what remains.
-		_scrollRect.verticalNormalizedPosition = 1f;
 	}
 
 	public override void OnExit()
@@ -100,7 +100,7 @@ public class TrainingTowerView : BaseView
 		// Floors near the top pin to the top; floors below 4 pin to the bottom. Otherwise the
 		// content is offset 360 units per floor from the top, for example 20 floors at floor 10
 		// gives 3600.
-		if (layer > _chapterData.Count - 2)
+		if (layer > layerCount - 2)
 		{
 			_scrollRect.verticalNormalizedPosition = 1f;
 		}
@@ -110,7 +110,7 @@ public class TrainingTowerView : BaseView
 		}
 		else
 		{
-			float y = (_chapterData.Count - layer) * 360;
+			float y = (layerCount - layer) * 360;
 			_scrollRect.content.localPosition = new Vector3(0f, y, 0f);
 		}
 	}
