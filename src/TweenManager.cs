@@ -8,10 +8,10 @@ public class TweenManager : SingleBase
     public static void MoveTo(Transform target, Vector3 destPos, float time, Action<object> callback = null)
     {
         Sequence seq = DOTween.Sequence();
-        // PrependCallback makes the callback run when the sequence starts, not when the move
+        // AppendCallback makes the callback run when the move
         // finishes.
         seq.Append(target.DOMove(destPos, time));
-        seq.PrependCallback(delegate()
+        seq.AppendCallback(delegate()
         {
             if (callback != null)
                 callback(target);
@@ -27,7 +27,7 @@ public class TweenManager : SingleBase
         {
             seq.Append(target.DOMove(path[i], time).SetEase(Ease.InOutSine));
         }
-        seq.PrependCallback(delegate()
+        seq.AppendCallback(delegate()
         {
             if (callback != null)
                 callback(target);
