@@ -94,12 +94,13 @@ public static class UIUtils {
         }
 
         Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
-        foreach (string sourceName in sourceNames) {
+        HashSet<string> uniqueNames = new HashSet<string>(sourceNames);
+        foreach (string sourceName in uniqueNames) {
             GetSprite(sourceName, sprite => {
                 sprites[sourceName] = sprite;
                 // Results arrive asynchronously. The callback fires when the dictionary has as
                 // many entries as there are names requested.
-                if (sprites.Count >= sourceNames.Count) {
+                if (sprites.Count >= uniqueNames.Count) {
                     callback(sprites);
                 }
             });
@@ -148,10 +149,12 @@ public static class UIUtils {
     public static void GetTexture(string _url, Action<Texture2D> _callBack) {
         Action<WWW> _loadEventHandler = (WWW _www) => {
             // An 8x8 texture is treated as a failed load, and the callback gets null.
-            if (_www.texture.width != 8 || _www.texture.height != 8) {
-                _callBack(_www.texture);
+            Texture2D tex = _www.texture;
+            if (tex.width != 8 || tex.height != 8) {
+                _callBack(tex);
             }
             else {
+                UnityEngine.Object.Destroy(tex);
                 _callBack(null);
             }
             // The WWW is disposed right after the callback returns. The callback must take what it
