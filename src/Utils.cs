@@ -99,7 +99,7 @@ public static class Utils {
     }
 
     public static IDictionary<TK, TV> Merge<TK, TV>(this IDictionary<TK, TV> dict1, IDictionary<TK, TV> dict2) {
-        if (IsEmpty(dict1) || IsEmpty(dict2)) {
+        if (dict1 == null || IsEmpty(dict2)) {
             return dict1;
         }
 
@@ -256,6 +256,9 @@ public static class Utils {
         if (!uint.TryParse(hex, NumberStyles.HexNumber, null, out val)) {
             Log.Warn("Parse argument failed!", hex);
             val = 0;
+        }
+        else if (hex.Length == 6) {
+            val = (val << 8) | 0xFF;
         }
 
         return UintToColor(val);
