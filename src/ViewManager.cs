@@ -394,7 +394,7 @@ public class ViewManager
                 }
             }
             
-            if (viewStackTemp.Count != 0)
+            while (viewStackTemp.Count != 0)
             {
                 _viewStack.Push(viewStackTemp.Pop());
             }
