@@ -137,6 +137,29 @@ public class CityMailTests
         }
     }
 
+    // Two awards (a won site's) in the popup: a double tap on Ok while the first closes still shows the second,
+    // which its own Ok then closes.
+    [Fact]
+    public void ADoubleTapOnAnAwardsOkStillShowsTheNextAward()
+    {
+        S.Login();
+        try
+        {
+            var closed = false;
+            GameUtil.ShowCombatAwards(DataHelper.GetRewards("site_1001").Select(AwardVO.Initialize).ToList(), () => closed = true);
+            Until(Award);
+            S.Click(Award + "/Window/Ok", Award + "/Window/Ok");
+            S.Player.Run("wait 1");
+            Assert.False(closed);
+            S.Click(Award + "/Window/Ok");
+            S.Until(() => closed);
+        }
+        finally
+        {
+            VM.RemoveAllView();
+        }
+    }
+
     // The day's check-in, as the main city opens it: its Confirm claims the day's award into the actor;
     // the same day no check-in is offered again (the main city opens none, the dialog shows none to claim).
     [Fact]
