@@ -196,6 +196,25 @@ public class StoryTests
         });
     }
 
+    // A won duel's result as the game takes it from the duel's report (BATTLE_END): its rewards show once, as the
+    // result fades in; its Confirm then opens the arena lobby, with no second showing of them.
+    [Fact]
+    public void AWonDuelsRewardsShowOnceBeforeTheArenaLobby()
+    {
+        AsAPlayer(() =>
+        {
+            var arena = Game.ViewModelManager.arenaViewModel;
+            S.Wait(arena.GetActorArenaDashboard);
+            GameData.actor.Notify("BATTLE_END", new ArenaDuelCombatResult { status = 1, scoreChange = 10, dashboard = arena.arenaDashboard,
+                rewards = DataHelper.GetRewards("arena_atk_1").Select(w => new Acquisition { targetType = w.targetType, targetId = w.targetId, amount = w.amount }).ToList() });
+            S.Until(() => Shown<AwardView>() != null);
+            for (int i = 0; i < 90; i++) { S.Player.RunFrame(); TapAway(); }
+            S.Click("FrontUICanvas/ArenaResultPanel(Clone)/Content/Confirm");
+            S.Until(() => Shown<ArenaMainView>() != null || Shown<AwardView>() != null);
+            Assert.Null(Shown<AwardView>());
+        });
+    }
+
     // Whether the team beats that opponent's on each arena map (StartArenaCombat draws one), played out first in auto
     // in the combat module (as CombatTests does): on the battle map, Auto on each turn, the duel goes the same way.
     static bool BeatenOnEachMap(ArenaActor opponent) =>
