@@ -267,4 +267,18 @@ public class StoryTests
             }
         });
     }
+
+    // The battle's settings in an arena duel, as its map opens them (the site and the round): no revive, as the arena
+    // offers none.
+    [Fact]
+    public void AnArenaDuelsBattleSettingsOfferNoRevive()
+    {
+        AsAPlayer(() =>
+        {
+            var site = DataHelper.GetChapterSites(DataHelper.GetChapters(0, 5)[1].id).Values.First();
+            VM.ShowView<CombatSetView>(Tuple.Create(site.id, 1));
+            S.Until(() => Shown<CombatSetView>() != null);
+            Assert.False(Shown<CombatSetView>().transform.Find("Window/Rebirth").gameObject.activeSelf);
+        });
+    }
 }
