@@ -311,4 +311,28 @@ public class ScreensTests
             VM.RemoveAllView();
         }
     }
+
+    // A site's dialogue before its battle, seen again when the site is played again (closed by its Close button in
+    // between): its scene's layers show again, not the blanks that the last close left.
+    [Fact]
+    public void ASitesDialogueSeenAgainShowsItsScene()
+    {
+        S.Login();
+        try
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                Open(typeof(DialogueView), SiteDialoguesVO.Initialize(100001, 1));
+                S.Player.Run("wait 0.5");
+                var layers = VM.GetView<DialogueView>().transform.Find("Scenes").GetComponentsInChildren<UnityEngine.UI.Image>().Skip(1);
+                Assert.All(layers, layer => Assert.NotEqual(Resources.Load<Sprite>("empty"), layer.sprite));
+                S.Player.Run("click FrontUICanvas/DialoguePanel(Clone)/Close");
+                S.Until(() => !VM.GetView<DialogueView>().gameObject.activeInHierarchy);
+            }
+        }
+        finally
+        {
+            VM.RemoveAllView();
+        }
+    }
 }
