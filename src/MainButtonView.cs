@@ -316,8 +316,8 @@ public class MainButtonView : BaseView
 		GameFunction gameFunction = DataHelper.GetGameFunction("summon");
 		MaskableGraphic[] maskableGraphics = _summonButton.GetComponentsInChildren<MaskableGraphic>(true);
 		// A locked summon is greyed and faded to 0.8 alpha with its lock shown; an active one is
-		// restored to full alpha. gameFunction must not be null here.
-		if(gameFunction.CheckActive()){
+		// restored to full alpha. A missing gameFunction counts as active, as in the click handler.
+		if(gameFunction == null || gameFunction.CheckActive()){
 			if(!Utils.IsEmpty(maskableGraphics)){
 			for (int i = 0; i < maskableGraphics.Length; i++) {
 					UIUtils.UnGreyImage(maskableGraphics[i]);
