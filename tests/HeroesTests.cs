@@ -19,7 +19,7 @@ public class HeroesTests
     // jewels of arena_atk_4 for level 30, and red jewels of tower_bonus_1 to give back those the level-up
     // takes first) and a few heroes of the tests' own (site_special_hero, a red hero).
     static readonly (string award, int codes)[] Awards =
-        { ("site_hard", 60), ("arena_def_3", 4), ("arena_atk_4", 24), ("tower_bonus_1", 6), ("site_special_hero", 6) };
+        { ("site_hard", 60), ("arena_def_3", 4), ("arena_atk_4", 24), ("tower_bonus_1", 6), ("site_special_hero", 8) };
 
     [ModuleInitializer]
     internal static void RedeemCodes() => Environment.SetEnvironmentVariable("GAME_SERVER_REDEEM_CODES",
@@ -142,6 +142,29 @@ public class HeroesTests
         }
         Assert.Equal(grade + 1, GameData.actor.GetActorHero(hero.id).grade);
         Assert.False(GameData.actor.heroes.ContainsKey(copy.id));
+    }
+
+    // The merge page's chooser opened again on the copy its right slot holds (HeroMergeNewView): its Confirm,
+    // with that row shown chosen, gives the copy back.
+    [Fact]
+    public void TheMergeChooserConfirmsTheCopyItOpensOn()
+    {
+        S.Login();
+        var hero = NewHero();
+        var copy = NewHero();
+        long chosen = -1;
+        try
+        {
+            OnHeroes();
+            var view = VM.ShowView<HeroMergeChooseView>(new Tuple<long, long, Action<long>, List<HeroHeadVO>>(
+                hero.id, copy.id, id => chosen = id, Models.mainHeroViewModel.FilterMergeHeroDataById(hero.id)));
+            S.Click(GameSession.PathOf(((UIButton)ScreensTests.Field(view, "_confirmBtn")).transform));
+        }
+        finally
+        {
+            VM.RemoveAllView();
+        }
+        Assert.Equal(copy.id, chosen);
     }
 
     static long[] Members(int sn) => GameData.actor.heroTeams[sn].members.OrderBy(m => m.Key).Select(m => m.Value.actorHeroId).ToArray();
