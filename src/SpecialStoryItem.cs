@@ -90,7 +90,11 @@ public class SpecialStoryItem : TableViewCell
 			// Extra members clone the first weapon slot, so the group needs at least one child.
 			GameObject weaponObj = (i >= count) ?Instantiate(_weaponGroup.transform.GetChild(0).gameObject, _weaponGroup.transform) : _weaponGroup.transform.GetChild(i).gameObject;
 			weaponObj.SetActive(true);
-			Image image = (weaponObj.GetComponent<Image>()?? weaponObj.AddComponent<Image>());
+			Image image = weaponObj.GetComponent<Image>();
+			if (image == null)
+			{
+				image = weaponObj.AddComponent<Image>();
+			}
 			UIUtils.SetOnceSprite(image, weaponIcon);
 			i++;
 		});
