@@ -148,9 +148,11 @@ public class ChainChapterItem : TableViewCell
             }
 
             obj.SetActive(true);
-            // The ?? operator bypasses Unity's overloaded null check, so a destroyed Image would
-            // not fall through to AddComponent.
-            var image = obj.GetComponent<Image>() ?? obj.AddComponent<Image>();
+            var image = obj.GetComponent<Image>();
+            if (image == null)
+            {
+                image = obj.AddComponent<Image>();
+            }
             UIUtils.SetOnceSprite(image, icon);
             
             index++;
