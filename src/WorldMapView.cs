@@ -223,8 +223,8 @@ public class WorldMapView : BaseView
     {
         var child = _scrollRect.content.GetChild(index).gameObject;
         // ChapterMap is added and initialised on first use.
-        var chapterMap = child.GetComponent<ChapterMap>() ??
-                         (ChapterMap) child.AddComponent<ChapterMap>().Initialize();
+        var chapterMap = child.GetComponent<ChapterMap>();
+        if (chapterMap == null) chapterMap = (ChapterMap) child.AddComponent<ChapterMap>().Initialize();
         return chapterMap;
     }
 }
