@@ -10,7 +10,11 @@ public class SceneMap : CustomComponent, ISceneMap
 
     protected override void InitComponent()
     {
-        _background = GetComponent<Image>() ?? gameObject.AddComponent<Image>();
+        _background = GetComponent<Image>();
+        if (_background == null)
+        {
+            _background = gameObject.AddComponent<Image>();
+        }
     }
 
     public void UpdateBackground(string imgName)
