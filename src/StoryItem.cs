@@ -151,7 +151,11 @@ public class StoryItem : TableViewCell
             // whenever members go beyond the existing slots.
             GameObject weapon = i>=count? Instantiate(_weaponGroup.transform.GetChild(0).gameObject, _weaponGroup.transform) : _weaponGroup.transform.GetChild(i).gameObject;
             weapon.SetActive(true);
-            Image image = weapon.GetComponent<Image>() ?? weapon.AddComponent<Image>();
+            Image image = weapon.GetComponent<Image>();
+            if (image == null)
+            {
+                image = weapon.AddComponent<Image>();
+            }
             UIUtils.SetOnceSprite(image, weaponIcon);
             
             i++;
