@@ -74,7 +74,11 @@ public class SpriteComponent : CustomComponent
 
     protected override void InitComponent()
     {
-        _skeleton = uiComponents.objs[0].GetComponent<SkeletonGraphic>() ?? uiComponents.objs[0].AddComponent<SkeletonGraphic>();
+        _skeleton = uiComponents.objs[0].GetComponent<SkeletonGraphic>();
+        if (_skeleton == null)
+        {
+            _skeleton = uiComponents.objs[0].AddComponent<SkeletonGraphic>();
+        }
         _shadow = uiComponents.objs[1];
         _dataItem = uiComponents.objs[2];
         _hpBar = uiComponents.sliders[0];
