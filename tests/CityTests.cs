@@ -131,4 +131,30 @@ public class CityTests
             VM.RemoveAllView();
         }
     }
+
+    // Music switched off and at once on again in the settings screen plays on: the fade-out that switching
+    // it off began is cancelled, so it does not mute the music when it would have ended.
+    [Fact]
+    public void MusicSwitchedOffAndAtOnceOnAgainPlaysOn()
+    {
+        S.Login();
+        try
+        {
+            VM.RemoveAllView();
+            VM.ShowView<MainSettingView>(false);
+            S.Until(() => GameObject.Find(Settings + "Music/Switch") != null);
+            if (!Game.SoundManager.IsBGMOpen) S.Player.Run("click " + Settings + "Music/Switch");
+            S.Player.Run("wait 1");
+            var music = GameObject.Find("APIGame/" + ScreensTests.Field(Game.SoundManager, "_currentBGM")).GetComponent<AudioSource>();
+            S.Player.Run("click " + Settings + "Music/Switch");
+            S.Player.Run("click " + Settings + "Music/Switch");
+            S.Player.Run("wait 1");
+            Assert.True(Game.SoundManager.IsBGMOpen);
+            Assert.False(music.mute);
+        }
+        finally
+        {
+            VM.RemoveAllView();
+        }
+    }
 }
