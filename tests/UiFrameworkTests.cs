@@ -157,6 +157,21 @@ public class UiFrameworkTests
         Assert.True(dialog == null);
     }
 
+    // A page closed under two others leaves both on the back stack, so the back key goes to the top one.
+    [Fact]
+    public void APageClosedUnderTwoOthersLeavesBothOnTheBackStack()
+    {
+        GameSession.Current.Login();
+        var views = Game.ViewManager;
+        views.RemoveAllView();
+        views.ShowView<MainSettingView>();
+        views.ShowView<GameSettingView>();
+        var alert = views.ShowView<AlertView>();
+        views.CloseView<MainSettingView>();
+        Assert.Same(alert, views.GetStackTopView());
+        views.RemoveAllView();
+    }
+
     const string DOWN = ClickMask.GET_MOUSE_BUTTON_DOWN_EVENT, HELD = ClickMask.GET_MOUSE_BUTTON_EVENT, UP = ClickMask.GET_MOUSE_BUTTON_UP_EVENT;
 
     [Fact]
