@@ -181,7 +181,7 @@ public class HeroInfoComponent : CustomComponent
         // Attribute 18 is the level entry (等级). Its name becomes the tooltip title and its
         // description the body.
         RoleAttribute roleAttribute = DataHelper.GetRoleAttribute(18); //等级
-        string title = string.Format("<color=FFFFFFFF>{0}</color>",roleAttribute.name);
+        string title = string.Format("<color=#FFFFFFFF>{0}</color>",roleAttribute.name);
         string description = roleAttribute.description;
         var content = new Tuple<string,string>(title,description);
         tipsData.data = content;
