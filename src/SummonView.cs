@@ -866,9 +866,9 @@ public class SummonView : BaseView
             }
 
             heroPos.gameObject.SetActive(true);
-            // GetComponent on a missing component can return a Unity fake null that "??" does not
-            // catch; Clean removes the component on exit.
-            SkeletonGraphic skeleton = heroPos.GetComponent<SkeletonGraphic>() ?? heroPos.AddComponent<SkeletonGraphic>();
+            // Clean removes the component on exit.
+            SkeletonGraphic skeleton = heroPos.GetComponent<SkeletonGraphic>();
+            if (skeleton == null) skeleton = heroPos.AddComponent<SkeletonGraphic>();
 
             int loadedCount = 0;
             SkeletonDataAsset skeletonAsset = null;
