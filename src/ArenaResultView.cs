@@ -246,6 +246,12 @@ public class ArenaResultView : BaseView
         RefreshTime();
     }
 
+    public override void OnExit()
+    {
+        base.OnExit();
+        TickUtil.StopPerSecondTick(RefreshTimeItem);
+    }
+
     /// <summary>
     /// 刷新分数
     /// </summary>
@@ -359,7 +365,7 @@ public class ArenaResultView : BaseView
         _endTime = _viewModel.GetEndTime();
         RefreshTimeItem();
         // Registers the refresh to run every second so the countdown keeps moving while the panel
-        // is open.
+        // is open; OnExit stops it.
         TickUtil.TickPerSecond(RefreshTimeItem);
     }
     /// <summary>
