@@ -183,14 +183,12 @@ public class HeroHeadItem : CustomComponent
 	public void UpdateHeroHead(HeroHeadVO heroHeadVO, int showType = 1, int value = 0)
 	{
 		this._heroHeadVO = heroHeadVO;
-		bool flag = this._heroHeadVO == null;
-		if (!flag)
+		if (this._heroHeadVO != null)
 		{
 			// The show type is applied before the flag setters below, and the isCross setter can
 			// still hide the choose mark afterwards.
 			this.SetHeroHeadShowType(showType, value);
-			flag = (heroHeadVO.grade > 0);
-			if (flag)
+			if (heroHeadVO.grade > 0)
 			{
 				this._isAdvance = true;
 				UIUtils.SetSprite(this.clickImage, "icon_select_hero_02", false);
@@ -201,8 +199,7 @@ public class HeroHeadItem : CustomComponent
 				UIUtils.SetSprite(this.clickImage, "icon_select_hero_01", false);
 			}
 			textureFactory.SpriteFactory.SetSprite(this.heroHeadImage, heroHeadVO.headIcon, false, false, true, null);
-			flag = string.IsNullOrEmpty(heroHeadVO.weaponIcon);
-			if (flag)
+			if (string.IsNullOrEmpty(heroHeadVO.weaponIcon))
 			{
 				Log.Debug(new object[]
 				{
@@ -213,8 +210,7 @@ public class HeroHeadItem : CustomComponent
 			{
 				UIUtils.SetOnceSprite(this.weaponType, heroHeadVO.weaponIcon, null);
 			}
-			flag = (heroHeadVO.grade > 0);
-			if (flag)
+			if (heroHeadVO.grade > 0)
 			{
 				// The frame sprite name is built from the star count, with "_1" added when grade >
 				// 0; for example star 4 and grade 2 give "hero_box_star_4_1".
@@ -235,8 +231,7 @@ public class HeroHeadItem : CustomComponent
 			this.isClick = heroHeadVO.isClick;
 			this.advanceImage.gameObject.SetActive(this.isAdvance);
 			this.loveImage.gameObject.SetActive(heroHeadVO.locked);
-			flag = (this.moveTypeImage != null);
-			if (flag)
+			if (this.moveTypeImage != null)
 			{
 				UIUtils.SetSprite(this.moveTypeImage, "move_type_2_" + heroHeadVO.armType, false);
 			}
@@ -299,13 +294,11 @@ public class HeroHeadItem : CustomComponent
 	public void RefreshHeroHeadVOInSlot(HeroHeadVO heroHeadVO)
 	{
 		this.heroHeadVO = heroHeadVO;
-		bool flag = !string.IsNullOrEmpty(this._currentSortType);
-		if (flag)
+		if (!string.IsNullOrEmpty(this._currentSortType))
 		{
 			this.SetShowTypeBySortType(this._currentSortType);
 		}
-		flag = (heroHeadVO.grade > 0);
-		if (flag)
+		if (heroHeadVO.grade > 0)
 		{
 			this._isAdvance = true;
 			UIUtils.SetSprite(this.clickImage, "icon_select_hero_02", false);
@@ -315,8 +308,7 @@ public class HeroHeadItem : CustomComponent
 			this._isAdvance = false;
 			UIUtils.SetSprite(this.clickImage, "icon_select_hero_01", false);
 		}
-		flag = (heroHeadVO.grade > 0);
-		if (flag)
+		if (heroHeadVO.grade > 0)
 		{
 			UIUtils.SetSprite(this.frameImage, "hero_box_star_" + heroHeadVO.star + "_1", false);
 		}
@@ -336,8 +328,7 @@ public class HeroHeadItem : CustomComponent
 	public void UpdateHeroHeadInMail(MailAwardVO mailAwardVO, int status = -1)
 	{
 		this._heroHeadVO = mailAwardVO.heroHeadVO;
-		bool flag = this._heroHeadVO == null;
-		if (!flag)
+		if (this._heroHeadVO != null)
 		{
 			this.SetHeroHeadShowType(showType: 1);
 			// If loading the head sprite throws, the error is logged and the rest of the tile is
@@ -357,8 +348,7 @@ public class HeroHeadItem : CustomComponent
 					ex
 				});
 			}
-			flag = string.IsNullOrEmpty(this.heroHeadVO.weaponIcon);
-			if (flag)
+			if (string.IsNullOrEmpty(this.heroHeadVO.weaponIcon))
 			{
 				Log.Debug(new object[]
 				{
@@ -369,8 +359,7 @@ public class HeroHeadItem : CustomComponent
 			{
 				UIUtils.SetOnceSprite(this.weaponType, this.heroHeadVO.weaponIcon, null);
 			}
-			flag = (this.heroHeadVO.grade > 0);
-			if (flag)
+			if (this.heroHeadVO.grade > 0)
 			{
 				UIUtils.SetSprite(this.frameImage, "hero_box_star_" + this.heroHeadVO.star + "_1", false);
 			}
@@ -386,8 +375,7 @@ public class HeroHeadItem : CustomComponent
 			this.advanceImage.gameObject.SetActive(false);
 			this.loveImage.gameObject.SetActive(false);
 			this.crossImage.gameObject.SetActive(false);
-			flag = (status == 2);
-			if (flag)
+			if (status == 2)
 			{
 				this.chooseImage.gameObject.SetActive(true);
 				this.canvasGroup.alpha = 0.5f;
@@ -400,8 +388,7 @@ public class HeroHeadItem : CustomComponent
 			// The tile reuses an existing UIButton or adds one, and assigning onClick replaces any
 			// handler set before, so calling this again does not stack handlers.
 			this.clickButton = base.gameObject.GetComponent<UIButton>();
-			flag = (this.clickButton == null);
-			if (flag)
+			if (this.clickButton == null)
 			{
 				this.clickButton = base.gameObject.AddComponent<UIButton>();
 			}
@@ -417,14 +404,12 @@ public class HeroHeadItem : CustomComponent
 		Hero hero = DataHelper.GetHero(awardVO.id);
 		HeroHeadVO heroHeadVO = HeroHeadVO.TransformHero(hero, (int)awardVO.amount);
 		this._heroHeadVO = heroHeadVO;
-		bool flag = this._heroHeadVO == null;
-		if (!flag)
+		if (this._heroHeadVO != null)
 		{
 			this.SetHeroHeadShowType(showType: 1);
 			UIUtils.SetOnceSprite(this.heroHeadImage, heroHeadVO.headIcon, null);
 			UIUtils.SetOnceSprite(this.weaponType, heroHeadVO.weaponIcon, null);
-			flag = (heroHeadVO.grade > 0);
-			if (flag)
+			if (heroHeadVO.grade > 0)
 			{
 				UIUtils.SetSprite(this.frameImage, "hero_box_star_" + heroHeadVO.star + "_1", false);
 			}
@@ -442,8 +427,7 @@ public class HeroHeadItem : CustomComponent
 			this.crossImage.gameObject.SetActive(false);
 			this.chooseImage.gameObject.SetActive(false);
 			this.clickButton = base.gameObject.GetComponent<UIButton>();
-			flag = (this.clickButton == null);
-			if (flag)
+			if (this.clickButton == null)
 			{
 				this.clickButton = base.gameObject.AddComponent<UIButton>();
 			}
@@ -458,8 +442,7 @@ public class HeroHeadItem : CustomComponent
 	{
 		this.starImage.gameObject.SetActive(false);
 		this.valueText.gameObject.SetActive(false);
-		bool flag = this.moveTypeImage != null;
-		if (flag)
+		if (this.moveTypeImage != null)
 		{
 			this.moveTypeImage.gameObject.SetActive(false);
 		}
@@ -480,8 +463,7 @@ public class HeroHeadItem : CustomComponent
 			this.valueText.gameObject.SetActive(true);
 			break;
 		case 4:
-			flag = (this.moveTypeImage != null);
-			if (flag)
+			if (this.moveTypeImage != null)
 			{
 				this.moveTypeImage.gameObject.SetActive(true);
 			}
@@ -505,8 +487,7 @@ public class HeroHeadItem : CustomComponent
 		// If the VO has no description, the tooltip uses a fixed localized text instead.
 		string item = this._heroHeadVO.name;
 		string text = this._heroHeadVO.description;
-		bool flag = string.IsNullOrEmpty(text);
-		if (flag)
+		if (string.IsNullOrEmpty(text))
 		{
 			text = Game.LOC_TEXT("TIPS_CLICK_VIEW_07", new object[0]);
 		}

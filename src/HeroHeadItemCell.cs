@@ -81,8 +81,7 @@ public class HeroHeadItemCell : TableViewCell
 		this._horizontalLayout.enabled = false;
 		float num = 400f * (float)direction;
 		Sequence sequence = DOTween.Sequence();
-		bool flag = !this.undoButton.gameObject.activeSelf;
-		if (flag)
+		if (!this.undoButton.gameObject.activeSelf)
 		{
 			for (int i = 0; i < this.cellItems.Count; i++)
 			{
@@ -122,16 +121,13 @@ public class HeroHeadItemCell : TableViewCell
 		float offsetTweenTime = 0.02f;
 		float moveTime = 0.15f;
 		Sequence sequence = DOTween.Sequence();
-		bool flag = !this.undoButton.gameObject.activeSelf;
-		if (flag)
+		if (!this.undoButton.gameObject.activeSelf)
 		{
 			for (int i = 0; i < this.cellItems.Count; i++)
 			{
-				bool flag2 = direction == 1;
-				if (flag2)
+				if (direction == 1)
 				{
-					bool flag3 = i < this.cellDatas.Count;
-					if (flag3)
+					if (i < this.cellDatas.Count)
 					{
 						RectTransform component = this.cellItems[i].GetComponent<RectTransform>();
 						sequence.Insert(offsetTweenTime * (float)i, component.DOAnchorPosX(component.anchoredPosition.x - moveX, moveTime, false));
@@ -140,8 +136,7 @@ public class HeroHeadItemCell : TableViewCell
 				}
 				else
 				{
-					bool flag4 = i < this.cellDatas.Count;
-					if (flag4)
+					if (i < this.cellDatas.Count)
 					{
 						RectTransform component2 = this.cellItems[this.cellDatas.Count - i - 1].GetComponent<RectTransform>();
 						sequence.Insert(offsetTweenTime * (float)i, component2.DOAnchorPosX(component2.anchoredPosition.x - moveX, moveTime, false));
@@ -153,8 +148,7 @@ public class HeroHeadItemCell : TableViewCell
 		else
 		{
 			RectTransform btnRect = this.undoButton.GetComponent<RectTransform>();
-			bool flag5 = direction == 1;
-			if (flag5)
+			if (direction == 1)
 			{
 				// When the undo button is shown, it leads the row for direction 1 and comes last
 				// otherwise, so the tiles are shifted by one step.
@@ -165,8 +159,7 @@ public class HeroHeadItemCell : TableViewCell
 				});
 				for (int j = 0; j < this.cellItems.Count; j++)
 				{
-					bool flag6 = j < this.cellDatas.Count;
-					if (flag6)
+					if (j < this.cellDatas.Count)
 					{
 						RectTransform component3 = this.cellItems[j].GetComponent<RectTransform>();
 						sequence.Insert(offsetTweenTime * (float)(j + 1), component3.DOAnchorPosX(component3.anchoredPosition.x - moveX, moveTime, false));
@@ -178,8 +171,7 @@ public class HeroHeadItemCell : TableViewCell
 			{
 				for (int k = 0; k < this.cellItems.Count; k++)
 				{
-					bool flag7 = k < this.cellDatas.Count;
-					if (flag7)
+					if (k < this.cellDatas.Count)
 					{
 						RectTransform component4 = this.cellItems[this.cellDatas.Count - k - 1].GetComponent<RectTransform>();
 						sequence.Insert(offsetTweenTime * (float)(k + 1), component4.DOAnchorPosX(component4.anchoredPosition.x - moveX, moveTime, false));

@@ -37,8 +37,7 @@ public class HeroHeadSlot : CustomComponent
 		set
 		{
 			this._isEmpty = value;
-			bool flag = this._heroHeadItem != null;
-			if (flag)
+			if (this._heroHeadItem != null)
 			{
 				this._heroHeadItem.gameObject.SetActive(!this._isEmpty);
 			}
@@ -55,8 +54,7 @@ public class HeroHeadSlot : CustomComponent
 			this._isClick = value;
 			// With a hero present, the hero's tile shows the click mark; when the slot is empty,
 			// the slot's own click image shows it.
-			bool flag = this.isEmpty ^ true;
-			if (flag)
+			if (!this.isEmpty)
 			{
 				this.heroHeadItem.isClick = this._isClick;
 				this.clickImage.gameObject.SetActive(false);
@@ -86,8 +84,7 @@ public class HeroHeadSlot : CustomComponent
 		// slot's own tile. Passing null clears the slot.
 		set
 		{
-			bool flag = value != null;
-			if (flag)
+			if (value != null)
 			{
 				HeroHeadVO vo = value.heroHeadVO;
 				this.RefreshHeroHeadItem(vo, 1, 0);
@@ -106,8 +103,7 @@ public class HeroHeadSlot : CustomComponent
 		this.heroPos = this.uiComponents.objs[0];
 		this.clickImage = this.uiComponents.images[0];
 		this.clickImage.gameObject.SetActive(false);
-		bool flag = base.GetComponent<UIButton>() != null;
-		if (flag)
+		if (base.GetComponent<UIButton>() != null)
 		{
 			base.GetComponent<UIButton>().touchedScale = 1.03f;
 		}
@@ -116,8 +112,7 @@ public class HeroHeadSlot : CustomComponent
 	{
 		// A tile is created only when heroPos has no children; after that the existing first child
 		// is reused.
-		bool flag = this.heroPos.transform.childCount == 0;
-		if (flag)
+		if (this.heroPos.transform.childCount == 0)
 		{
 			this._heroHeadItem = PrefabUtils.Instantial<HeroHeadItem>("HeroHead");
 			this._heroHeadObj = this._heroHeadItem.gameObject;
@@ -126,18 +121,15 @@ public class HeroHeadSlot : CustomComponent
 		else
 		{
 			this._heroHeadObj = this.heroPos.transform.GetChild(0).gameObject;
-			bool flag2 = this._heroHeadItem == null;
-			if (flag2)
+			if (this._heroHeadItem == null)
 			{
 				this._heroHeadItem = this._heroHeadObj.AddComponent<HeroHeadItem>();
 			}
 		}
 		this._heroHeadItem.Initialize();
-		bool flag3 = this._heroHeadItem != null;
-		if (flag3)
+		if (this._heroHeadItem != null)
 		{
-			bool flag4 = vo != null;
-			if (flag4)
+			if (vo != null)
 			{
 				this._heroHeadItem.gameObject.SetActive(true);
 				this._heroHeadItem.UpdateHeroHead(vo, showType, value);
@@ -155,16 +147,14 @@ public class HeroHeadSlot : CustomComponent
 	}
 	public void SetHeroHeadItemBySortTypeInSlot(string sortType)
 	{
-		bool flag = this._heroHeadItem != null;
-		if (flag)
+		if (this._heroHeadItem != null)
 		{
 			this._heroHeadItem.SetShowTypeBySortType(sortType);
 		}
 	}
 	public void Empty()
 	{
-		bool flag = this.heroPos.transform.childCount > 0;
-		if (flag)
+		if (this.heroPos.transform.childCount > 0)
 		{
 			this.heroHeadItem = null;
 		}
