@@ -358,8 +358,7 @@ public class MainHeroViewModel : ViewModel
             GameService.LevelupHero(actorHeroId, level, delegate (ServiceResponse response)
             {
                 HUDView.Remove();
-                bool flag = GameUtil.CheckResponse(response, true);
-                if (flag && response.ok)
+                if (GameUtil.CheckResponse(response, true) && response.ok)
                 {
                     Result<ActorHero> result = response.message as Result<ActorHero>;
                     // The response values are copied onto the existing ActorHero instead of
@@ -454,8 +453,7 @@ public class MainHeroViewModel : ViewModel
         GameService.AdvanceHero(actorHeroId, delegate (ServiceResponse response)
         {
             HUDView.Remove();
-            bool flag = GameUtil.CheckResponse(response, true);
-            if (flag && response.ok)
+            if (GameUtil.CheckResponse(response, true) && response.ok)
             {
                 Result<ActorHero> result = response.message as Result<ActorHero>;
                 ah.exp = result.result.exp;
@@ -503,8 +501,7 @@ public class MainHeroViewModel : ViewModel
     {
         ActorHero ah = GameData.actor.GetActorHero(actorHeroId);
         ActorHero actorHero = GameData.actor.GetActorHero(consumeHeroId);
-        bool flag = ah == null || actorHero == null;
-        if (!flag)
+        if (ah != null && actorHero != null)
         {
             Log.Debug(string.Format("remainId{0},consumerId{1}", actorHeroId, consumeHeroId));
             HUDView.Show(null, false);
@@ -512,8 +509,7 @@ public class MainHeroViewModel : ViewModel
             GameService.MergeHero(actorHeroId, consumeHeroId, delegate (ServiceResponse response)
             {
                 HUDView.Remove();
-                bool flag2 = GameUtil.CheckResponse(response, true);
-                if (flag2 && response.ok)
+                if (GameUtil.CheckResponse(response, true) && response.ok)
                 {
                     Result<ActorHero> result = response.message as Result<ActorHero>;
                     ah.exp = result.result.exp;
@@ -529,8 +525,7 @@ public class MainHeroViewModel : ViewModel
                     // including duplicates.
                     for (int i = this.achievedHeroesData.Count - 1; i >= 0; i--)
                     {
-                        bool flag4 = this.achievedHeroesData[i].instanceId == consumeHeroId;
-                        if (flag4)
+                        if (this.achievedHeroesData[i].instanceId == consumeHeroId)
                         {
                             this.achievedHeroesData.Remove(this.achievedHeroesData[i]);
                         }
@@ -538,8 +533,7 @@ public class MainHeroViewModel : ViewModel
 
                     // The consumed hero must leave the local line-ups as well. Otherwise a team
                     // would still reference an id that the server has removed.
-                    bool flag3 = LocalTeams.CheckTeamsContainsActorHeroId(consumeHeroId);
-                    if (flag3)
+                    if (LocalTeams.CheckTeamsContainsActorHeroId(consumeHeroId))
                     {
                         LocalTeams.RemoveMemberFromLocalTeam(consumeHeroId);
                     }
@@ -589,8 +583,7 @@ public class MainHeroViewModel : ViewModel
         GameService.EvolveHero(actorHeroId, targetHeroId, delegate (ServiceResponse response)
         {
             HUDView.Remove();
-            bool flag = GameUtil.CheckResponse(response, true);
-            if (flag && response.ok)
+            if (GameUtil.CheckResponse(response, true) && response.ok)
             {
                 Result<ActorHero> result = response.message as Result<ActorHero>;
                 // The id fields are overwritten too, so after this point ah.id can differ from
@@ -607,8 +600,7 @@ public class MainHeroViewModel : ViewModel
                 ah.figureRoleVo = ah.CalculateTotalAttributes();
                 for (int i = this.achievedHeroesData.Count - 1; i >= 0; i--)
                 {
-                    bool flag3 = this.achievedHeroesData[i].instanceId == actorHeroId;
-                    if (flag3)
+                    if (this.achievedHeroesData[i].instanceId == actorHeroId)
                     {
                         this.achievedHeroesData.Remove(this.achievedHeroesData[i]);
                     }
@@ -616,8 +608,7 @@ public class MainHeroViewModel : ViewModel
 
                 // Team membership is checked against the pre-evolution id, because that id is the
                 // one stored in the line-ups.
-                bool flag2 = LocalTeams.CheckTeamsContainsActorHeroId(actorHeroId);
-                if (flag2)
+                if (LocalTeams.CheckTeamsContainsActorHeroId(actorHeroId))
                 {
                     LocalTeams.RemoveMemberFromLocalTeam(actorHeroId);
                 }
@@ -653,8 +644,7 @@ public class MainHeroViewModel : ViewModel
         {
             for (int i = 0; i < this.achievedHeroesData.Count; i++)
             {
-                bool flag = this.achievedHeroesData[i].instanceId == actorHeroId;
-                if (flag)
+                if (this.achievedHeroesData[i].instanceId == actorHeroId)
                 {
                     this.achievedHeroesData.Remove(this.achievedHeroesData[i]);
                     // The refreshed entry goes to the end of the list rather than to the old
@@ -703,65 +693,58 @@ public class MainHeroViewModel : ViewModel
 
         // Set to true on the first difference found. Each check below stops the loop early once a
         // difference is seen.
-        bool flag2 = false;
+        bool changed = false;
         // Only teams that exist on the server are walked. A team that exists only locally, with
         // the same number of server teams, is not detected by this loop.
         foreach (var item3 in GameData.actor.heroTeams)
         {
             ActorHeroTeam actorHeroTeam2;
-            bool flag3 = intJsonMap.ContainsKey(item3.Key);
-            if (!flag3)
+            if (!intJsonMap.ContainsKey(item3.Key))
             {
-                flag2 = true;
+                changed = true;
                 break;
             }
 
             actorHeroTeam2 = intJsonMap[item3.Key];
-            bool flag5 = item3.Value.defensive != actorHeroTeam2.defensive;
-            if (flag5)
+            if (item3.Value.defensive != actorHeroTeam2.defensive)
             {
-                flag2 = true;
+                changed = true;
                 break;
             }
 
             // A server team with null members counts as changed, which also avoids iterating over
             // null below.
-            bool flag6 = item3.Value.members == null || item3.Value.members.Count != actorHeroTeam2.members.Count;
-            if (flag6)
+            if (item3.Value.members == null || item3.Value.members.Count != actorHeroTeam2.members.Count)
             {
-                flag2 = true;
+                changed = true;
                 break;
             }
 
             foreach (KeyValuePair<int, ActorHeroTeamMember> item4 in item3.Value.members)
             {
-                bool flag8 = !actorHeroTeam2.members.ContainsKey(item4.Key);
-                if (flag8)
+                if (!actorHeroTeam2.members.ContainsKey(item4.Key))
                 {
-                    flag2 = true;
+                    changed = true;
                     break;
                 }
 
                 // Members are matched by slot. The same heroes in different slots count as a
                 // change.
-                bool flag9 = item4.Value.actorHeroId != actorHeroTeam2.members[item4.Key].actorHeroId;
-                if (flag9)
+                if (item4.Value.actorHeroId != actorHeroTeam2.members[item4.Key].actorHeroId)
                 {
-                    flag2 = true;
+                    changed = true;
                     break;
                 }
             }
         }
 
         // No sync when nothing differs.
-        bool flag = !flag2;
-        if (!flag)
+        if (changed)
         {
             Log.Debug("同步前队伍数据：" + JSON.Encode(intJsonMap));
             GameService.UpdateHeroTeam(intJsonMap.Values, delegate (ServiceResponse response)
             {
-                bool flag4 = GameUtil.CheckResponse(response, true);
-                if (flag4 && response.ok)
+                if (GameUtil.CheckResponse(response, true) && response.ok)
                 {
                     Result<IntJsonMap<ActorHeroTeam>> result = response.message as Result<IntJsonMap<ActorHeroTeam>>;
                     // The server's answer replaces the cached teams entirely, and the local
@@ -784,8 +767,7 @@ public class MainHeroViewModel : ViewModel
         GameService.UpdateHeroTeamName(teamSn, name, delegate (ServiceResponse response)
         {
             HUDView.Remove();
-            bool flag = GameUtil.CheckResponse(response, true);
-            if (flag && response.ok)
+            if (GameUtil.CheckResponse(response, true) && response.ok)
             {
                 Result<bool> result = response.message as Result<bool>;
                 bool result2 = result.result;
@@ -873,25 +855,22 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByStar(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             // false sorts before true, so crossed entries go to the end.
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 // The operands are swapped, so chosen entries go first.
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.star != vo2.star;
-                if (flag3)
+                if (vo1.star != vo2.star)
                 {
                     // Star, level, grade, prototypeId in this comparer, and instanceId are in
                     // descending order. Color and weaponType are in ascending order.
@@ -899,30 +878,27 @@ public class MainHeroViewModel : ViewModel
                 }
                 else
                 {
-                    bool flag4 = vo1.color != vo2.color;
-                    if (flag4)
+                    if (vo1.color != vo2.color)
                     {
                         result = vo1.color.CompareTo(vo2.color);
                     }
                     else
                     {
-                        bool flag5 = vo1.weaponType != vo2.weaponType;
-                        if (flag5)
+                        if (vo1.weaponType != vo2.weaponType)
                         {
                             result = vo1.weaponType.CompareTo(vo2.weaponType);
                         }
                         else
                         {
-                            bool flag6 = vo1.attackType != vo2.attackType;
-                            if (flag6)
+                            if (vo1.attackType != vo2.attackType)
                             {
                                 // When attack types differ, a type of 1 or 3 goes after any other
                                 // type. Within the same group the lower type goes first.
-                                bool flag7 = vo1.attackType == 1 || vo1.attackType == 3;
-                                bool flag12 = vo2.attackType == 1 || vo2.attackType == 3;
-                                if (flag7 != flag12)
+                                bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                if (vo1SortsLast != vo2SortsLast)
                                 {
-                                    result = flag7 ? 1 : -1;
+                                    result = vo1SortsLast ? 1 : -1;
                                     return result;
                                 }
 
@@ -931,29 +907,25 @@ public class MainHeroViewModel : ViewModel
                             }
                             else
                             {
-                                bool flag8 = vo1.armType != vo2.armType;
-                                if (flag8)
+                                if (vo1.armType != vo2.armType)
                                 {
                                     result = vo2.armType.CompareTo(vo1.armType);
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.prototypeId != vo2.prototypeId;
-                                    if (flag9)
+                                    if (vo1.prototypeId != vo2.prototypeId)
                                     {
                                         result = vo2.prototypeId.CompareTo(vo1.prototypeId);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.level != vo2.level;
-                                        if (flag10)
+                                        if (vo1.level != vo2.level)
                                         {
                                             result = vo2.level.CompareTo(vo1.level);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.grade != vo2.grade;
-                                            if (flag11)
+                                            if (vo1.grade != vo2.grade)
                                             {
                                                 result = vo2.grade.CompareTo(vo1.grade);
                                             }
@@ -980,44 +952,39 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByRole(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.prototypeId != vo2.prototypeId;
-                if (flag3)
+                if (vo1.prototypeId != vo2.prototypeId)
                 {
                     result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                     return result;
                 }
                 else
                 {
-                    bool flag4 = vo1.color != vo2.color;
-                    if (flag4)
+                    if (vo1.color != vo2.color)
                     {
                         result = vo1.color.CompareTo(vo2.color);
                         return result;
                     }
 
-                    bool flag5 = vo1.attackType != vo2.attackType;
-                    if (flag5)
+                    if (vo1.attackType != vo2.attackType)
                     {
-                        bool flag6 = vo1.attackType == 1 || vo1.attackType == 3;
-                        bool flag11 = vo2.attackType == 1 || vo2.attackType == 3;
-                        if (flag6 != flag11)
+                        bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                        bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                        if (vo1SortsLast != vo2SortsLast)
                         {
-                            result = flag6 ? 1 : -1;
+                            result = vo1SortsLast ? 1 : -1;
                             return result;
                         }
 
@@ -1026,8 +993,7 @@ public class MainHeroViewModel : ViewModel
                     }
                     else
                     {
-                        bool flag7 = vo1.armType != vo2.armType;
-                        if (flag7)
+                        if (vo1.armType != vo2.armType)
                         {
                             result = vo2.armType.CompareTo(vo1.armType);
                             return result;
@@ -1036,22 +1002,19 @@ public class MainHeroViewModel : ViewModel
                 }
 
                 // This is reached only when prototype, color, attack type and arm type all match.
-                bool flag8 = vo1.star != vo2.star;
-                if (flag8)
+                if (vo1.star != vo2.star)
                 {
                     result = vo2.star.CompareTo(vo1.star);
                 }
                 else
                 {
-                    bool flag9 = vo1.level != vo2.level;
-                    if (flag9)
+                    if (vo1.level != vo2.level)
                     {
                         result = vo2.level.CompareTo(vo1.level);
                     }
                     else
                     {
-                        bool flag10 = vo1.grade != vo2.grade;
-                        if (flag10)
+                        if (vo1.grade != vo2.grade)
                         {
                             result = vo2.grade.CompareTo(vo1.grade);
                         }
@@ -1073,36 +1036,32 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByAttribute(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.color != vo2.color;
-                if (flag3)
+                if (vo1.color != vo2.color)
                 {
                     result = vo1.color.CompareTo(vo2.color);
                 }
                 else
                 {
-                    bool flag4 = vo1.attackType != vo2.attackType;
-                    if (flag4)
+                    if (vo1.attackType != vo2.attackType)
                     {
-                        bool flag5 = vo1.attackType == 1 || vo1.attackType == 3;
-                        bool flag11 = vo2.attackType == 1 || vo2.attackType == 3;
-                        if (flag5 != flag11)
+                        bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                        bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                        if (vo1SortsLast != vo2SortsLast)
                         {
-                            result = flag5 ? 1 : -1;
+                            result = vo1SortsLast ? 1 : -1;
                             return result;
                         }
 
@@ -1111,36 +1070,31 @@ public class MainHeroViewModel : ViewModel
                     }
                     else
                     {
-                        bool flag6 = vo1.armType != vo2.armType;
-                        if (flag6)
+                        if (vo1.armType != vo2.armType)
                         {
                             result = vo2.armType.CompareTo(vo1.armType);
                         }
                         else
                         {
-                            bool flag7 = vo1.prototypeId != vo2.prototypeId;
-                            if (flag7)
+                            if (vo1.prototypeId != vo2.prototypeId)
                             {
                                 result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                             }
                             else
                             {
-                                bool flag8 = vo1.star != vo2.star;
-                                if (flag8)
+                                if (vo1.star != vo2.star)
                                 {
                                     result = vo2.star.CompareTo(vo1.star);
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.level != vo2.level;
-                                    if (flag9)
+                                    if (vo1.level != vo2.level)
                                     {
                                         result = vo2.level.CompareTo(vo1.level);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.grade != vo2.grade;
-                                        if (flag10)
+                                        if (vo1.grade != vo2.grade)
                                         {
                                             result = vo2.grade.CompareTo(vo1.grade);
                                         }
@@ -1165,43 +1119,38 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByWeaponType(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.weaponType != vo2.weaponType;
-                if (flag3)
+                if (vo1.weaponType != vo2.weaponType)
                 {
                     result = vo1.weaponType.CompareTo(vo2.weaponType);
                 }
                 else
                 {
-                    bool flag4 = vo1.color != vo2.color;
-                    if (flag4)
+                    if (vo1.color != vo2.color)
                     {
                         result = vo1.color.CompareTo(vo2.color);
                     }
                     else
                     {
-                        bool flag5 = vo1.attackType != vo2.attackType;
-                        if (flag5)
+                        if (vo1.attackType != vo2.attackType)
                         {
-                            bool flag6 = vo1.attackType == 1 || vo1.attackType == 3;
-                            bool flag12 = vo2.attackType == 1 || vo2.attackType == 3;
-                            if (flag6 != flag12)
+                            bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                            bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                            if (vo1SortsLast != vo2SortsLast)
                             {
-                                result = flag6 ? 1 : -1;
+                                result = vo1SortsLast ? 1 : -1;
                                 return result;
                             }
 
@@ -1210,36 +1159,31 @@ public class MainHeroViewModel : ViewModel
                         }
                         else
                         {
-                            bool flag7 = vo1.armType != vo2.armType;
-                            if (flag7)
+                            if (vo1.armType != vo2.armType)
                             {
                                 result = vo2.armType.CompareTo(vo1.armType);
                             }
                             else
                             {
-                                bool flag8 = vo1.prototypeId != vo2.prototypeId;
-                                if (flag8)
+                                if (vo1.prototypeId != vo2.prototypeId)
                                 {
                                     result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.star != vo2.star;
-                                    if (flag9)
+                                    if (vo1.star != vo2.star)
                                     {
                                         result = vo2.star.CompareTo(vo1.star);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.level != vo2.level;
-                                        if (flag10)
+                                        if (vo1.level != vo2.level)
                                         {
                                             result = vo2.level.CompareTo(vo1.level);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.grade != vo2.grade;
-                                            if (flag11)
+                                            if (vo1.grade != vo2.grade)
                                             {
                                                 result = vo2.grade.CompareTo(vo1.grade);
                                             }
@@ -1265,50 +1209,44 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByMoveType(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.armType != vo2.armType;
-                if (flag3)
+                if (vo1.armType != vo2.armType)
                 {
                     result = vo2.armType.CompareTo(vo1.armType);
                 }
                 else
                 {
-                    bool flag4 = vo1.color != vo2.color;
-                    if (flag4)
+                    if (vo1.color != vo2.color)
                     {
                         result = vo1.color.CompareTo(vo2.color);
                     }
                     else
                     {
-                        bool flag5 = vo1.weaponType != vo2.weaponType;
-                        if (flag5)
+                        if (vo1.weaponType != vo2.weaponType)
                         {
                             result = vo1.weaponType.CompareTo(vo2.weaponType);
                         }
                         else
                         {
-                            bool flag6 = vo1.attackType != vo2.attackType;
-                            if (flag6)
+                            if (vo1.attackType != vo2.attackType)
                             {
-                                bool flag7 = vo1.attackType == 1 || vo1.attackType == 3;
-                                bool flag12 = vo2.attackType == 1 || vo2.attackType == 3;
-                                if (flag7 != flag12)
+                                bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                if (vo1SortsLast != vo2SortsLast)
                                 {
-                                    result = flag7 ? 1 : -1;
+                                    result = vo1SortsLast ? 1 : -1;
                                     return result;
                                 }
 
@@ -1317,29 +1255,25 @@ public class MainHeroViewModel : ViewModel
                             }
                             else
                             {
-                                bool flag8 = vo1.prototypeId != vo2.prototypeId;
-                                if (flag8)
+                                if (vo1.prototypeId != vo2.prototypeId)
                                 {
                                     result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.star != vo2.star;
-                                    if (flag9)
+                                    if (vo1.star != vo2.star)
                                     {
                                         result = vo2.star.CompareTo(vo1.star);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.level != vo2.level;
-                                        if (flag10)
+                                        if (vo1.level != vo2.level)
                                         {
                                             result = vo2.level.CompareTo(vo1.level);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.grade != vo2.grade;
-                                            if (flag11)
+                                            if (vo1.grade != vo2.grade)
                                             {
                                                 result = vo2.grade.CompareTo(vo1.grade);
                                             }
@@ -1366,57 +1300,50 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByLevel(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.level != vo2.level;
-                if (flag3)
+                if (vo1.level != vo2.level)
                 {
                     result = vo2.level.CompareTo(vo1.level);
                 }
                 else
                 {
-                    bool flag4 = vo1.grade != vo2.grade;
-                    if (flag4)
+                    if (vo1.grade != vo2.grade)
                     {
                         result = vo2.grade.CompareTo(vo1.grade);
                     }
                     else
                     {
-                        bool flag5 = vo1.color != vo2.color;
-                        if (flag5)
+                        if (vo1.color != vo2.color)
                         {
                             result = vo1.color.CompareTo(vo2.color);
                         }
                         else
                         {
-                            bool flag6 = vo1.weaponType != vo2.weaponType;
-                            if (flag6)
+                            if (vo1.weaponType != vo2.weaponType)
                             {
                                 result = vo1.weaponType.CompareTo(vo2.weaponType);
                             }
                             else
                             {
-                                bool flag7 = vo1.attackType != vo2.attackType;
-                                if (flag7)
+                                if (vo1.attackType != vo2.attackType)
                                 {
-                                    bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    bool flag12 = vo2.attackType == 1 || vo2.attackType == 3;
-                                    if (flag8 != flag12)
+                                    bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                    bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (vo1SortsLast != vo2SortsLast)
                                     {
-                                        result = flag8 ? 1 : -1;
+                                        result = vo1SortsLast ? 1 : -1;
                                         return result;
                                     }
 
@@ -1425,22 +1352,19 @@ public class MainHeroViewModel : ViewModel
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.armType != vo2.armType;
-                                    if (flag9)
+                                    if (vo1.armType != vo2.armType)
                                     {
                                         result = vo2.armType.CompareTo(vo1.armType);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.prototypeId != vo2.prototypeId;
-                                        if (flag10)
+                                        if (vo1.prototypeId != vo2.prototypeId)
                                         {
                                             result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.star != vo2.star;
-                                            if (flag11)
+                                            if (vo1.star != vo2.star)
                                             {
                                                 result = vo2.star.CompareTo(vo1.star);
                                             }
@@ -1466,57 +1390,50 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByTotalValue(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.totalValue != vo2.totalValue;
-                if (flag3)
+                if (vo1.totalValue != vo2.totalValue)
                 {
                     result = vo2.totalValue.CompareTo(vo1.totalValue);
                 }
                 else
                 {
-                    bool flag4 = vo1.star != vo2.star;
-                    if (flag4)
+                    if (vo1.star != vo2.star)
                     {
                         result = vo2.star.CompareTo(vo1.star);
                     }
                     else
                     {
-                        bool flag5 = vo1.color != vo2.color;
-                        if (flag5)
+                        if (vo1.color != vo2.color)
                         {
                             result = vo1.color.CompareTo(vo2.color);
                         }
                         else
                         {
-                            bool flag6 = vo1.weaponType != vo2.weaponType;
-                            if (flag6)
+                            if (vo1.weaponType != vo2.weaponType)
                             {
                                 result = vo1.weaponType.CompareTo(vo2.weaponType);
                             }
                             else
                             {
-                                bool flag7 = vo1.attackType != vo2.attackType;
-                                if (flag7)
+                                if (vo1.attackType != vo2.attackType)
                                 {
-                                    bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
-                                    if (flag8 != flag13)
+                                    bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                    bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (vo1SortsLast != vo2SortsLast)
                                     {
-                                        result = flag8 ? 1 : -1;
+                                        result = vo1SortsLast ? 1 : -1;
                                         return result;
                                     }
 
@@ -1525,29 +1442,25 @@ public class MainHeroViewModel : ViewModel
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.armType != vo2.armType;
-                                    if (flag9)
+                                    if (vo1.armType != vo2.armType)
                                     {
                                         result = vo2.armType.CompareTo(vo1.armType);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.prototypeId != vo2.prototypeId;
-                                        if (flag10)
+                                        if (vo1.prototypeId != vo2.prototypeId)
                                         {
                                             result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.level != vo2.level;
-                                            if (flag11)
+                                            if (vo1.level != vo2.level)
                                             {
                                                 result = vo2.level.CompareTo(vo1.level);
                                             }
                                             else
                                             {
-                                                bool flag12 = vo1.grade != vo2.grade;
-                                                if (flag12)
+                                                if (vo1.grade != vo2.grade)
                                                 {
                                                     result = vo2.grade.CompareTo(vo1.grade);
                                                 }
@@ -1574,58 +1487,51 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByHPValue(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.hp.value != vo2.hp.value;
-                if (flag3)
+                if (vo1.hp.value != vo2.hp.value)
                 {
                     result = vo2.hp.value.CompareTo(vo1.hp.value);
                 }
                 else
                 {
 
-                    bool flag4 = vo1.star != vo2.star;
-                    if (flag4)
+                    if (vo1.star != vo2.star)
                     {
                         result = vo2.star.CompareTo(vo1.star);
                     }
                     else
                     {
-                        bool flag5 = vo1.color != vo2.color;
-                        if (flag5)
+                        if (vo1.color != vo2.color)
                         {
                             result = vo1.color.CompareTo(vo2.color);
                         }
                         else
                         {
-                            bool flag6 = vo1.weaponType != vo2.weaponType;
-                            if (flag6)
+                            if (vo1.weaponType != vo2.weaponType)
                             {
                                 result = vo1.weaponType.CompareTo(vo2.weaponType);
                             }
                             else
                             {
-                                bool flag7 = vo1.attackType != vo2.attackType;
-                                if (flag7)
+                                if (vo1.attackType != vo2.attackType)
                                 {
-                                    bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
-                                    if (flag8 != flag13)
+                                    bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                    bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (vo1SortsLast != vo2SortsLast)
                                     {
-                                        result = flag8 ? 1 : -1;
+                                        result = vo1SortsLast ? 1 : -1;
                                         return result;
                                     }
 
@@ -1634,29 +1540,25 @@ public class MainHeroViewModel : ViewModel
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.armType != vo2.armType;
-                                    if (flag9)
+                                    if (vo1.armType != vo2.armType)
                                     {
                                         result = vo2.armType.CompareTo(vo1.armType);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.prototypeId != vo2.prototypeId;
-                                        if (flag10)
+                                        if (vo1.prototypeId != vo2.prototypeId)
                                         {
                                             result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.level != vo2.level;
-                                            if (flag11)
+                                            if (vo1.level != vo2.level)
                                             {
                                                 result = vo2.level.CompareTo(vo1.level);
                                             }
                                             else
                                             {
-                                                bool flag12 = vo1.grade != vo2.grade;
-                                                if (flag12)
+                                                if (vo1.grade != vo2.grade)
                                                 {
                                                     result = vo2.grade.CompareTo(vo1.grade);
                                                 }
@@ -1683,57 +1585,50 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByAtkValue(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.dmg.value != vo2.dmg.value;
-                if (flag3)
+                if (vo1.dmg.value != vo2.dmg.value)
                 {
                     result = vo2.dmg.value.CompareTo(vo1.dmg.value);
                 }
                 else
                 {
-                    bool flag4 = vo1.star != vo2.star;
-                    if (flag4)
+                    if (vo1.star != vo2.star)
                     {
                         result = vo2.star.CompareTo(vo1.star);
                     }
                     else
                     {
-                        bool flag5 = vo1.color != vo2.color;
-                        if (flag5)
+                        if (vo1.color != vo2.color)
                         {
                             result = vo1.color.CompareTo(vo2.color);
                         }
                         else
                         {
-                            bool flag6 = vo1.weaponType != vo2.weaponType;
-                            if (flag6)
+                            if (vo1.weaponType != vo2.weaponType)
                             {
                                 result = vo1.weaponType.CompareTo(vo2.weaponType);
                             }
                             else
                             {
-                                bool flag7 = vo1.attackType != vo2.attackType;
-                                if (flag7)
+                                if (vo1.attackType != vo2.attackType)
                                 {
-                                    bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
-                                    if (flag8 != flag13)
+                                    bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                    bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (vo1SortsLast != vo2SortsLast)
                                     {
-                                        result = flag8 ? 1 : -1;
+                                        result = vo1SortsLast ? 1 : -1;
                                         return result;
                                     }
 
@@ -1742,29 +1637,25 @@ public class MainHeroViewModel : ViewModel
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.armType != vo2.armType;
-                                    if (flag9)
+                                    if (vo1.armType != vo2.armType)
                                     {
                                         result = vo2.armType.CompareTo(vo1.armType);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.prototypeId != vo2.prototypeId;
-                                        if (flag10)
+                                        if (vo1.prototypeId != vo2.prototypeId)
                                         {
                                             result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.level != vo2.level;
-                                            if (flag11)
+                                            if (vo1.level != vo2.level)
                                             {
                                                 result = vo2.level.CompareTo(vo1.level);
                                             }
                                             else
                                             {
-                                                bool flag12 = vo1.grade != vo2.grade;
-                                                if (flag12)
+                                                if (vo1.grade != vo2.grade)
                                                 {
                                                     result = vo2.grade.CompareTo(vo1.grade);
                                                 }
@@ -1791,57 +1682,50 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroBySpeedValue(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.speed.value != vo2.speed.value;
-                if (flag3)
+                if (vo1.speed.value != vo2.speed.value)
                 {
                     result = vo2.speed.value.CompareTo(vo1.speed.value);
                 }
                 else
                 {
-                    bool flag4 = vo1.star != vo2.star;
-                    if (flag4)
+                    if (vo1.star != vo2.star)
                     {
                         result = vo2.star.CompareTo(vo1.star);
                     }
                     else
                     {
-                        bool flag5 = vo1.color != vo2.color;
-                        if (flag5)
+                        if (vo1.color != vo2.color)
                         {
                             result = vo1.color.CompareTo(vo2.color);
                         }
                         else
                         {
-                            bool flag6 = vo1.weaponType != vo2.weaponType;
-                            if (flag6)
+                            if (vo1.weaponType != vo2.weaponType)
                             {
                                 result = vo1.weaponType.CompareTo(vo2.weaponType);
                             }
                             else
                             {
-                                bool flag7 = vo1.attackType != vo2.attackType;
-                                if (flag7)
+                                if (vo1.attackType != vo2.attackType)
                                 {
-                                    bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
-                                    if (flag8 != flag13)
+                                    bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                    bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (vo1SortsLast != vo2SortsLast)
                                     {
-                                        result = flag8 ? 1 : -1;
+                                        result = vo1SortsLast ? 1 : -1;
                                         return result;
                                     }
 
@@ -1850,29 +1734,25 @@ public class MainHeroViewModel : ViewModel
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.armType != vo2.armType;
-                                    if (flag9)
+                                    if (vo1.armType != vo2.armType)
                                     {
                                         result = vo2.armType.CompareTo(vo1.armType);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.prototypeId != vo2.prototypeId;
-                                        if (flag10)
+                                        if (vo1.prototypeId != vo2.prototypeId)
                                         {
                                             result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.level != vo2.level;
-                                            if (flag11)
+                                            if (vo1.level != vo2.level)
                                             {
                                                 result = vo2.level.CompareTo(vo1.level);
                                             }
                                             else
                                             {
-                                                bool flag12 = vo1.grade != vo2.grade;
-                                                if (flag12)
+                                                if (vo1.grade != vo2.grade)
                                                 {
                                                     result = vo2.grade.CompareTo(vo1.grade);
                                                 }
@@ -1899,57 +1779,50 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByDefValue(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.defPhy.value != vo2.defPhy.value;
-                if (flag3)
+                if (vo1.defPhy.value != vo2.defPhy.value)
                 {
                     result = vo2.defPhy.value.CompareTo(vo1.defPhy.value);
                 }
                 else
                 {
-                    bool flag4 = vo1.star != vo2.star;
-                    if (flag4)
+                    if (vo1.star != vo2.star)
                     {
                         result = vo2.star.CompareTo(vo1.star);
                     }
                     else
                     {
-                        bool flag5 = vo1.color != vo2.color;
-                        if (flag5)
+                        if (vo1.color != vo2.color)
                         {
                             result = vo1.color.CompareTo(vo2.color);
                         }
                         else
                         {
-                            bool flag6 = vo1.weaponType != vo2.weaponType;
-                            if (flag6)
+                            if (vo1.weaponType != vo2.weaponType)
                             {
                                 result = vo1.weaponType.CompareTo(vo2.weaponType);
                             }
                             else
                             {
-                                bool flag7 = vo1.attackType != vo2.attackType;
-                                if (flag7)
+                                if (vo1.attackType != vo2.attackType)
                                 {
-                                    bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
-                                    if (flag8 != flag13)
+                                    bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                    bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (vo1SortsLast != vo2SortsLast)
                                     {
-                                        result = flag8 ? 1 : -1;
+                                        result = vo1SortsLast ? 1 : -1;
                                         return result;
                                     }
 
@@ -1958,29 +1831,25 @@ public class MainHeroViewModel : ViewModel
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.armType != vo2.armType;
-                                    if (flag9)
+                                    if (vo1.armType != vo2.armType)
                                     {
                                         result = vo2.armType.CompareTo(vo1.armType);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.prototypeId != vo2.prototypeId;
-                                        if (flag10)
+                                        if (vo1.prototypeId != vo2.prototypeId)
                                         {
                                             result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.level != vo2.level;
-                                            if (flag11)
+                                            if (vo1.level != vo2.level)
                                             {
                                                 result = vo2.level.CompareTo(vo1.level);
                                             }
                                             else
                                             {
-                                                bool flag12 = vo1.grade != vo2.grade;
-                                                if (flag12)
+                                                if (vo1.grade != vo2.grade)
                                                 {
                                                     result = vo2.grade.CompareTo(vo1.grade);
                                                 }
@@ -2007,57 +1876,50 @@ public class MainHeroViewModel : ViewModel
     /// </summary>
     public int SortHeroByResValue(HeroHeadVO vo1, HeroHeadVO vo2)
     {
-        bool flag = vo1.isCross != vo2.isCross;
         int result;
-        if (flag)
+        if (vo1.isCross != vo2.isCross)
         {
             result = vo1.isCross.CompareTo(vo2.isCross);
         }
         else
         {
-            bool flag2 = vo1.isChoose != vo2.isChoose;
-            if (flag2)
+            if (vo1.isChoose != vo2.isChoose)
             {
                 result = vo2.isChoose.CompareTo(vo1.isChoose);
             }
             else
             {
-                bool flag3 = vo1.defMag.value != vo2.defMag.value;
-                if (flag3)
+                if (vo1.defMag.value != vo2.defMag.value)
                 {
                     result = vo2.defMag.value.CompareTo(vo1.defMag.value);
                 }
                 else
                 {
-                    bool flag4 = vo1.star != vo2.star;
-                    if (flag4)
+                    if (vo1.star != vo2.star)
                     {
                         result = vo2.star.CompareTo(vo1.star);
                     }
                     else
                     {
-                        bool flag5 = vo1.color != vo2.color;
-                        if (flag5)
+                        if (vo1.color != vo2.color)
                         {
                             result = vo1.color.CompareTo(vo2.color);
                         }
                         else
                         {
-                            bool flag6 = vo1.weaponType != vo2.weaponType;
-                            if (flag6)
+                            if (vo1.weaponType != vo2.weaponType)
                             {
                                 result = vo1.weaponType.CompareTo(vo2.weaponType);
                             }
                             else
                             {
-                                bool flag7 = vo1.attackType != vo2.attackType;
-                                if (flag7)
+                                if (vo1.attackType != vo2.attackType)
                                 {
-                                    bool flag8 = vo1.attackType == 1 || vo1.attackType == 3;
-                                    bool flag13 = vo2.attackType == 1 || vo2.attackType == 3;
-                                    if (flag8 != flag13)
+                                    bool vo1SortsLast = vo1.attackType == 1 || vo1.attackType == 3;
+                                    bool vo2SortsLast = vo2.attackType == 1 || vo2.attackType == 3;
+                                    if (vo1SortsLast != vo2SortsLast)
                                     {
-                                        result = flag8 ? 1 : -1;
+                                        result = vo1SortsLast ? 1 : -1;
                                         return result;
                                     }
 
@@ -2066,29 +1928,25 @@ public class MainHeroViewModel : ViewModel
                                 }
                                 else
                                 {
-                                    bool flag9 = vo1.armType != vo2.armType;
-                                    if (flag9)
+                                    if (vo1.armType != vo2.armType)
                                     {
                                         result = vo2.armType.CompareTo(vo1.armType);
                                     }
                                     else
                                     {
-                                        bool flag10 = vo1.prototypeId != vo2.prototypeId;
-                                        if (flag10)
+                                        if (vo1.prototypeId != vo2.prototypeId)
                                         {
                                             result = vo1.prototypeId.CompareTo(vo2.prototypeId);
                                         }
                                         else
                                         {
-                                            bool flag11 = vo1.level != vo2.level;
-                                            if (flag11)
+                                            if (vo1.level != vo2.level)
                                             {
                                                 result = vo2.level.CompareTo(vo1.level);
                                             }
                                             else
                                             {
-                                                bool flag12 = vo1.grade != vo2.grade;
-                                                if (flag12)
+                                                if (vo1.grade != vo2.grade)
                                                 {
                                                     result = vo2.grade.CompareTo(vo1.grade);
                                                 }
