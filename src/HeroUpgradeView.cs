@@ -366,7 +366,7 @@ public class HeroUpgradeView : HeroBaseView
         // table row gives 0.
         num2 = ((heroExpRequire2 == null) ? 0 : (heroExpRequire2.cumulativeExpRequired - num));
         targetLevelText.text = Game.LOC_TEXT("MAIN_HERO_VIEW_12") + targetLevel;
-        bool flag = false;
+        bool canUpgrade = false;
         if (actorArticle != null)
         {
             UIUtils.SetSprite(article_1_icon, actorArticle.article.resource.icon1);
@@ -375,7 +375,7 @@ public class HeroUpgradeView : HeroBaseView
             {
                 article_1_amount.text = $"<color=#FFFFFFFF>{actorArticle.amount:N0}</color>/<color=#FFC51DFF>{num2:N0}</color>";
                 article_2_amount.text = $"<color=#FFFFFFFF>{((actorArticle2 == null) ? "0" : actorArticle2.amount.ToString("N0"))}</color>/<color=#FFC51DFF>{0}</color>";
-                flag = true;
+                canUpgrade = true;
             }
             else
             {
@@ -392,7 +392,7 @@ public class HeroUpgradeView : HeroBaseView
                     }
                     else
                     {
-                        flag = true;
+                        canUpgrade = true;
                         article_2_amount.text = $"<color=#FFFFFFFF>{actorArticle2.amount:N0}</color>/<color=#FFC51DFF>{(num2 - actorArticle.amount):N0}</color>";
                     }
                 }
@@ -413,7 +413,7 @@ public class HeroUpgradeView : HeroBaseView
                 if (num2 <= actorArticle2.amount)
                 {
                     article_2_amount.text = $"<color=#FFFFFFFF>{actorArticle2.amount:N0}</color>/<color=#FFC51DFF>{num2:N0}</color>";
-                    flag = true;
+                    canUpgrade = true;
                 }
                 else
                 {
@@ -426,7 +426,7 @@ public class HeroUpgradeView : HeroBaseView
                 article_2_amount.text = $"<color=#FFFFFFFF>{0}</color>/<color=#FFC51DFF>{0}</color>";
             }
         }
-        RefreshButton(actorHero, targetLevel, flag);
+        RefreshButton(actorHero, targetLevel, canUpgrade);
     }
 
     /// <summary>
