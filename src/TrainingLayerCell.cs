@@ -362,9 +362,9 @@ public class TrainingLayerCell : CustomComponent {
 
     private RoleSkill GetSkillInSkillCategoryByStar(int star, RoleSkillCategory skillCategory) {
         RoleSkill roleSkill;
-        // Skills are read from the end of the list, one step back per star below 5: with 7 skills,
-        // star 5 takes index 6 and star 3 takes index 4. Results at or below 1 fall back to index
-        // 1, so index 0 is never chosen.
+        // Skills are keyed by level from 1 and read from the last level, one step back per star
+        // below 5: with 7 skills, star 5 takes level 7 and star 3 takes level 5. Results at or
+        // below 1 fall back to level 1.
         var skillStarIndex = skillCategory.skills.Count - (5 - star);
         if (skillStarIndex <= 1) {
             roleSkill = skillCategory.skills[1];
