@@ -182,8 +182,8 @@ public static class LoginAsync
         }
         else if (isCheckForce)
         {
-            // A forced check after a logout still treats the user as a guest when the last master
-            // data was a guest, or when there is no master data at all.
+            // A forced check after a logout treats the user as a guest only when the last master
+            // data was a guest; with no master data the user is not a guest.
             isGuest = s_MSGameUserInitData != null && s_MSGameUserInitData.gameUser.guest;
             loginStatus = 0;
         }
