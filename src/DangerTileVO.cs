@@ -33,7 +33,7 @@ public class DangerTileVO
 	{
 		this.positon = dot.tp;
 		// sn is the quarter-turn count; sn 3 gives 270° about z.
-		this.angles = Vector3.forward * (float)dot.sn * 90f;
+		this.angles = Vector3.forward * dot.sn * 90f;
 		this.spriteSource = DangerTileVO.SetSpriteSource(type, 1);
 		return this;
 	}
@@ -76,7 +76,7 @@ public class DangerTileVO
 		}
 		this.spriteSource = DangerTileVO.SetSpriteSource(type, number);
 		this.positon = dot.tp;
-		this.angles = Vector3.forward * (float)num;
+		this.angles = Vector3.forward * num;
 		return this;
 	}
 
@@ -109,7 +109,7 @@ public class DangerTileVO
 		}
 		this.spriteSource = DangerTileVO.SetSpriteSource(type, number);
 		this.positon = dot.tp;
-		this.angles = Vector3.forward * (float)num;
+		this.angles = Vector3.forward * num;
 		return this;
 	}
 
@@ -142,7 +142,7 @@ public class DangerTileVO
 		}
 		this.spriteSource = DangerTileVO.SetSpriteSource(type, number);
 		this.positon = dot.tp;
-		this.angles = Vector3.forward * (float)num;
+		this.angles = Vector3.forward * num;
 		return this;
 	}
 
@@ -175,7 +175,7 @@ public class DangerTileVO
 		}
 		this.spriteSource = DangerTileVO.SetSpriteSource(type, number);
 		this.positon = dot.tp;
-		this.angles = Vector3.forward * (float)num;
+		this.angles = Vector3.forward * num;
 		return this;
 	}
 
@@ -208,7 +208,7 @@ public class DangerTileVO
 		}
 		this.spriteSource = DangerTileVO.SetSpriteSource(type, number);
 		this.positon = dot.tp;
-		this.angles = Vector3.forward * (float)num;
+		this.angles = Vector3.forward * num;
 		return this;
 	}
 
@@ -216,7 +216,7 @@ public class DangerTileVO
 	{
 		this.spriteSource = DangerTileVO.SetSpriteSource(type, 4);
 		this.positon = dot.tp;
-		this.angles = Vector3.forward * (float)dot.sn * 90f;
+		this.angles = Vector3.forward * dot.sn * 90f;
 		return this;
 	}
 

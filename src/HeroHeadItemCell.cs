@@ -79,7 +79,7 @@ public class HeroHeadItemCell : TableViewCell
 	{
 		this._horizontalLayout = this.uiComponents.GetComponent<HorizontalLayoutGroup>();
 		this._horizontalLayout.enabled = false;
-		float num = 400f * (float)direction;
+		float num = 400f * direction;
 		Sequence sequence = DOTween.Sequence();
 		if (!this.undoButton.gameObject.activeSelf)
 		{
@@ -117,7 +117,7 @@ public class HeroHeadItemCell : TableViewCell
 	/// </summary>
 	public void PlayHeroHeadItemCellAnimation(int direction)
 	{
-		float moveX = 400f * (float)direction;
+		float moveX = 400f * direction;
 		float offsetTweenTime = 0.02f;
 		float moveTime = 0.15f;
 		Sequence sequence = DOTween.Sequence();
@@ -130,8 +130,8 @@ public class HeroHeadItemCell : TableViewCell
 					if (i < this.cellDatas.Count)
 					{
 						RectTransform component = this.cellItems[i].GetComponent<RectTransform>();
-						sequence.Insert(offsetTweenTime * (float)i, component.DOAnchorPosX(component.anchoredPosition.x - moveX, moveTime, false));
-						sequence.Insert(offsetTweenTime * (float)i, this.cellItems[i].canvasGroup.DOFade(1f, moveTime));
+						sequence.Insert(offsetTweenTime * i, component.DOAnchorPosX(component.anchoredPosition.x - moveX, moveTime, false));
+						sequence.Insert(offsetTweenTime * i, this.cellItems[i].canvasGroup.DOFade(1f, moveTime));
 					}
 				}
 				else
@@ -139,8 +139,8 @@ public class HeroHeadItemCell : TableViewCell
 					if (i < this.cellDatas.Count)
 					{
 						RectTransform component2 = this.cellItems[this.cellDatas.Count - i - 1].GetComponent<RectTransform>();
-						sequence.Insert(offsetTweenTime * (float)i, component2.DOAnchorPosX(component2.anchoredPosition.x - moveX, moveTime, false));
-						sequence.Insert(offsetTweenTime * (float)i, this.cellItems[this.cellDatas.Count - i - 1].canvasGroup.DOFade(1f, moveTime));
+						sequence.Insert(offsetTweenTime * i, component2.DOAnchorPosX(component2.anchoredPosition.x - moveX, moveTime, false));
+						sequence.Insert(offsetTweenTime * i, this.cellItems[this.cellDatas.Count - i - 1].canvasGroup.DOFade(1f, moveTime));
 					}
 				}
 			}
@@ -162,8 +162,8 @@ public class HeroHeadItemCell : TableViewCell
 					if (j < this.cellDatas.Count)
 					{
 						RectTransform component3 = this.cellItems[j].GetComponent<RectTransform>();
-						sequence.Insert(offsetTweenTime * (float)(j + 1), component3.DOAnchorPosX(component3.anchoredPosition.x - moveX, moveTime, false));
-						sequence.Insert(offsetTweenTime * (float)(j + 1), this.cellItems[j].canvasGroup.DOFade(1f, moveTime));
+						sequence.Insert(offsetTweenTime * (j + 1), component3.DOAnchorPosX(component3.anchoredPosition.x - moveX, moveTime, false));
+						sequence.Insert(offsetTweenTime * (j + 1), this.cellItems[j].canvasGroup.DOFade(1f, moveTime));
 					}
 				}
 			}
@@ -174,11 +174,11 @@ public class HeroHeadItemCell : TableViewCell
 					if (k < this.cellDatas.Count)
 					{
 						RectTransform component4 = this.cellItems[this.cellDatas.Count - k - 1].GetComponent<RectTransform>();
-						sequence.Insert(offsetTweenTime * (float)(k + 1), component4.DOAnchorPosX(component4.anchoredPosition.x - moveX, moveTime, false));
-						sequence.Insert(offsetTweenTime * (float)(k + 1), this.cellItems[this.cellDatas.Count - k - 1].canvasGroup.DOFade(1f, moveTime));
+						sequence.Insert(offsetTweenTime * (k + 1), component4.DOAnchorPosX(component4.anchoredPosition.x - moveX, moveTime, false));
+						sequence.Insert(offsetTweenTime * (k + 1), this.cellItems[this.cellDatas.Count - k - 1].canvasGroup.DOFade(1f, moveTime));
 					}
 				}
-				sequence.InsertCallback((float)this.cellDatas.Count * offsetTweenTime, delegate()
+				sequence.InsertCallback(this.cellDatas.Count * offsetTweenTime, delegate()
 				{
 					btnRect.DOAnchorPosX(btnRect.anchoredPosition.x - moveX, moveTime, false);
 					this.SetUndoButtonAlpha(1f, moveTime);
