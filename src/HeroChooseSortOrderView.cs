@@ -83,7 +83,7 @@ public class HeroChooseSortOrderView : Dialog {
     public override void AddListener() {
         base.AddListener();
         UIEventTrigger.Get(this._closeButton).onClick = delegate(GameObject p) {
-            Game.ViewManager.CloseView((BaseView)this);
+            Game.ViewManager.CloseView(this);
         };
         Game.SoundManager.Binder.BindGameObjectClickSound(this._closeButton.gameObject, "audio_button_cancel");
     }
@@ -95,7 +95,7 @@ public class HeroChooseSortOrderView : Dialog {
     private void CreateSortItemButton() {
         for (int i = 0; i < _sortStrings.Length; i++) {
             SortOrderHeroItem sortItem = new SortOrderHeroItem (GameObject.Instantiate (this._sortObj, this._layout.transform, false));
-            sortItem.sortItemButton.buttonText.text = Game.LOC_TEXT ((string)this._sortStrings [i]);
+            sortItem.sortItemButton.buttonText.text = Game.LOC_TEXT (this._sortStrings [i]);
             sortItem.sortType = this._sortStrings [i];
             this._sortItemList.Add (sortItem);
             this.OnClickSortItemCallBack (sortItem);

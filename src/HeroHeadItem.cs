@@ -352,7 +352,7 @@ public class HeroHeadItem : CustomComponent
 			{
 				Log.Debug(new object[]
 				{
-					string.Format("{0} weaponIcon is null", (object)this.heroHeadVO.prototypeId)
+					string.Format("{0} weaponIcon is null", this.heroHeadVO.prototypeId)
 				});
 			}
 			else

@@ -437,7 +437,7 @@ public class HeroUpgradeView : HeroBaseView
     {
         if (canUpgrade)
         {
-            if ((UnityEngine.Object)upgradeButton.GetComponent<UIEventTrigger>() != null)
+            if (upgradeButton.GetComponent<UIEventTrigger>() != null)
             {
                 upgradeButton.GetComponent<UIEventTrigger>().enabled = true;
             }
@@ -449,7 +449,7 @@ public class HeroUpgradeView : HeroBaseView
         }
         else
         {
-            if ((UnityEngine.Object)upgradeButton.GetComponent<UIEventTrigger>() != null)
+            if (upgradeButton.GetComponent<UIEventTrigger>() != null)
             {
                 upgradeButton.GetComponent<UIEventTrigger>().enabled = false;
             }

@@ -16,7 +16,7 @@ public class Main : MonoBehaviour
         RenderSettings.ambientLight = Color.white;
         Application.targetFrameRate = 30;
         Input.multiTouchEnabled = false;
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     public static void Init()

@@ -130,7 +130,7 @@ public class SiteDetailView : Dialog
                 {
                     // Each reward becomes an inline icon at half scale followed by its amount,
                     // e.g. icon "gold" and 50 give "<img src=gold scale=0.5 /> 50".
-                    iconAwards += string.Format("<img src={0} scale=0.5 /> {1}", (object)vo.icon, (object)vo.amount);
+                    iconAwards += string.Format("<img src={0} scale=0.5 /> {1}", vo.icon, vo.amount);
                 }
             });
             _awardContent.text = iconAwards;

@@ -124,7 +124,7 @@ public class SpecialSiteDetailView : Dialog
 			// Unlike SiteDetailView, no award type is filtered out here.
 			rewards.ForEach(delegate(AwardVO vo)
 			{
-				iconAwards += string.Format("<img src={0} scale=0.5 /> {1}", (object)vo.icon, (object)vo.amount);
+				iconAwards += string.Format("<img src={0} scale=0.5 /> {1}", vo.icon, vo.amount);
 			});
 			_awardContent.text = iconAwards;
 			_awardLabel.gameObject.SetActive(true);
