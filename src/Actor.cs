@@ -109,7 +109,7 @@ public class Actor : Model
 		// Only the attribute group stored under key 0 is applied; other keys are ignored.
 		if (!changes.attributes.IsEmpty() && changes.attributes.ContainsKey(0))
 		{
-			UpdateAttributes((Dictionary<int, object>) changes.attributes[0]);
+			UpdateAttributes(changes.attributes[0]);
 		}
 		UpdateMoneies(changes.money);
 		if (!changes.timeAttributes.IsEmpty())

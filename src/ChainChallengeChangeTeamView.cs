@@ -776,7 +776,7 @@ public class ChainChallengeChangeTeamView : BaseView, ITableViewDataSource
     {
         if (_chainCombatData != null)
         {
-            AlertView alert = Game.ViewManager.ShowView<AlertView>() as AlertView;
+            AlertView alert = Game.ViewManager.ShowView<AlertView>();
             alert.SetTile(Game.LOC_TEXT_N("CHAIN_CHALLENGE_05")).SetBlueLabel(Game.LOC_TEXT_N("BTN_06")).SetRedLabel(Game.LOC_TEXT_N("BTN_04"))
                 .SetBlueBtnHandler(() =>
                 {

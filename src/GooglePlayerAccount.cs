@@ -143,7 +143,7 @@ public class GooglePlayerAccount : IAccountSdk
 				return;
 			}else if(result.errorCode == 2002){
 				// Permission Denied
-				var alertView = Game.ViewManager.ShowView<AlertView>() as AlertView;
+				var alertView = Game.ViewManager.ShowView<AlertView>();
 				alertView.SetContent(Game.LOC_TEXT("GOOGLE_PERMISSIONS_TIPS"))
 					.SetRedLabel(Game.LOC_TEXT("BTN_02"))
 					.SetBlueLabel(Game.LOC_TEXT_N("BTN_55"))

@@ -22,7 +22,7 @@ public class HeroDetailImageView : Dialog
     private void InitComponent()
     {
         _returnButton = (UIButton)uiComponents.buttons[0];
-        _heroImage = (Image)uiComponents.images[0];
+        _heroImage = uiComponents.images[0];
     }
 
     public override void OnEnter()

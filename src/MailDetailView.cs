@@ -130,7 +130,7 @@ public class MailDetailView : Dialog {
 			if(i >= _mailHeroList.Count){
 				// Clones are parented under the hero layout without keeping world position so the
 				// layout arranges them.
-				HeroHeadItem heroHeadItem = Instantiate(_mailHeroHead,_attachmentHeroLayout.transform, false) as HeroHeadItem;
+				HeroHeadItem heroHeadItem = Instantiate(_mailHeroHead,_attachmentHeroLayout.transform, false);
 				heroHeadItem.Initialize();
 				_mailHeroList.Add(heroHeadItem);
 			}
@@ -146,7 +146,7 @@ public class MailDetailView : Dialog {
 		}
 		for(int i = 0; i < _mailArticleVOS.Count; i++){
 			if(i >= _mailAttachmentItemList.Count){
-				MailAttachmenItem mailAttachmentItem = Instantiate(_attachmentItem,_attachmentArticleLayout.transform, false) as MailAttachmenItem;
+				MailAttachmenItem mailAttachmentItem = Instantiate(_attachmentItem,_attachmentArticleLayout.transform, false);
 				mailAttachmentItem.Initialize();
 				_mailAttachmentItemList.Add(mailAttachmentItem);
 			}

@@ -862,7 +862,7 @@ public class MainHeroView : BaseView, ITableViewDataSource
         HeroHeadItemCell cell = tableView.GetReusableCell(_heroHeadItemCell.reuseIdentifier) as HeroHeadItemCell;
         if (cell == null)
         {
-            cell = (HeroHeadItemCell)GameObject.Instantiate(_heroHeadItemCell);
+            cell = GameObject.Instantiate(_heroHeadItemCell);
             cell.transform.SetParent(_scrollView.content, false);
             cell.transform.localScale = Vector3.one;
             cell.gameObject.SetActive(true);

@@ -109,7 +109,7 @@ public class MainSummonView : BaseView
 		_summonFocusCount = _vos.Count;
 		// Only the first configured cost is used for the button's icon and amount.
 		List<Money> costs = ConfigValue.GetSummonCost ();
-		Money money = (Money)costs [0];
+		Money money = costs [0];
 		UIUtils.SetSprite (this._currencyImage, money.currency.resource.icon1);
 		this._costAmountText.text = money.amount.ToString ();
 
@@ -213,7 +213,7 @@ public class MainSummonView : BaseView
 			_currentVo = _vos [_currentIndex];
 			_summonFocusCount = _vos.Count;
 			List<Money> costs = ConfigValue.GetSummonCost ();
-			Money money = (Money)costs [0];
+			Money money = costs [0];
 			UIUtils.SetSprite (this._currencyImage, money.currency.resource.icon1);
 			this._costAmountText.text = money.amount.ToString ();
 
@@ -374,7 +374,7 @@ public class MainSummonView : BaseView
 			Game.ViewManager.ShowView<SummonConfirmView> (_currentVo);
 		} else {
 			List<Money> costs = ConfigValue.GetSummonCost ();
-			Money money = (Money)costs [0];
+			Money money = costs [0];
 			UIUtils.SetSprite (this._currencyImage, money.currency.resource.icon1);
 			long amount = GameData.actor.GetMoney(money.currency.id);
 			if (amount < money.amount) {

@@ -31,7 +31,7 @@ public class RedeemCodeView : Dialog {
 	private void InitComponent()
 	{
 		_tipText = uiComponents.texts [0] as UIText;
-		_inputField = uiComponents.inputs [0] as InputField;
+		_inputField = uiComponents.inputs [0];
 		_inputTipsText = uiComponents.texts [1] as UIText;
 		_confirmButton = uiComponents.buttons [0] as UIButton;
 		_cancelButton = uiComponents.buttons [1] as UIButton;

@@ -210,7 +210,7 @@ public class ShopPromotionView : Dialog
 
             if (awardVo.awardType == GameAwardType.HERO)
             {
-                var headItem = Object.Instantiate(this._heroHeadItem, this._extraAwardLayout.transform, false) as HeroHeadItem;
+                var headItem = Object.Instantiate(this._heroHeadItem, this._extraAwardLayout.transform, false);
                 headItem.gameObject.SetActive(true);
                 headItem.UpdateAwardHero(awardVo);
 
@@ -218,7 +218,7 @@ public class ShopPromotionView : Dialog
             }
             else if (awardVo.awardType == GameAwardType.ITEM || awardVo.awardType == GameAwardType.EQUIPMENT)
             {
-                var itemItem = Object.Instantiate(this._articleItem, this._extraAwardLayout.transform, false) as ArticleItem;
+                var itemItem = Object.Instantiate(this._articleItem, this._extraAwardLayout.transform, false);
                 itemItem.gameObject.SetActive(true);
 
                 itemItem.RefreshArticleItem(awardVo);

@@ -60,9 +60,9 @@ public class SpecialStoryItem : TableViewCell
 	{
 		// A diff of 0 falls back to the first background variant.
 		if (siteVO.diff != 0)
-			UIUtils.SetTSSprite(itemBG as Image, @"fb_item_bg_2_" + siteVO.diff);
+			UIUtils.SetTSSprite(itemBG, @"fb_item_bg_2_" + siteVO.diff);
 		else
-			UIUtils.SetTSSprite(itemBG as Image, @"fb_item_bg_2_1");
+			UIUtils.SetTSSprite(itemBG, @"fb_item_bg_2_1");
 	}
 
 	private void UpdateCostLabel()

@@ -54,7 +54,7 @@ public class TapToStartView : BaseView {
 	}
 
 	public override void OnBackKeyHandler() {
-		AlertView alertView = Game.ViewManager.ShowView<AlertView>() as AlertView;
+		AlertView alertView = Game.ViewManager.ShowView<AlertView>();
 		alertView.SetContent(Game.LOC_TEXT("GAME_SET_TEXT_17"))
 				.SetBlueLabel(Game.LOC_TEXT("BTN_01"))
 				.SetRedLabel(Game.LOC_TEXT("BTN_02"))
@@ -190,7 +190,7 @@ public class TapToStartView : BaseView {
 	/// runs.
 	/// </summary>
 	private void BindConfirm(string username, Action<LoginAsync.BindConfirmResult> callback) {
-		AlertView alertView = Game.ViewManager.ShowView<AlertView>() as AlertView;
+		AlertView alertView = Game.ViewManager.ShowView<AlertView>();
 		alertView.SetContent(Game.LOC_TEXT("BIND_CONFIRM_TEXT_001", username))
 				.SetRedLabel(Game.LOC_TEXT("BTN_02"))
 				.SetBlueLabel(Game.LOC_TEXT("BTN_01"))
@@ -200,7 +200,7 @@ public class TapToStartView : BaseView {
 				})
 				.SetRedBtnHandler(() => {
 					Game.ViewManager.CloseView(alertView);
-					AlertView alert2 = Game.ViewManager.ShowView<AlertView>() as AlertView;
+					AlertView alert2 = Game.ViewManager.ShowView<AlertView>();
 					alert2.SetContent(Game.LOC_TEXT("BIND_CONFIRM_TEXT_002"))
 							.SetRedLabel(Game.LOC_TEXT("BTN_02"))
 							.SetBlueLabel(Game.LOC_TEXT("BTN_01"))

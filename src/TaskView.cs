@@ -88,7 +88,7 @@ public class TaskView : Dialog, ITableViewDataSource
         {
             if (i >= _pointDic.Count)
             {
-                GameObject go = Instantiate(_pointObj, _pointLayout.transform, false) as GameObject;
+                GameObject go = Instantiate(_pointObj, _pointLayout.transform, false);
                 _pointDic.Add(i, go);
             }
         }
