@@ -113,8 +113,8 @@ public class CombatSetView : Dialog
 	private void HideRebirthBtn()
 	{
 		// Revive shows only outside the guide, only when no condition equals the localized
-		// "Nonitem" text, and only when the stage type is not 5.
-		this._rebirthBtn.gameObject.SetActive(!GameData.GuideEnable && !this._vo.victoryConditions.Contains(Game.LOC_TEXT("Nonitem", new object[0])) && this._vo.type != 5);
+		// "Nonitem" text, and only when the stage is not an arena duel.
+		this._rebirthBtn.gameObject.SetActive(!GameData.GuideEnable && !this._vo.victoryConditions.Contains(Game.LOC_TEXT("Nonitem", new object[0])) && this._vo.type != GameConstant.CHAPTER_TYPE_ARENA_DUEL);
 	}
 
 	private void OnBackBtnClick(GameObject go = null)
@@ -169,7 +169,7 @@ public class CombatSetView : Dialog
 	{
 		// These stage types never offer revive. For other types, revive is hidden by a "Nonitem"
 		// condition or the guide, and an empty condition list shows it outside the guide.
-		if (this._vo.type == 0x65 || this._vo.type == 5)
+		if (this._vo.type == GameConstant.CHAPTER_TYPE_CHAIN_CHALLENGE || this._vo.type == GameConstant.CHAPTER_TYPE_ARENA_DUEL)
 		{
 			this._rebirthBtn.gameObject.SetActive(false);
 		}
