@@ -67,21 +67,19 @@ public abstract class BaseView : Container
 	/// </summary>
 	public virtual void Show()
 	{
-		// The CanvasGroup is added lazily, so a view that is never shown or hidden carries none.
-		if (canvasGroup == null) {
-			canvasGroup = gameObject.GetComponent<CanvasGroup> ();
-		}
-		if (canvasGroup == null) {
-			canvasGroup = gameObject.AddComponent<CanvasGroup> ();
-		}
-		canvasGroup.alpha = 1;
-		canvasGroup.blocksRaycasts = true;
+		CanvasGroup cg = GetCanvasGroup ();
+		cg.alpha = 1;
+		cg.blocksRaycasts = true;
 		for (int i = 0; i < cameras.Length; i++) {
 			cameras [i].enabled = true;
 		}
 	}
 
-	public virtual void Hide()
+	/// <summary>
+	/// The CanvasGroup is added lazily, so a view that is never shown, hidden or faded carries none;
+	/// one already on the object is reused.
+	/// </summary>
+	private CanvasGroup GetCanvasGroup()
 	{
 		if (canvasGroup == null) {
 			canvasGroup = gameObject.GetComponent<CanvasGroup> ();
@@ -89,8 +87,14 @@ public abstract class BaseView : Container
 		if (canvasGroup == null) {
 			canvasGroup = gameObject.AddComponent<CanvasGroup> ();
 		}
-		canvasGroup.alpha = 0;
-		canvasGroup.blocksRaycasts = false;
+		return canvasGroup;
+	}
+
+	public virtual void Hide()
+	{
+		CanvasGroup cg = GetCanvasGroup ();
+		cg.alpha = 0;
+		cg.blocksRaycasts = false;
 		for (int i = 0; i < cameras.Length; i++) {
 			cameras [i].enabled = false;
 		}
@@ -203,10 +207,7 @@ public abstract class BaseView : Container
 
 	protected virtual void Fade(float endValue, float duration = 0.5f, Action callback = null)
 	{
-		CanvasGroup cg = gameObject.GetComponent<CanvasGroup>();
-		if(cg == null){
-			cg = gameObject.AddComponent<CanvasGroup>();
-		}
+		CanvasGroup cg = GetCanvasGroup ();
 		// Always restarts from fully transparent and kills any running fade, so repeated calls
 		// never stack.
 		cg.alpha = 0; 
@@ -225,10 +226,7 @@ public abstract class BaseView : Container
 
 	protected virtual void SetCanvasGroupAlpha(float alpha = 0)
 	{
-		CanvasGroup cg = gameObject.GetComponent<CanvasGroup>();
-		if(cg == null){
-			cg = gameObject.AddComponent<CanvasGroup>();
-		}
+		CanvasGroup cg = GetCanvasGroup ();
 		// Blocks input regardless of alpha; only Fade or Show turn it back on.
 		cg.blocksRaycasts = false;
 		cg.alpha = alpha; 
