@@ -420,7 +420,7 @@ public class SkillHandleProcessor : SkillProcessor {
 
 /********* move start *********/
     void Move(int type, float duration) {
-        if(Mathf.Abs(_attacker.transform.localPosition.x - _defender.transform.localPosition.x) <= 295) {
+        if(!farApart) {
             return;
         }
         if(_attacker.script.IsRemote) return;
@@ -437,16 +437,21 @@ public class SkillHandleProcessor : SkillProcessor {
         _attacker.transform.DOLocalMoveX(endValue, duration).SetEase(Ease.Linear);
     }
 
+    // The attacker walks toward the defender only when the roles are more than 295 units apart on x.
+    bool farApart {get {
+        return Mathf.Abs(_attacker.transform.localPosition.x - _defender.transform.localPosition.x) > 295;
+    }}
+
     /// <summary>
-    /// Movement happens only when the roles are more than 295 units apart on x; otherwise this
-    /// returns 0 and Move does nothing. For example, with the attacker at x=-400, the defender at
-    /// 0, a defender width of 200 and offsetX 20, the target is -120.
+    /// The attacker's target x when the roles are farApart; otherwise 0. For example, with the
+    /// attacker at x=-400, the defender at 0, a defender width of 200 and offsetX 20, the target
+    /// is -120.
     /// </summary>
     float endValue {get {
         Vector3 attackerLocalPosition = _attacker.transform.localPosition;
         Vector3 defenderLocalPosition = _defender.transform.localPosition;
         float distance = attackerLocalPosition.x - defenderLocalPosition.x;
-        if(Mathf.Abs(distance) > 295) {
+        if(farApart) {
            return distance < 0 ? defenderLocalPosition.x - _defender.GetComponent<RectTransform>().rect.width / 2 - _attacker.script.offsetX : defenderLocalPosition.x + _attacker.GetComponent<RectTransform>().rect.width / 2 + _attacker.script.offsetX;
         }
         return 0;
