@@ -59,15 +59,16 @@ public class SpecialStoryView :BaseView,ITableViewDataSource
         Game.ViewManager.ShowView<CombatTeamsView>();
         Game.ViewManager.ShowView<SpecialStoryTopView>();
         Game.ViewManager.ShowView<MainButtonView>();
-        _chapterVOs = _viewModel.GetSpecialStoryActorChapters();
         Refresh();
     }
 
     /// <summary>
-    /// A null chapter list counts as zero rows, so the table shows empty instead of throwing.
+    /// Fetches the chapter list; a null list counts as zero rows, so the table shows empty
+    /// instead of throwing.
     /// </summary>
     private void Refresh()
     {
+        _chapterVOs = _viewModel.GetSpecialStoryActorChapters();
         if (_chapterVOs != null)
         {
             _count = _chapterVOs.Count;
@@ -97,8 +98,8 @@ public class SpecialStoryView :BaseView,ITableViewDataSource
         base.AddListener();
         UIEventTrigger.Get(_backButton).onClick = OnClickBackButton;
         UIEventTrigger.Get(_helpButton).onClick = OnClickHelpButton;
-        // A change to the special chapters fetches the list again and re-runs Refresh on it.
-        _viewModel.SpecialChapterChanged += OnSpecialChapterChanged;
+        // A change to the special chapters re-runs Refresh, which fetches the list again.
+        _viewModel.SpecialChapterChanged += Refresh;
     }
 
     public override void RemoveListener()
@@ -106,13 +107,7 @@ public class SpecialStoryView :BaseView,ITableViewDataSource
         base.RemoveListener();
         UIEventTrigger.Get(_backButton).onClick = null;
         UIEventTrigger.Get(_helpButton).onClick = null;
-        _viewModel.SpecialChapterChanged -= OnSpecialChapterChanged;
-    }
-
-    private void OnSpecialChapterChanged()
-    {
-        _chapterVOs = _viewModel.GetSpecialStoryActorChapters();
-        Refresh();
+        _viewModel.SpecialChapterChanged -= Refresh;
     }
 
     private void OnClickBackButton(GameObject go)
