@@ -119,8 +119,14 @@ public static class DataHelper
             // the extension. The copy always overwrites in the editor so that edits to the
             // packaged database show up. On a device, an existing copy is reused.
             TextAsset data = Resources.Load<TextAsset>("data/"+Path.GetFileNameWithoutExtension(dbName));
-            // If the resource for this language or version is missing, data is null and this line
-            // throws. ReLoad checks for null, but Init does not.
+            // A saved version whose database is not packaged falls back to the language's base
+            // database, and the preference is reset to it.
+            if (data == null && localClientType != 0)
+            {
+                PlayerPrefs.SetInt("prefs_key_local_client_DB", 0);
+                Init();
+                return;
+            }
             File.WriteAllBytes(dbpath, data.bytes);
         }
 
@@ -149,7 +155,7 @@ public static class DataHelper
     {
         if (reload)
         {
-            // Text is cleared here because ClearData does not reset _localTexts. Without this,
+            // Text is cleared here because a reload does not go through ClearData. Without this,
             // texts from the old database would survive the reload.
             _localTexts = null;
             Close();
@@ -180,6 +186,7 @@ public static class DataHelper
         ClearData();
         // int.Parse throws on a non-numeric type. The throw happens after Close and ClearData, so
         // the loader is left closed.
+        int previousClientDBType = PlayerPrefs.GetInt("prefs_key_local_client_DB", 0);
         PlayerPrefs.SetInt("prefs_key_local_client_DB", int.Parse(clientDBType));
 
         clientDB = dbName;
@@ -192,8 +199,10 @@ public static class DataHelper
             if (data == null)
             {
                 Log.Error("not find sqlite "+ clientDB);
-                // On a missing resource, the method returns with the loader closed, the caches
-                // cleared, and clientDB and the preference already pointing at the new version.
+                // On a missing resource, the previous version is saved again and reloaded, so
+                // lookups keep being served from it.
+                PlayerPrefs.SetInt("prefs_key_local_client_DB", previousClientDBType);
+                Load(true);
                 return;
             }
             File.WriteAllBytes(dbpath, data.bytes);
@@ -201,15 +210,17 @@ public static class DataHelper
 
         _dataLoader.Init(dbpath);
         Preprocess();
+        Game.LanguageManager.SetLocalizationData(GetLocalTexts());
     }
 
     /// <summary>
-    /// Clearing empties the collections in place. Fields that were never loaded stay null; a shared
-    /// reference that a caller still holds now sees an empty collection. _localTexts, _textStyles,
-    /// _channels, the asset paths and _helpTips are not reset here.
+    /// Clearing empties the collections in place, and sets the caches that load only when null to
+    /// null. A shared reference that a caller still holds to an emptied collection now sees it
+    /// empty. _textStyles, _channels and the asset paths are not reset here.
     /// </summary>
     static void ClearData()
     {
+        _localTexts = null;
         Utils.ClearDictionary(_errorMessages);
         Utils.ClearDictionary(_configValues);
         
@@ -218,7 +229,7 @@ public static class DataHelper
         Utils.ClearDictionary(_roleAttributes);
         
         Utils.ClearDictionary(_currencies);
-        Utils.ClearList(_allCurrency);
+        _allCurrency = null;
         Utils.ClearDictionary(_resources);
         
         Utils.ClearDictionary(_chapters);
@@ -233,19 +244,19 @@ public static class DataHelper
         
         Utils.ClearDictionary(_tasks);
         Utils.ClearDictionary(_combatEnemyTeam);
-        Utils.ClearDictionary(_roleCharacters);
+        _roleCharacters = null;
         
         Utils.ClearDictionary(_articles);
         Utils.ClearDictionary(_articlesByType);
-        Utils.ClearList(_allArticle);
+        _allArticle = null;
         
-        Utils.ClearDictionary(_heroes);
+        _heroes = null;
         Utils.ClearDictionary(_heroStars);
         Utils.ClearDictionary(_enemyStars);
         Utils.ClearDictionary(_heroSkills);
-        Utils.ClearDictionary(_enemies);
-        Utils.ClearDictionary(_roleSkillCategories);
-        Utils.ClearDictionary(_roleSkills);
+        _enemies = null;
+        _roleSkillCategories = null;
+        _roleSkills = null;
         
         Utils.ClearDictionary(_rewards);
         Utils.ClearDictionary(_dialogues);
@@ -256,32 +267,31 @@ public static class DataHelper
         Utils.ClearDictionary(_roleArms);
         Utils.ClearDictionary(_roleEvolutions);
         
-        // Caches that load only when null are emptied here, not set to null. After a switch, a
-        // getter using "??" returns the empty collection and does not reload. GetCurrency is the
-        // exception, because it tests for emptiness.
-        Utils.ClearDictionary(_summonfocuses);
+        // Caches that load only when null are set to null, so that their getters load them again
+        // from the new database. GetCurrency tests for emptiness instead.
+        _summonfocuses = null;
        
-        Utils.ClearList(_iapMonies);
+        _iapMonies = null;
         _iapMonthlyCard = null;
         _iapMembership = null;
-        Utils.ClearList(_iapPromotions);
-        Utils.ClearList(_shopIap);
+        _iapPromotions = null;
+        _shopIap = null;
         
         Utils.ClearList(_roleAttributeGrows);
         Utils.ClearDictionary(_heroExpRequires);
         Utils.ClearDictionary(_heroLevelExps);
         Utils.ClearDictionary(_heroGrades);
-        Utils.ClearDictionary(_arenaGrades);
-        Utils.ClearList(_arenaAtkScores);
-        Utils.ClearList(_arenaDefScore);
+        _arenaGrades = null;
+        _arenaAtkScores = null;
+        _arenaDefScore = null;
 
         Utils.ClearList(_helpTips);
         Utils.ClearDictionary(_helpTipsDic);
 
-        Utils.ClearDictionary(_checkIns);
-        Utils.ClearDictionary(_gameFunctions);
+        _checkIns = null;
+        _gameFunctions = null;
 
-        Utils.ClearList(_leaderboards);
+        _leaderboards = null;
 
         Utils.ClearDictionary(_narrationDic);
     }
