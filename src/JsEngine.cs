@@ -16,11 +16,12 @@ public class JsEngine
     private const string JSDll = "duktape";
     private const int DUK_EXEC_SUCCESS = 0;
     private const int DUK_EXEC_ERROR = 1;
+    private const int DUK_RET_ERROR = -1;
 
     #region PlugInterface
     /// <summary>
-    /// Required before any script calls require. CRequireCallback throws if it is unset, and a null
-    /// return from it is handed to Duktape as null.
+    /// Required before any script calls require. If it is unset or throws, the require fails with a
+    /// script Error, and a null return from it is handed to Duktape as null.
     /// </summary>
     public static Func<string, string> requireProc { get; set; }
     public static Func<byte[], string> decrypProc { get; set; }
@@ -421,14 +422,23 @@ public class JsEngine
         string _id = duk_to_cs_string(ctx, -4);
         Debug.Log("require:" + _id);
 
-        if (requireProc == null)
+        string res;
+        try
         {
-            // This throw happens inside a native callback, so it crosses back into Duktape instead
-            // of surfacing as a script error.
-            throw new Exception("Please set requireProc for JsEngine.");
-        }
+            if (requireProc == null)
+            {
+                throw new Exception("Please set requireProc for JsEngine.");
+            }
 
-        string res = requireProc(_id);
+            res = requireProc(_id);
+        }
+        catch (Exception e)
+        {
+            // A managed exception must not unwind through Duktape's native frames: it is logged and
+            // DUK_RET_ERROR makes Duktape throw an Error to the script that called require.
+            Debug.LogError("require " + _id + " failed: " + e.Message);
+            return DUK_RET_ERROR;
+        }
         if (res != null)
         {
             duk_push_string(ctx, res);

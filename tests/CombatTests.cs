@@ -349,4 +349,16 @@ public class CombatTests
             Assert.Equal((0, hero.exp, hero.sp), (dead.hp, dead.exp, dead.sp));
         });
     }
+
+    // A module that is shipped neither downloaded nor in Resources: its require is an Error that the
+    // script can catch, and the combat engine goes on.
+    [Fact]
+    public void ARequireOfAModuleThatIsNotShippedIsAScriptError()
+    {
+        CombatBridge.Instance();
+        var engine = JsEngine.GetInstance();
+        engine.ExecuteString("global.requireMissing = function () { try { require('combat_missing'); return 'loaded'; } catch (e) { return e instanceof Error ? 'error' : 'thrown'; } };");
+        Assert.Equal(new object[] { true, "error" }, engine.CallGlobalFunction("requireMissing", null));
+        Assert.NotEmpty(Begin(Tutorial()).actions);
+    }
 }
