@@ -90,8 +90,14 @@ public class TweenManager : SingleBase
     public static void MoveToByPath(Transform target, Vector3[] path, float[] time, Action<object> callback = null)
     {
         Sequence seq = DOTween.Sequence();
-        // The duration is fixed at 2 seconds, and the time array is not used.
-        seq.Append(target.DOPath(path, 2f, PathType.CatmullRom, PathMode.Full3D).SetEase(Ease.Linear));
+        // time[i] is the time to reach path[i], so the curve takes the sum of the first path.Length
+        // entries.
+        float duration = 0f;
+        for (int i = 0; i < path.Length; i++)
+        {
+            duration += time[i];
+        }
+        seq.Append(target.DOPath(path, duration, PathType.CatmullRom, PathMode.Full3D).SetEase(Ease.Linear));
         seq.AppendCallback(delegate()
         {
             if (callback != null)
