@@ -707,9 +707,9 @@ public class MainHeroView : BaseView, ITableViewDataSource
                 if (!heroHeadItem.isChoose)
                 {
                     _heroTeamView.AddTeamMember(heroInstanceId);
-                    // SetClickHeroHeadBG has just set currentClickHeroHeadItem unless this tap
-                    // deselected the same hero. In that case it is null here.
-                    currentClickHeroHeadItem.isClick = false;
+                    // The tapped item is unmarked itself: currentClickHeroHeadItem is null when this
+                    // tap deselected the same hero.
+                    heroHeadItem.isClick = false;
                     currentClickHeroHeadItem = null;
                     currentClickHeroHeadVO = null;
                     RefreshHeroListChooseState(heroInstanceId, true);

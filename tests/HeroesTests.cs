@@ -167,6 +167,37 @@ public class HeroesTests
         Assert.Equal(copy.id, chosen);
     }
 
+    // The hero screen's list item of a hero, as it shows now.
+    static HeroHeadItem ListItem(long hero) => VM.GetView<MainHeroView>().GetComponentsInChildren<HeroHeadItem>()
+        .First(i => i.gameObject.activeInHierarchy && i.GetComponentInParent<HeroHeadItemCell>() != null && i.heroHeadVO?.instanceId == hero);
+
+    // A hero tapped in the list while the team is full stays selected; merged with its copy from the team (the
+    // merge page's Confirm), it leaves a slot free; tapped again, it goes into that slot and the list marks it so.
+    [Fact]
+    public void TheSelectedHeroTappedAgainWithASlotFreeJoinsTheTeam()
+    {
+        S.Login();
+        var hero = NewHero();
+        var copy = NewHero();
+        int sn = LocalTeams.GetLocalTeams().defaultIndex;
+        var members = Members(sn);
+        try
+        {
+            SetMembers(sn, GameData.actor.heroes.Keys.Where(id => id != hero.id && id != copy.id).Take(3).Append(copy.id).ToArray());
+            OnHeroes();
+            S.Click(GameSession.PathOf(ListItem(hero.id).transform));
+            S.Wait<ActorHero>(done => Models.mainHeroViewModel.MergeHero(hero.id, copy.id, done));
+            S.Click(GameSession.PathOf(ListItem(hero.id).transform));
+            Assert.True(ListItem(hero.id).isChoose);
+            Assert.Contains(hero.id, LocalTeams.GetLocalTeams().teams[sn].members.Values);
+        }
+        finally
+        {
+            VM.RemoveAllView();
+            SetMembers(sn, members);
+        }
+    }
+
     static long[] Members(int sn) => GameData.actor.heroTeams[sn].members.OrderBy(m => m.Key).Select(m => m.Value.actorHeroId).ToArray();
 
     // A team's members as the hero screen's team view saves them (LocalTeams), sent as the hero screen
