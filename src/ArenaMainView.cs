@@ -85,9 +85,9 @@ public class ArenaMainView : BaseView
 		_titleText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_03");
 		_winCountText = uiComponents.texts[5] as UIText;
 		// The win count is shown as "wins/7". The same format is rebuilt in RefreshWinCount.
-		_winCountText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_04", string.Format("<color=#ff4b9ff>{0}/{1}</color>", 0, _winItemCount));
+		_winCountText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_04", string.Format("<color=#fff4b9ff>{0}/{1}</color>", 0, _winItemCount));
 		_currentAtkScoreText = uiComponents.texts[6] as UIText;
-		_currentAtkScoreText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_05", string.Format("<color=#ff4b9ff>{0}</color>", 0));
+		_currentAtkScoreText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_05", string.Format("<color=#fff4b9ff>{0}</color>", 0));
 		
 		_seasonTierImage = uiComponents.images[0];
         _clickMask = uiComponents.images[1];
@@ -229,7 +229,7 @@ public class ArenaMainView : BaseView
 	private void RefreshCurrentAtkScore()
 	{
 		int attackScore = _viewModel.GetCurrentAttackScore();
-		_currentAtkScoreText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_05", string.Format("<color=#ff4b9ff>{0}</color>", attackScore.ToString("N0")));
+		_currentAtkScoreText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_05", string.Format("<color=#fff4b9ff>{0}</color>", attackScore.ToString("N0")));
 	}
 
 	private void RefreshBonusHeros()
@@ -260,7 +260,7 @@ public class ArenaMainView : BaseView
 	private void RefreshWinCount()
 	{
 		int winCount = _viewModel.GetCurrentWinCount();
-		_winCountText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_04", string.Format("<color=#ff4b9ff>{0}/{1}</color>", winCount, _winItemCount));
+		_winCountText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_04", string.Format("<color=#fff4b9ff>{0}/{1}</color>", winCount, _winItemCount));
         // Marks the first winCount slots as won. A count above 7 fills all seven marks, but the
         // text still shows the raw count, for example "9/7".
         for (int i = 0; i < _winItemCount; i++)

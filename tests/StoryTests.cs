@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -212,6 +213,25 @@ public class StoryTests
             S.Click("FrontUICanvas/ArenaResultPanel(Clone)/Content/Confirm");
             S.Until(() => Shown<ArenaMainView>() != null || Shown<AwardView>() != null);
             Assert.Null(Shown<AwardView>());
+        });
+    }
+
+    // The colours of a text's rich-text tags, each as a text reads it: #RRGGBB or #RRGGBBAA (any other is shown as written).
+    static void AssertColoursRead(Transform label) =>
+        Assert.All(Regex.Matches(label.GetComponent<UnityEngine.UI.Text>().text, "<color=([^>]*)>").Select(m => m.Groups[1].Value),
+            colour => Assert.Matches("^#([0-9a-fA-F]{6}|[0-9a-fA-F]{8})$", colour));
+
+    // The arena lobby, as the main city's Arena button opens it: the run's wins and attack score in their colour.
+    [Fact]
+    public void TheArenaLobbyShowsTheWinsAndAttackScoreInTheirColour()
+    {
+        AsAPlayer(() =>
+        {
+            S.Wait(Game.ViewModelManager.arenaViewModel.GetActorArenaDashboard);
+            VM.OpenArenaMainView();
+            S.Until(() => Shown<ArenaMainView>() != null);
+            AssertColoursRead(Shown<ArenaMainView>().transform.Find("Content/SeasonContent/WinCount"));
+            AssertColoursRead(Shown<ArenaMainView>().transform.Find("Content/SeasonContent/CurrentAttackScore"));
         });
     }
 
