@@ -331,7 +331,7 @@ public class ArenaResultView : BaseView
                     _winItems[i].status = 0;
                 }
             }
-            _winCountText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_04", string.Format("<color=#ff4b9ff>{0}/{1}</color>", winCount, _winItemCount));
+            _winCountText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_04", string.Format("<color=#fff4b9ff>{0}/{1}</color>", winCount, _winItemCount));
         }
         else
         {
@@ -353,7 +353,7 @@ public class ArenaResultView : BaseView
                     _winItems[i].status = 0;
                 }
             }
-            _winCountText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_04", string.Format("<color=#ff4b9ff>{0}/{1}</color>", preWin, _winItemCount));
+            _winCountText.text = Game.LOC_TEXT("ARENA_MAIN_VIEW_04", string.Format("<color=#fff4b9ff>{0}/{1}</color>", preWin, _winItemCount));
         }
     }
 

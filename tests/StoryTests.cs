@@ -235,6 +235,20 @@ public class StoryTests
         });
     }
 
+    // A won duel's result as the game takes it from the duel's report (BATTLE_END): the run's wins in their colour.
+    [Fact]
+    public void AWonDuelsResultShowsTheWinsInTheirColour()
+    {
+        AsAPlayer(() =>
+        {
+            var arena = Game.ViewModelManager.arenaViewModel;
+            S.Wait(arena.GetActorArenaDashboard);
+            GameData.actor.Notify("BATTLE_END", new ArenaDuelCombatResult { status = 1, scoreChange = 10, dashboard = arena.arenaDashboard, rewards = new List<Acquisition>() });
+            S.Until(() => Shown<ArenaResultView>() != null);
+            AssertColoursRead(((UIText)ScreensTests.Field(Shown<ArenaResultView>(), "_winCountText")).transform);
+        });
+    }
+
     // Whether the team beats that opponent's on each arena map (StartArenaCombat draws one), played out first in auto
     // in the combat module (as CombatTests does): on the battle map, Auto on each turn, the duel goes the same way.
     static bool BeatenOnEachMap(ArenaActor opponent) =>
