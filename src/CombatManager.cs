@@ -1042,18 +1042,19 @@ public class CombatManager {
                     var result = response.message as Result<CombatStartResult>;
                     CombatStartResult startResult = result.result;
                     _chainData.UpdateCombatStartResult(startResult, false, true);
-                    // ... 重置切换队伍打开状态
-                    _chainData.openChangeChainTeam = false;
                     // ... 连战确认 -> 加载战斗资源 -> 进入战斗初始化
                     HUDView.Show();
                     Game.ViewManager.LoadCombatResources(() => {
-                        // This must run before Cleanup, which nulls _log. The stored record is
-                        // written again by SetLog once the new fight reaches PreStart.
+                        // This must run before Cleanup, which nulls _log. The stored record keeps
+                        // the team view open until SetLog writes the new fight's record at
+                        // PreStart, so a restart before then offers the team choice again.
                         UpdateChainLoaclData();
                         Cleanup();
                         HUDView.Remove();
                         Game.ViewManager.RemoveAllView();
                         Game.ViewManager.Dispose();
+                        // ... 重置切换队伍打开状态
+                        _chainData.openChangeChainTeam = false;
                         _chainData.chainSiteCombatEnd = false;
                         InitializeChainChallengeCombat(_chainData);
                     });
