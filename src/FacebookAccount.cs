@@ -89,9 +89,8 @@ public class FacebookAccount : IAccountSdk
 						else
 						{
 								Log.Debug(TAG, "User cancelled login");
-								// A cancelled or failed login restarts the dialog, so the callback
-								// fires only after a successful login.
-								Login(callback);
+								// A cancelled or failed login is reported to the caller as a failure.
+								callback(new SDKResult(new SDKError(1, result.Error), null));
 						}
 				};
 				var perms = new List<string>();

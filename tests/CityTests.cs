@@ -157,4 +157,18 @@ public class CityTests
             VM.RemoveAllView();
         }
     }
+
+    // A login through Facebook's account SDK that the user cancels (the SDK's stand-in answers every login
+    // cancelled): the login flow gets a failure back, once.
+    [Fact]
+    public void ACancelledFacebookLoginComesBackAsAFailure()
+    {
+        var sdk = new TPSDK(new FacebookAccount(), null);
+        S.Wait(sdk.Initialize);
+        var results = new List<SDKResult>();
+        sdk.Login(results.Add);
+        S.Until(() => results.Count > 0);
+        S.Player.Run("wait 1");
+        Assert.False(Assert.Single(results).IsOK);
+    }
 }
